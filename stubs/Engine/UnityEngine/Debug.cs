@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.Debug: the log goes to standard error, so standard output keeps the host's answers.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) => Write("", message);
+        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
+        public static void LogWarning(object message) => Write("Warning: ", message);
+        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
+        public static void LogError(object message) => Write("Error: ", message);
+        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
+        public static void LogException(Exception e) => Write("Exception: ", e);
+        static void Write(string level, object message) => Console.Error.WriteLine(level + message);
+    }
+}
