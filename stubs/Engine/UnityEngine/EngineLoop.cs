@@ -42,6 +42,7 @@ namespace UnityEngine
         /// <summary>Clears the scene, the clock and the plug-ins' state.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in AllGameObjects()) go.OnDestroyed();
             s_roots.Clear(); s_behaviours.Clear(); s_pendingStart.Clear(); s_coroutines.Clear();
             s_destroys.Clear(); s_invokes.Clear(); Exceptions.Clear();
             Time.time = 0; Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1f;

@@ -1,0 +1,3 @@
+public delegate void Callback();
+
+public delegate void Callback<T>(T arg);
