@@ -101,7 +101,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 namespace CodeStage.AntiCheat.Common
 {
     /// <summary>A script imports this namespace without using anything in it; this type only makes it exist.</summary>
-    public static class ObscuredCommon
+    static class ObscuredCommon
     {
     }
 }

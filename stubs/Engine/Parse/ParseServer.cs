@@ -69,8 +69,8 @@ namespace Parse
             string now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
             if (obj.ObjectId == null)
             {
-                obj.Data["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10);
-                obj.Data["createdAt"] = now;
+                obj.Data.AddFirst(new JProperty("createdAt", now));
+                obj.Data.AddFirst(new JProperty("objectId", Guid.NewGuid().ToString("N").Substring(0, 10)));
             }
             obj.Data["updatedAt"] = now;
             JToken old = objects.FirstOrDefault(o => (string)o["objectId"] == obj.ObjectId);
