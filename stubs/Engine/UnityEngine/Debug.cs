@@ -12,6 +12,8 @@ namespace UnityEngine
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
         public static void LogException(Exception e) => Write("Exception: ", e);
+        /// <summary>Editor-only drawing: nothing here.</summary>
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
         static void Write(string level, object message) => Console.Error.WriteLine(level + message);
     }
 }

@@ -55,7 +55,7 @@ namespace UnityEngine
     {
         [SerializeField] bool m_enabled = true;
         [SerializeField] Material m_material;
-        [NonSerialized] bool m_instanced;
+        bool m_instanced;
 
         public bool enabled { get => m_enabled; set => m_enabled = value; }
         public Material sharedMaterial
@@ -94,8 +94,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         const float Duration = 1f, Lifetime = 1f;
-        [NonSerialized] bool m_playing;
-        [NonSerialized] float m_emitUntil = float.NegativeInfinity, m_aliveUntil = float.NegativeInfinity;
+        bool m_playing;
+        float m_emitUntil = float.NegativeInfinity, m_aliveUntil = float.NegativeInfinity;
 
         public bool isPlaying => m_playing && Time.time < m_aliveUntil;
         public bool isEmitting => m_playing && Time.time < m_emitUntil;
@@ -122,7 +122,6 @@ namespace UnityEngine
         }
     }
 
-    [Serializable]
     public struct Keyframe
     {
         public float time, value;
