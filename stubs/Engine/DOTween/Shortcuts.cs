@@ -151,6 +151,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>Eases along the curve (progress 0..1 in, eased progress out).</summary>
+        public static T SetEase<T>(this T t, AnimationCurve curve) where T : Tween
+        {
+            t.m_curve = curve.Evaluate;
+            return t;
+        }
+
         /// <summary>-1 loops forever; Yoyo plays every second loop backwards.</summary>
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
         {
