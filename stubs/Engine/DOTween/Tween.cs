@@ -25,6 +25,7 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
+        const float Epsilon = 1e-4f;
         internal object m_target;
         internal float m_duration;
         internal int m_loops = 1;
@@ -77,7 +78,8 @@ namespace DG.Tweening
         {
             if (m_apply == null) m_apply = m_begin();
             m_time = time;
-            bool end = m_duration <= 0f || (m_loops >= 0 && time >= m_duration * m_loops);
+            // The tolerance keeps a 1 s tween to 60 frames despite the float sum of frame times.
+            bool end = m_duration <= 0f || (m_loops >= 0 && time + Epsilon >= m_duration * m_loops);
             int loop;
             float p;
             if (end)
@@ -87,8 +89,8 @@ namespace DG.Tweening
             }
             else
             {
-                loop = (int)(time / m_duration);
-                p = (time - loop * m_duration) / m_duration;
+                loop = (int)((time + Epsilon) / m_duration);
+                p = Math.Max(0f, (time - loop * m_duration) / m_duration);
             }
             if (m_loopType == LoopType.Yoyo && loop % 2 == 1) p = 1f - p;
             m_apply(m_curve != null ? m_curve(p) : Easing.Evaluate(m_ease, p));

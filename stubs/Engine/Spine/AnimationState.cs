@@ -56,6 +56,7 @@ namespace Spine
         public event TrackEntryDelegate Start, End, Complete;
 
         const int StartEvent = 0, EndEvent = 1, CompleteEvent = 2;
+        const float Epsilon = 1e-4f;
         readonly List<TrackEntry> m_tracks = new List<TrackEntry>();
 
         public float TimeScale { get; set; } = 1f;
@@ -123,7 +124,7 @@ namespace Spine
         public void Update(float delta)
         {
             delta *= TimeScale;
-            for (int i = 0; i < m_tracks.Count; i++)
+            for (int i = 0, count = m_tracks.Count; i < count; i++)
             {
                 TrackEntry e = m_tracks[i];
                 if (e == null) continue;
@@ -135,15 +136,16 @@ namespace Spine
                     d = -e.m_delay;
                     e.m_delay = 0f;
                 }
-                float before = e.TrackTime;
+                // The tolerance keeps a 1 s loop to 60 frames despite the float sum of frame times.
+                float before = e.TrackTime + Epsilon;
                 e.TrackTime += d * e.TimeScale;
-                float length = e.Animation.Duration;
-                int completes = e.Loop ? (int)(e.TrackTime / length) - (int)(before / length)
-                    : (before < length && e.TrackTime >= length ? 1 : 0);
+                float after = e.TrackTime + Epsilon, length = e.Animation.Duration;
+                int completes = e.Loop ? (int)(after / length) - (int)(before / length)
+                    : (before < length && after >= length ? 1 : 0);
                 for (int k = 0; k < completes && m_tracks[i] == e; k++) Fire(e, CompleteEvent);
 
                 TrackEntry next = e.m_next;
-                if (next != null && m_tracks[i] == e && e.TrackTime >= next.m_delay)
+                if (next != null && m_tracks[i] == e && after >= next.m_delay)
                 {
                     e.m_next = null;
                     next.m_delay = 0f;
