@@ -51,7 +51,7 @@ public partial class GameSystem : MonoBehaviour
         }
 
         BuildCore();
-        BuildCreatures();
+        BuildMonsters();
         BuildPrestige();
         BuildShop();
         BuildGifts();
@@ -69,7 +69,7 @@ public partial class GameSystem : MonoBehaviour
     }
 
     static partial void BuildCore();
-    static partial void BuildCreatures();
+    static partial void BuildMonsters();
     static partial void BuildPrestige();
     static partial void BuildShop();
     static partial void BuildGifts();

@@ -21,9 +21,15 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
 
     protected override void InitManager()
     {
+        HostCommands.ScreenExtras = () => new[] { "popups: " + string.Join(" > ", m_popUpStack.Select(p => p.name)) };
+    }
+
+    protected override void StartManager()
+    {
         foreach (PopUpBase popUp in GetComponentsInChildren<PopUpBase>(true))
             popUp.Init();
-        HostCommands.ScreenExtras = () => new[] { "popups: " + string.Join(" > ", m_popUpStack.Select(p => p.name)) };
+        foreach (ButtonBase button in GetComponentsInChildren<ButtonBase>(true))
+            button.Init();
     }
 
     /// <summary>Opens the pop-up in the given style.</summary>
