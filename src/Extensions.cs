@@ -90,7 +90,8 @@ public static class Extensions
         sprite.dimensions = new Vector2(sprite.dimensions.x, y);
     }
 
-    public static void SetText(this tk2dTextMesh textMesh, string text)
+    /// <summary>Sets the text; commit asks for the mesh at once, and a text here always shows at once.</summary>
+    public static void SetText(this tk2dTextMesh textMesh, string text, bool commit = false)
     {
         textMesh.text = text;
     }
