@@ -5,7 +5,6 @@ using UnityEngine;
 using DG.Tweening;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using tk2dRuntime.TileMap;
 
 
 using Debug = UnityEngine.Debug;

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using DG.Tweening;
-using AudioEnums;
 
 /// <summary>
 /// Holds a normal and an upgraded queen and decides which one is shown; only one of them is the
