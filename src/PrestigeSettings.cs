@@ -16,6 +16,7 @@ public class PrestigeSettings : ScriptableObject
     {
         public PrestigeBonusData prestigeBonusData;
 
+        // A blessing shows the icon of its stat.
         public tk2dSpriteData prestigeBonusIcon
         {
             get { return new tk2dSpriteData { SpriteName = Stat.GetIconType(prestigeBonusData.prestigeStatType) }; }
