@@ -17,6 +17,7 @@ public class AutoCreatureItemUI : MonoBehaviour
 
     public tk2dTextMesh m_nameTxt;
     public tk2dTextMesh m_levelTxt;
+    public tk2dTextMesh m_dpsTxt;
     public tk2dSprite m_iconSprite;
     public GameObject m_buttonContainer;
     public UpgradeButtonUI m_upgradeButtonUI;
@@ -38,6 +39,7 @@ public class AutoCreatureItemUI : MonoBehaviour
     public void UpdateMainContent()
     {
         m_levelTxt.text = m_slot.m_level > 0 ? string.Format(Language.Get("ui_textformat_level", "Game"), m_slot.m_level) : "";
+        m_dpsTxt.text = m_slot.m_level > 0 ? string.Format(Language.Get("ui_textformat_fps", "Stats"), CalculationSystem.ValueToString(m_slot.m_dps)) : "";
     }
 
     public void UpdateButton()
@@ -76,9 +78,8 @@ public class AutoCreatureItemUI : MonoBehaviour
         m_slot.m_level++;
         if (m_slot.m_level == 1)
             PlayerManager.Instance.m_queenHive.SetSpawner(m_slot, true);
+        // The tab's rows follow through CreatureManager.m_updateAutoCreatureSlots.
         CreatureManager.Instance.RecalculateTotalDPS();
-        if (CreatureManager.Instance.m_updateAutoCreatureSlots != null)
-            CreatureManager.Instance.m_updateAutoCreatureSlots();
         m_autoCreatureUI.CheckForReminder();
     }
 
