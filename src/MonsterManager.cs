@@ -759,7 +759,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
         monsterHealth = CalculationSystem.CalculateMonsterHealth(monsterLevel, MONSTER_TYPE.CorruptedLumi);
         // The lantern's gold is the base cost of the first auto creature slot, not a value from
         // the monster gold formulas.
-        monsterGold = ManagerBase<CreatureManager>.Instance.m_autoCreatureSlots[0].BaseSettings.m_baseCost;
+        monsterGold = ManagerBase<CreatureManager>.Instance.m_autoCreatureSlots[0].m_baseSetting.m_baseCost;
         m_corruptedLumi.SetStats(monsterHealth, monsterGold, MONSTER_TYPE.CorruptedLumi);
         return m_corruptedLumi;
     }
