@@ -50,6 +50,18 @@ public static class SaveSystem
             handler.LoadDefaultData();
     }
 
+    /// <summary>The gift part of the loaded save (key GIFT_SAVE), or null when the save has none.</summary>
+    public static GiftManagerSaveData GetGiftManagerSaveData()
+    {
+        if (s_saveFile == null)
+            LoadSaveFile();
+
+        string data;
+        if (!s_saveFile.m_data.TryGetValue("GIFT_SAVE", out data))
+            return null;
+        return GiftManager.ParseSaveData(s_saveFile.m_version, data);
+    }
+
     public static void SaveGame(bool cloudSave = false)
     {
         if (!IsSaveEnabled)
