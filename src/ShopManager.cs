@@ -1915,7 +1915,7 @@ public class ShopManager : ManagerBase<ShopManager>, ISaveGameDataHandler
                 }
                 else if (premiumShopItem.m_premiumType == PremiumShopItem.PREMIUM_TYPE.SpiritOfTheStaff)
                 {
-                    isValid = !ManagerBase<StaffManager>.Instance.PurchasePremiumOrbSlot;
+                    isValid = !ManagerBase<StaffManager>.Instance.m_premiumOrbSlotPurchased;
                 }
                 break;
             default:
