@@ -14,19 +14,19 @@ public partial class GameSystem
             Resources.RegisterPrefab("Monsters/Prefabs/" + name, () => MonsterPrefab(prefabName));
         }
 
-        RegisterPrefab<LightDoll>("Monsters/Prefabs/LightDoll");
-        RegisterPrefab<MonsterBall>("Monsters/Prefabs/MonsterBall");
-        RegisterPrefab<FeyScript>("Monsters/Prefabs/FeyPrefab");
-        RegisterPrefab<CorruptedLumi>("Monsters/Prefabs/CorruptedLumiLantern");
-        RegisterPrefab<CottageObject>("Monsters/Prefabs/CottageObject");
-        RegisterPrefab<MerchantFey>("Monsters/Prefabs/MerchantFey");
-        RegisterPrefab<TurtieObject>("Monsters/Prefabs/TurtieObject");
-        RegisterPrefab<ErebusTurtie>("Monsters/Prefabs/ErebusTurtie");
-        RegisterPrefab<TowerOfLightObject>("Monsters/Prefabs/TowerOfLightObject");
+        RegisterMonsterPrefab<LightDoll>("Monsters/Prefabs/LightDoll");
+        RegisterMonsterPrefab<MonsterBall>("Monsters/Prefabs/MonsterBall");
+        RegisterMonsterPrefab<FeyScript>("Monsters/Prefabs/FeyPrefab");
+        RegisterMonsterPrefab<CorruptedLumi>("Monsters/Prefabs/CorruptedLumiLantern");
+        RegisterMonsterPrefab<CottageObject>("Monsters/Prefabs/CottageObject");
+        RegisterMonsterPrefab<MerchantFey>("Monsters/Prefabs/MerchantFey");
+        RegisterMonsterPrefab<TurtieObject>("Monsters/Prefabs/TurtieObject");
+        RegisterMonsterPrefab<ErebusTurtie>("Monsters/Prefabs/ErebusTurtie");
+        RegisterMonsterPrefab<TowerOfLightObject>("Monsters/Prefabs/TowerOfLightObject");
         Resources.RegisterPrefab("Objects/RelicPrefab", () => new GameObject("RelicPrefab"));
     }
 
-    static void RegisterPrefab<T>(string path) where T : Component
+    static void RegisterMonsterPrefab<T>(string path) where T : Component
     {
         string name = path.Substring(path.LastIndexOf('/') + 1);
         Resources.RegisterPrefab(path, () => SceneBuilder.Create<T>(name, null).gameObject);
