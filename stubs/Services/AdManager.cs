@@ -5,7 +5,8 @@ using UnityEngine;
 
 public enum VideoAdsLocation
 {
-    INSTA_CAMPOINT_BOOST
+    INSTA_CAMPOINT_BOOST,
+    BONUS_BIRD
 }
 
 public class AdManager : ManagerBase<AdManager>
