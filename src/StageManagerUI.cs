@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -17,11 +18,51 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
         SwitchKeep
     }
 
+    [Header("Stage")]
+    public CurrencyUI m_currencyUI;
+    public StageIndicatorUI m_stageIndicatorUI;
+    public WinCountUI m_winCountUI;
+    public ProgressBarUI m_healthBar;
+    public ProgressBarUI m_bossTimerBar;
+    public BossWarningUI m_bossWarningUI;
+    public MenuUI m_menuUI;
+    public LeftPanelUI m_leftPanel;
+    // Covers the view of a camera while the scene changes.
+    public tk2dSprite m_sceneTransition;
+    public float m_sceneTransitionTime = 0.5f;
+
+    [Header("Side buttons")]
+    public SideButtonUI m_returnGoldButtonUI;
+    public SideButtonUI m_monsterGoldBoostBtnUI;
+    public SideButtonUI m_dailyMonsterButtonUI;
+    public SideButtonUI m_dailyLootRewardButtonUI;
+    public SideButtonUI m_questButtonUI;
+    public SideButtonUI m_achievementButtonUI;
+
+    [Header("Pop-ups")]
+    public ReturnGoldPopUp m_returnGoldPopUp;
+    public PauseMenuUIPopUp m_pauseMenuUIPopUp;
+    public PlayerSkillDetailUI m_playerSkilDetailUI;
+    public MessagePopUp m_errorPopUp;
+    public MessagePopUp m_noInternetPopUp;
+    public MessagePopUp m_gemPurchasePopUp;
+    public MessagePopUp m_notEnoughGemPopUp;
+    public MessagePopUp m_storySummaryPopUp;
+    // Not on the stack: it blocks the screen while a request runs.
+    public MessagePopUp m_requestBlockerUI;
+
+    public bool m_backButtonEnabled = true;
+
     readonly List<PopUpBase> m_popUpStack = new List<PopUpBase>();
+    Enemy m_healthBarEnemy;
 
     protected override void InitManager()
     {
         HostCommands.ScreenExtras = () => new[] { "popups: " + string.Join(" > ", m_popUpStack.Select(p => p.name)) };
+        m_healthBar.gameObject.SetActive(false);
+        m_bossTimerBar.gameObject.SetActive(false);
+        m_bossWarningUI.gameObject.SetActive(false);
+        m_sceneTransition.gameObject.SetActive(false);
     }
 
     protected override void StartManager()
@@ -30,6 +71,14 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
             popUp.Init();
         foreach (ButtonBase button in GetComponentsInChildren<ButtonBase>(true))
             button.Init();
+        m_menuUI.Init();
+    }
+
+    void Update()
+    {
+        // The health falls with every hit, from taps, creatures and charges alike.
+        if (m_healthBarEnemy != null && m_healthBar.gameObject.activeSelf)
+            RefreshHealthBar();
     }
 
     /// <summary>Opens the pop-up in the given style.</summary>
@@ -90,5 +139,199 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
     public bool IsAllPopUpClear()
     {
         return m_popUpStack.Count == 0;
+    }
+
+    /// <summary>Fits a layout made for a 9:16 screen to the width of a narrower one.</summary>
+    public static void AdjustLayout(tk2dUILayout layout)
+    {
+        float scale = Mathf.Min(1f, (float)Screen.width / Screen.height / (9f / 16f));
+        layout.transform.localScale = Vector3.one * scale;
+    }
+
+    // ---- Stage panels ----
+
+    public void DisplayHealthBar(bool flag)
+    {
+        m_healthBar.gameObject.SetActive(flag);
+    }
+
+    public void UpdateMonsterHealthBar(Enemy enemy)
+    {
+        m_healthBarEnemy = enemy;
+        RefreshHealthBar();
+    }
+
+    public void UpdateLumiHealthBar(CorruptedLumi lumi)
+    {
+        UpdateMonsterHealthBar(lumi);
+    }
+
+    void RefreshHealthBar()
+    {
+        BigNumber health = m_healthBarEnemy.m_currHealth;
+        BigNumber maxHealth = m_healthBarEnemy.m_maxHealth;
+        float fraction = maxHealth > BigNumber.ZERO ? (float)(health / maxHealth).ToDouble() : 0f;
+        m_healthBar.SetBar(fraction, CalculationSystem.ValueToString(health));
+    }
+
+    public void DisplayBossTimer(bool flag)
+    {
+        m_bossTimerBar.gameObject.SetActive(flag);
+    }
+
+    /// <summary>The time left of the boss fight; flash marks the last seconds.</summary>
+    public void UpdateBossTimerBar(float timer, float totalTime, bool flash)
+    {
+        m_bossTimerBar.SetBar(timer / totalTime, timer.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
+        if (flash)
+            m_bossTimerBar.m_text.transform.DOPunchScale(Vector3.one * 0.3f, 0.3f);
+    }
+
+    public void DisplayBossWarning(BossWarningUI.BossWarning warning)
+    {
+        m_bossWarningUI.Show(warning);
+    }
+
+    public void DisplayBossButton(bool flag)
+    {
+        m_winCountUI.m_bossButtonUI.gameObject.SetActive(flag);
+        if (flag)
+            m_winCountUI.m_bossButtonUI.SetSprite();
+    }
+
+    public void UpdateStageIndicator()
+    {
+        m_stageIndicatorUI.UpdateCurrStageNode();
+    }
+
+    public void ResetStageIndicator()
+    {
+        m_stageIndicatorUI.UpdateCurrStageNode();
+    }
+
+    /// <summary>Fades a cover over the camera's view (reveal: away from it), then calls back.</summary>
+    public void DisplaySceneTransition(bool reveal, MainCameraSystem.CAMERA_TYPE cameraType, Callback onComplete)
+    {
+        Camera camera = cameraType == MainCameraSystem.CAMERA_TYPE.Main ? MainCameraSystem.MainCamera : MainCameraSystem.GuildBossCamera;
+        m_sceneTransition.transform.position = camera.transform.position + Vector3.forward;
+        m_sceneTransition.gameObject.SetActive(true);
+        m_sceneTransition.DOKill();
+        m_sceneTransition.SetAlpha(reveal ? 1f : 0f);
+        m_sceneTransition.DoTweenFade(reveal ? 0f : 1f, m_sceneTransitionTime).OnComplete(() =>
+        {
+            if (reveal)
+                m_sceneTransition.gameObject.SetActive(false);
+            if (onComplete != null)
+                onComplete();
+        });
+    }
+
+    public void EnableBackButton(bool flag)
+    {
+        m_backButtonEnabled = flag;
+    }
+
+    /// <summary>The device's back button: it closes the pop-up on top, else the menu.</summary>
+    public void OnClickBack()
+    {
+        if (!m_backButtonEnabled)
+            return;
+        if (!IsAllPopUpClear())
+            ClosePopUp();
+        else
+            m_menuUI.CloseMenu();
+    }
+
+    // ---- Side buttons ----
+
+    public void DisplayReturnGoldButton(bool flag)
+    {
+        m_returnGoldButtonUI.Display(flag);
+    }
+
+    public void DisplayMonsterGoldBoostButton(bool flag)
+    {
+        m_monsterGoldBoostBtnUI.Display(flag);
+    }
+
+    public void DisplayDailyMonsterButton(bool flag)
+    {
+        m_dailyMonsterButtonUI.Display(flag);
+    }
+
+    public void DisplayDailyLootRewardButton(bool flag)
+    {
+        m_dailyLootRewardButtonUI.Display(flag);
+    }
+
+    public void DisplayQuestButtonUI(bool flag, bool animate)
+    {
+        m_questButtonUI.Display(flag);
+        if (flag && animate)
+            m_questButtonUI.transform.DOPunchScale(Vector3.one * 0.3f, 0.5f);
+    }
+
+    public void DisplayAchievementButton(bool flag)
+    {
+        m_achievementButtonUI.Display(flag);
+    }
+
+    /// <summary>The return-gold button's click.</summary>
+    public void OnClickReturnGold()
+    {
+        DisplayReturnGold(POP_STYLE.Stack);
+    }
+
+    // ---- Pop-ups ----
+
+    public void DisplayReturnGold(POP_STYLE style)
+    {
+        DisplayPopUp(m_returnGoldPopUp, style);
+    }
+
+    public void DisplayErrorPopUp(int errorCode, POP_STYLE style)
+    {
+        m_errorPopUp.SetMessage(Language.Get("ui_popup_error_title"), Language.Get("ui_popup_error_" + errorCode));
+        DisplayPopUp(m_errorPopUp, style);
+    }
+
+    public void DisplayNoInternetPopUp(POP_STYLE style)
+    {
+        m_noInternetPopUp.SetMessage(Language.Get("ui_popup_nointernet_title"), Language.Get("ui_popup_nointernet_desc"));
+        DisplayPopUp(m_noInternetPopUp, style);
+    }
+
+    public void DisplayGemPurchasePopUp(bool success, POP_STYLE style, Callback onClose)
+    {
+        string result = success ? "success" : "fail";
+        m_gemPurchasePopUp.SetMessage(Language.Get("ui_popup_gempurchase_title"), Language.Get("ui_popup_gempurchase_" + result), onClose);
+        DisplayPopUp(m_gemPurchasePopUp, style);
+    }
+
+    public void DisplayNotEnoughGemPopUp(int gemsNeeded, POP_STYLE style)
+    {
+        m_notEnoughGemPopUp.SetMessage(Language.Get("ui_popup_notenoughgem_title"), Language.Get("ui_popup_notenoughgem_desc") + " " + gemsNeeded);
+        DisplayPopUp(m_notEnoughGemPopUp, style);
+    }
+
+    /// <summary>The story of the comics from first to last; the tutorial and the attacks, held while
+    /// it shows, go on when it closes.</summary>
+    public void DisplayStorySummaryPopUp(POP_STYLE style, COMIC_TYPE first, COMIC_TYPE last)
+    {
+        List<string> chapters = new List<string>();
+        for (int comic = (int)first; comic <= (int)last; comic++)
+            chapters.Add(Language.Get("comic_title_" + comic));
+        m_storySummaryPopUp.SetMessage(Language.Get("ui_popup_storysummary_title"), string.Join("\n", chapters), () =>
+        {
+            TutorialManager.Instance.m_disableTutorial = false;
+            CreatureManager.Instance.m_seizeAttack = false;
+        });
+        DisplayPopUp(m_storySummaryPopUp, style);
+    }
+
+    public void DisplayRequestBlockerUI(bool flag, string message)
+    {
+        m_requestBlockerUI.SetMessage("", Language.Get(message));
+        m_requestBlockerUI.gameObject.SetActive(flag);
     }
 }

@@ -1,0 +1,35 @@
+/// <summary>
+/// The sound effects the game plays.
+/// </summary>
+public enum AudioDefination
+{
+    TAP,
+    PLAYER_WALK,
+    PLAYER_JUMP,
+    PLAYER_LEARNAURA,
+    ENEMY_SPAWN,
+    ENEMY_DIE,
+    BOSS_SPAWN,
+    BOSS_DIE,
+    DELAY_BOSS,
+    QUEEN_SWAP,
+    FAIRY_SPAWN,
+    FAIRY_PICKUP,
+    BLESSING_UNLOCK,
+    LIGHTUP_START,
+    RUNES_DISENCHANT,
+    ICON_OPEN,
+    ICON_CLOSE,
+    MINI_POPUP,
+    STORE_CANTBUY,
+    PURCHASE_PREMIUM_ITEM,
+    CNY_PACKET_OBTAINED,
+    CNY_ROCKET_BURST,
+    DIAMOND_ANGEL_FLYIN,
+    GUILD_PET_SPAWN,
+    GUILD_PET_ATTACK,
+    LIVE_OPS_BULBY_SPAWN,
+    LIVE_OPS_BULBY_TAP,
+    LIVE_OPS_BULBY_BONUS,
+    LIVE_OPS_BULBY_EXIT
+}

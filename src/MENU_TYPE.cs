@@ -1,0 +1,8 @@
+/// <summary>
+/// The tabs of the bottom menu.
+/// </summary>
+public enum MENU_TYPE
+{
+    PlayerCreature,
+    AutoCreature
+}
