@@ -1,0 +1,6 @@
+/// <summary>
+/// A store subscription.
+/// </summary>
+public class SubscriptionShopItem : ShopItem
+{
+}
