@@ -2,9 +2,7 @@
 // ever taken: every purchase answers unpaid, a restore finds nothing, and nothing is left unfulfilled at the start.
 // Only a test may make the next purchase paid (m_payNextPurchase).
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -55,20 +53,16 @@ public class IAPAgent
     }
 
     /// <summary>
-    /// The catalogue is the asking shop's own list of store items (its public m_items whose isIAP is set), each at
-    /// one plain price: the product ids are not copied into this file. Nothing is owned.
+    /// The catalogue is the shop's own list of store items (its m_items whose isIAP is set), each at one plain
+    /// price: the product ids are not copied into this file. Nothing is owned.
     /// </summary>
     public void requestIAPProduct(Action<IAPCode, string, List<IAPProduct>, List<IAPVerifiedProduct>> callback)
     {
         List<IAPProduct> products = new List<IAPProduct>();
-        FieldInfo items = callback.Target?.GetType().GetField("m_items");
-        if (items != null)
+        foreach (ShopItem item in ManagerBase<ShopManager>.Instance.m_items)
         {
-            foreach (dynamic item in (IEnumerable)items.GetValue(callback.Target))
-            {
-                if (item.isIAP)
-                    products.Add(new IAPProduct { m_id = item.identifier, m_price = PRICE });
-            }
+            if (item.isIAP)
+                products.Add(new IAPProduct { m_id = item.identifier, m_price = PRICE });
         }
         callback(IAPCode.OK, null, products, new List<IAPVerifiedProduct>());
     }
