@@ -1,15 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// A row of the shop: the item's icon, name and price, and its buy button (OnClickBuy). A premium item
-/// shows only once unlocked, and as owned once bought; during its promo the promo item is sold.
+/// A row of the shop: the item's icon, name and price, and its buy button (which sends OnClickBuy to the
+/// row). A premium item shows only once unlocked, and as owned once bought; during its promo the promo
+/// item is sold.
 /// </summary>
 public class ShopItemUI : MonoBehaviour
 {
     public tk2dSprite m_icon;
     public tk2dTextMesh m_nameText;
     public tk2dTextMesh m_priceText;
-    public GameObject m_buyButton;
+    public tk2dUIItem m_buyButton;
 
     private ShopItem m_item;
 
@@ -18,6 +19,8 @@ public class ShopItemUI : MonoBehaviour
         m_item = item;
         m_icon.SetSprite(item.spriteCollectionData, item.spriteName);
         m_nameText.text = item.Name;
+        m_buyButton.sendMessageTarget = gameObject;
+        m_buyButton.SendMessageOnClickMethodName = "OnClickBuy";
     }
 
     /// <summary>The item a click buys (the promo one while its discount runs).</summary>
@@ -63,7 +66,7 @@ public class ShopItemUI : MonoBehaviour
 
     void Update()
     {
-        m_buyButton.SetActive(CanBuy);
+        m_buyButton.gameObject.SetActive(CanBuy);
         if (m_item is ChestDailyShopItem && !CanBuy)
         {
             m_priceText.text = LimitedOfferButtonUI.FormatTime(ManagerBase<ChestManager>.Instance.DailyChestTimeLeft);
