@@ -18,6 +18,8 @@ public class AnalyticsManager : ManagerBase<AnalyticsManager>
     public void TrackFirstTimeProgress(int level) => Log("TrackFirstTimeProgress", level);
     public void UpgradeCamBird(int level) => Log("UpgradeCamBird", level);
     public void EnterInstaDressEvent() => Log("EnterInstaDressEvent");
+    public void BoughtInstaDress(int dressId, DressData.DRESS_TYPE dressType) => Log("BoughtInstaDress", dressId, dressType);
+    public void CompleteInstaDress(int dressId, DressData.DRESS_TYPE dressType) => Log("CompleteInstaDress", dressId, dressType);
     public void ReportLightUp() => Log("ReportLightUp");
 
     public void SendResourceAnalytic(ResourceFlowType flow, ResourceCurrency currency, int amount, string itemType, string itemId)
