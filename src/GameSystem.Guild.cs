@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// The guild's part of the scene: the player's pet, the guild boss stage, the tree's slots and the edit
+/// page's emblem choices.
+/// </summary>
+public partial class GameSystem
+{
+    static partial void BuildGuild()
+    {
+        GuildSettings settings = GuildSettings.Instance;
+
+        // The player's pet walks in the world with the player.
+        Manager<PetManager>().m_playerPet.transform.SetParent(s_world, false);
+
+        // The boss stage: a point on the boss for the rays, a spawn point per member, ray colours by pet type.
+        GuildBossManager bossManager = Manager<GuildBossManager>();
+        Transform hitPosition = new GameObject("HitPosition").transform;
+        hitPosition.SetParent(bossManager.m_battleGuildBoss.transform, false);
+        bossManager.m_battleGuildBoss.m_bossHitPositions = new Transform[] { hitPosition };
+        bossManager.m_spawnPoints = new BattleSpawnPoint[settings.m_maxMembers];
+        for (int i = 0; i < settings.m_maxMembers; i++)
+        {
+            BattleSpawnPoint spawnPoint = SceneBuilder.Create<BattleSpawnPoint>("SpawnPoint" + i, bossManager.transform);
+            spawnPoint.transform.localPosition = new Vector3(-4f + i % 5 * 2f, -3f - i / 5 * 1.5f, 0f);
+            bossManager.m_spawnPoints[i] = spawnPoint;
+        }
+        bossManager.m_turtiePrefab.m_lineColorList = new Color[] { Color.red, Color.green, Color.blue };
+
+        // The tree: a slot per place in the guild; its pet comes from the pool when shown.
+        GuildTreePage treePage = s_ui.m_guildMainUI.m_treePage;
+        for (int i = 0; i < settings.m_maxMembers; i++)
+        {
+            GuildTurtleObj slot = SceneBuilder.Create<GuildTurtleObj>("TurtieSlot" + i, treePage.transform);
+            slot.transform.localPosition = new Vector3(-3f + i % 5 * 1.5f, i / 5 * 2f, 0f);
+            Destroy(slot.m_turtleSkele.gameObject);
+            slot.m_turtleSkele = null;
+            treePage.m_turtieSlotList.Add(slot);
+        }
+
+        // The edit page's samples of the emblem choices, which it copies once per choice.
+        GuildEditPage editPage = s_ui.m_guildMainUI.m_editPage;
+        SceneBuilder.Fill(editPage.m_iconItemUISample.AddComponent<EmblemSpriteItemUI>());
+        SceneBuilder.Fill(editPage.m_iconColorItemUISample.AddComponent<EmblemColorItemUI>());
+        EmblemSpriteItemUI frameItem = editPage.m_frameItemUISample.AddComponent<EmblemSpriteItemUI>();
+        frameItem.m_isFrame = true;
+        SceneBuilder.Fill(frameItem);
+        EmblemColorItemUI frameColorItem = editPage.m_frameColorItemUISample.AddComponent<EmblemColorItemUI>();
+        frameColorItem.m_isFrame = true;
+        SceneBuilder.Fill(frameColorItem);
+    }
+}
