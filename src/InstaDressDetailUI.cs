@@ -228,7 +228,7 @@ public class InstaDressDetailUI : PopUpBase
             m_dressSpineAnim.gameObject.SetActive(true);
             m_headDressSpineAnim.gameObject.SetActive(false);
         }
-        else if (m_dress.m_dressData.m_dressType == DressData.DRESS_TYPE.HeadDress)
+        else if (m_dress.m_dressData.m_dressType == DressData.DRESS_TYPE.Head)
         {
             dressAnim = m_headDressSpineAnim;
             m_dressSpineAnim.gameObject.SetActive(false);
