@@ -151,8 +151,12 @@ public partial class GameSystem
 
         SideButtonUI[] sideButtons = { ui.m_returnGoldButtonUI, ui.m_monsterGoldBoostBtnUI, ui.m_dailyMonsterButtonUI,
             ui.m_dailyLootRewardButtonUI, ui.m_questButtonUI, ui.m_achievementButtonUI };
+        string[] labels = { "ui_btn_returngold", "ui_btn_goldboost", "ui_btn_dailymonster", "ui_btn_dailyloot", "ui_btn_quest", "ui_btn_achievement" };
         for (int i = 0; i < sideButtons.Length; i++)
+        {
             sideButtons[i].transform.localPosition = new Vector3(-left, 2f - 1.2f * i, 0f);
+            sideButtons[i].m_label.text = Language.Get(labels[i]);
+        }
         ui.m_returnGoldButtonUI.m_tk2dUIItem.sendMessageTarget = ui.gameObject;
         ui.m_returnGoldButtonUI.m_tk2dUIItem.SendMessageOnClickMethodName = "OnClickReturnGold";
     }

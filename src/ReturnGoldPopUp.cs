@@ -1,5 +1,6 @@
 /// <summary>
-/// The gold earned while away; collecting it pays it out with coins flying to the gold icon.
+/// The gold earned while away; collecting it pays it out with coins flying to the gold icon. Closed
+/// without collecting, the gold stays pending (the return-gold button opens it again).
 /// </summary>
 public class ReturnGoldPopUp : PopUpBase
 {
@@ -14,6 +15,11 @@ public class ReturnGoldPopUp : PopUpBase
     public void OnClickCollect()
     {
         StageManager.Instance.CollectOfflineGold(transform.position, BigNumber.ZERO);
+        StageManagerUI.Instance.ClosePopUp();
+    }
+
+    public void OnClickClose()
+    {
         StageManagerUI.Instance.ClosePopUp();
     }
 }

@@ -5,6 +5,7 @@
 /// </summary>
 public class SideButtonUI : ButtonBase
 {
+    public tk2dTextMesh m_label;
     public bool m_isShowing;
 
     public bool isShowing

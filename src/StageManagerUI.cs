@@ -59,10 +59,6 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
     protected override void InitManager()
     {
         HostCommands.ScreenExtras = () => new[] { "popups: " + string.Join(" > ", m_popUpStack.Select(p => p.name)) };
-        m_healthBar.gameObject.SetActive(false);
-        m_bossTimerBar.gameObject.SetActive(false);
-        m_bossWarningUI.gameObject.SetActive(false);
-        m_sceneTransition.gameObject.SetActive(false);
     }
 
     protected override void StartManager()
@@ -72,6 +68,13 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
         foreach (ButtonBase button in GetComponentsInChildren<ButtonBase>(true))
             button.Init();
         m_menuUI.Init();
+        // Shown when the stage needs them.
+        m_healthBar.gameObject.SetActive(false);
+        m_bossTimerBar.gameObject.SetActive(false);
+        m_bossWarningUI.gameObject.SetActive(false);
+        m_winCountUI.m_bossButtonUI.gameObject.SetActive(false);
+        m_sceneTransition.gameObject.SetActive(false);
+        m_requestBlockerUI.gameObject.SetActive(false);
     }
 
     void Update()
