@@ -54,7 +54,6 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
     public bool m_backButtonEnabled = true;
 
     readonly List<PopUpBase> m_popUpStack = new List<PopUpBase>();
-    Enemy m_healthBarEnemy;
 
     protected override void InitManager()
     {
@@ -75,13 +74,6 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
         m_winCountUI.m_bossButtonUI.gameObject.SetActive(false);
         m_sceneTransition.gameObject.SetActive(false);
         m_requestBlockerUI.gameObject.SetActive(false);
-    }
-
-    void Update()
-    {
-        // The health falls with every hit, from taps, creatures and charges alike.
-        if (m_healthBarEnemy != null && m_healthBar.gameObject.activeSelf)
-            RefreshHealthBar();
     }
 
     /// <summary>Opens the pop-up in the given style.</summary>
@@ -158,23 +150,18 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
         m_healthBar.gameObject.SetActive(flag);
     }
 
+    /// <summary>Shows the enemy's health (called as it spawns and with every hit).</summary>
     public void UpdateMonsterHealthBar(Enemy enemy)
     {
-        m_healthBarEnemy = enemy;
-        RefreshHealthBar();
+        BigNumber health = enemy.m_currHealth;
+        BigNumber maxHealth = enemy.m_maxHealth;
+        float fraction = maxHealth > BigNumber.ZERO ? (float)(health / maxHealth).ToDouble() : 0f;
+        m_healthBar.SetBar(fraction, CalculationSystem.ValueToString(health));
     }
 
     public void UpdateLumiHealthBar(CorruptedLumi lumi)
     {
         UpdateMonsterHealthBar(lumi);
-    }
-
-    void RefreshHealthBar()
-    {
-        BigNumber health = m_healthBarEnemy.m_currHealth;
-        BigNumber maxHealth = m_healthBarEnemy.m_maxHealth;
-        float fraction = maxHealth > BigNumber.ZERO ? (float)(health / maxHealth).ToDouble() : 0f;
-        m_healthBar.SetBar(fraction, CalculationSystem.ValueToString(health));
     }
 
     public void DisplayBossTimer(bool flag)
