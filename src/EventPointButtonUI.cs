@@ -24,6 +24,7 @@ public class EventPointButtonUI : ButtonBase
     {
         m_getPoints = getPoints;
         m_onClick = onClick;
+        transform.position = ManagerBase<StageManagerUI>.Instance.m_leftPanel.GetNextEmergePosition(gameObject);
         gameObject.SetActive(true);
     }
 

@@ -15,19 +15,15 @@ public partial class GameSystem
 
     static partial void BuildEvents()
     {
-        StageManager stageManager = Manager<StageManager>();
-        int birdLayer = LayerOf(stageManager.m_birdLayer);
-        int lumiLayer = LayerOf(stageManager.m_liveOpsLumiLayer);
-
-        Resources.RegisterPrefab("Objects/RioCarnivalBird", () => Flyer<RioCarnivalBird>("RioCarnivalBird", null, birdLayer).gameObject);
-        Resources.RegisterPrefab("Objects/ThanksGivingBird", () => Flyer<ThanksGivingBird>("ThanksGivingBird", null, birdLayer).gameObject);
+        Resources.RegisterPrefab("Objects/RioCarnivalBird", () => Flyer<RioCarnivalBird>("RioCarnivalBird", null, BirdLayer).gameObject);
+        Resources.RegisterPrefab("Objects/ThanksGivingBird", () => Flyer<ThanksGivingBird>("ThanksGivingBird", null, BirdLayer).gameObject);
         Resources.RegisterPrefab("Objects/RioCarnivalFeather", () => SceneBuilder.Create<RioCarnivalFeather>("RioCarnivalFeather", null).gameObject);
         Resources.RegisterPrefab("Objects/ThanksGivingPointObj", () => SceneBuilder.Create<ThanksGivingPointObj>("ThanksGivingPointObj", null).gameObject);
         Resources.RegisterPrefab("Objects/RioFirework", () => SceneBuilder.Create<RioFireworkParticle>("RioFirework", null).gameObject);
         Resources.RegisterPrefab("Objects/RainbowLumi", () =>
         {
             GameObject go = new GameObject("RainbowLumi");
-            go.layer = lumiLayer;
+            go.layer = LiveOpsLumiLayer;
             RainbowLumi lumi = go.AddComponent<RainbowLumi>();
             Set(lumi, "m_collider", go.AddComponent<BoxCollider>(), "m_rotateDegree", 15f);
             SceneBuilder.Fill(lumi);
@@ -42,7 +38,7 @@ public partial class GameSystem
             return bean.gameObject;
         });
 
-        Manager<BirdManager>().m_bird = Flyer<BirdScript>("BonusBird", s_world, birdLayer);
+        Manager<BirdManager>().m_bird = Flyer<BirdScript>("BonusBird", s_world, BirdLayer);
 
         // Lumi comes in from the right, flies between the walls of the play area and leaves to the left.
         LiveOpsMiniGameSettings settings = LiveOpsMiniGameSettings.Instance;
@@ -63,6 +59,10 @@ public partial class GameSystem
         Wall(miniGame.transform, wallLayer, new Vector3(0f, -1.5f), new Vector3(7.5f, 0.5f, 2f));
         Manager<LiveOpsTokenHunt>().m_miniGame = miniGame;
 
+        // The live-ops and event buttons emerge in the left column of buttons.
+        ButtonBase[] leftButtons = { s_ui.m_liveOpsButtonUI, s_ui.m_rioCarnivalButtonUI, s_ui.m_thanksGivingButtonUI, s_ui.m_evmevanDayButtonUI };
+        foreach (ButtonBase button in leftButtons)
+            button.transform.SetParent(s_ui.m_leftPanel.transform, false);
         Wire(s_ui.m_liveOpsButtonUI, s_ui.m_liveOpsButtonUI, "OnClick");
         Wire(s_ui.m_liveOpsBonusPopUp.m_okBtn, s_ui.m_liveOpsBonusPopUp, "OnClickOk");
         Wire(s_ui.m_rioCarnivalButtonUI, s_ui.m_rioCarnivalButtonUI, "OnClick");

@@ -26,6 +26,8 @@ public class LiveOpsButtonUI : ButtonBase
 
     public void SetActive(bool display, bool animate)
     {
+        if (display && !gameObject.activeSelf)
+            transform.position = ManagerBase<StageManagerUI>.Instance.m_leftPanel.GetNextEmergePosition(gameObject);
         gameObject.SetActive(display);
         if (!display)
             return;
