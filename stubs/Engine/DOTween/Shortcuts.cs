@@ -136,7 +136,11 @@ namespace DG.Tweening
                 {
                     set(path.Evaluate(p, out int waypoint));
                     if (waypoint < reached) reached = -1;
-                    while (reached < waypoint) t.m_onWaypointChange?.Invoke(++reached);
+                    while (reached < waypoint)
+                    {
+                        reached++;
+                        t.m_onWaypointChange?.Invoke(reached);
+                    }
                 };
             });
         }
