@@ -74,7 +74,8 @@ public class BirdManager : ManagerBase<BirdManager>
                 GiveGold(m_goldMonsterCount, pos);
                 break;
             case BIRD_TYPE.Gem:
-                ManagerBase<PlayerManager>.Instance.AddGems(m_gemReward, true);
+                ManagerBase<PlayerManager>.Instance.AddGems(m_gemReward);
+                ManagerBase<CurrencyManager>.Instance.CreatePearlParticle(Random.Range(3, 6), m_gemReward, pos, ManagerBase<StageManagerUI>.Instance.m_menuUI.m_gemPanel.m_icon.transform, true);
                 break;
             case BIRD_TYPE.VideoAds:
                 ManagerBase<AdManager>.Instance.ShowVideoAds(VideoAdsLocation.BONUS_BIRD, watched =>

@@ -81,6 +81,7 @@ public partial class GameSystem
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
+        go.transform.position = new Vector3(0f, 0f, FLYER_Z);
         go.layer = layer;
         BoxCollider collider = go.AddComponent<BoxCollider>();
         T flyer = go.AddComponent<T>();
