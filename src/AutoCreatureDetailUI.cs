@@ -14,9 +14,7 @@ public class AutoCreatureDetailUI : PopUpBase
     public AutoCreatureSkillItemUI m_evolveNode;
     public float m_xGap = 1.5f;
 
-    [Header("Stat Pop Up")]
-    public GameObject m_statPopUp;
-    public IconText m_statTxt;
+    public IconText m_statPopUp;
 
     private AutoCreatureSlot m_slot;
     private readonly List<AutoCreatureSkillItemUI> m_skillItems = new List<AutoCreatureSkillItemUI>();
@@ -29,7 +27,7 @@ public class AutoCreatureDetailUI : PopUpBase
     public override void Open()
     {
         base.Open();
-        m_statPopUp.SetActive(false);
+        m_statPopUp.gameObject.SetActive(false);
         m_nameTxt.text = Language.Get("autocreature_name_" + m_slot.m_id, "AutoCreatures");
         m_levelTxt.text = string.Format(Language.Get("ui_textformat_level", "Game"), m_slot.m_level);
 
@@ -45,6 +43,7 @@ public class AutoCreatureDetailUI : PopUpBase
         for (int i = 0; i < skills.Count; i++)
         {
             AutoCreatureSkillItemUI item = Instantiate(m_skillItemSample, m_skillItemSample.transform.parent);
+            item.name = "SkillItem" + i;
             item.transform.position = m_skillItemSample.transform.position + Vector3.right * (m_xGap * i);
             item.Init(m_slot, skills[i], this);
             item.DisplayLocked(m_slot.m_level < skills[i].m_levelRequirement + levelOffset);
@@ -58,14 +57,14 @@ public class AutoCreatureDetailUI : PopUpBase
 
     public void OpenStatPopUp(CreatureSkill skill, Vector3 position)
     {
-        m_statPopUp.SetActive(true);
+        m_statPopUp.gameObject.SetActive(true);
         m_statPopUp.transform.position = position;
-        m_statTxt.SetText(skill.m_stat.GetDescription(FontColorManager.GetColor(FONT_COLOR_TYPE.StatBuffGreen), Color.white));
+        m_statPopUp.SetText(skill.m_stat.GetDescription(FontColorManager.GetColor(FONT_COLOR_TYPE.StatBuffGreen), Color.white));
     }
 
     public void OnClickCloseStatPopUp()
     {
-        m_statPopUp.SetActive(false);
+        m_statPopUp.gameObject.SetActive(false);
     }
 
     public void OnClickClose()

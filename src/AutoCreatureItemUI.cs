@@ -29,6 +29,8 @@ public class AutoCreatureItemUI : MonoBehaviour
     {
         m_slot = slot;
         m_autoCreatureUI = autoCreatureUI;
+        // Each row is a copy of the tab's sample: the slot's name tells them apart.
+        gameObject.name = "AutoCreatureItem" + slot.m_id;
         m_upgradeButtonUI.m_mainBtn.Init();
         m_nameTxt.text = Language.Get("autocreature_name_" + slot.m_id, "AutoCreatures");
         m_iconSprite.SetSprite("autocreature_icon_" + slot.m_id);
