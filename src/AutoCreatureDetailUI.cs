@@ -36,8 +36,7 @@ public class AutoCreatureDetailUI : PopUpBase
         m_skillItems.Clear();
 
         // An evolved slot needs the evolve level on top of each skill's requirement.
-        int evolveLevel = CreatureSettings.Instance.m_autoCreatureEvolveLevel;
-        int levelOffset = m_slot.m_isEvolve ? evolveLevel : 0;
+        int levelOffset = m_slot.m_isEvolve ? CreatureSettings.Instance.m_autoCreatureEvolveLevel : 0;
         List<CreatureSkill> skills = CreatureSettings.Instance.GetAutoCreatureBaseSetting(m_slot.m_id).m_skills;
         m_skillItemSample.gameObject.SetActive(true);
         for (int i = 0; i < skills.Count; i++)
