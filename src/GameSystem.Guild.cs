@@ -33,8 +33,6 @@ public partial class GameSystem
         {
             GuildTurtleObj slot = SceneBuilder.Create<GuildTurtleObj>("TurtieSlot" + i, treePage.transform);
             slot.transform.localPosition = new Vector3(-3f + i % 5 * 1.5f, i / 5 * 2f, 0f);
-            Destroy(slot.m_turtleSkele.gameObject);
-            slot.m_turtleSkele = null;
             treePage.m_turtieSlotList.Add(slot);
         }
 

@@ -39,8 +39,8 @@ public partial class GameSystem : MonoBehaviour
         // The scene's roots are built inactive: every reference is set before any Awake, as a scene's are.
         s_managers = Root("Managers");
         s_world = Root("World");
-        s_ui = SceneBuilder.Create<StageManagerUI>("UI", null);
-        s_ui.gameObject.SetActive(false);
+        s_ui = Root("UI").gameObject.AddComponent<StageManagerUI>();
+        SceneBuilder.Fill(s_ui);
         foreach (Type type in typeof(GameSystem).Assembly.GetTypes().Where(IsManagerType).OrderBy(t => t.Name))
         {
             if (type == typeof(StageManagerUI))

@@ -3,8 +3,8 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// The game's texts: Resources/Language.json holds one table per sheet. A key that no table holds comes
-/// back as itself.
+/// The game's texts: one table per sheet, Resources/Language/&lt;sheet&gt;.json. A key that the table does not
+/// hold comes back as itself. Texts asked for without a sheet are in the "Game" sheet.
 /// </summary>
 public static class Language
 {
@@ -14,40 +14,23 @@ public static class Language
         public const string Blessings = "Blessings";
     }
 
-    static Dictionary<string, Dictionary<string, string>> s_sheets;
-
-    static Dictionary<string, Dictionary<string, string>> Sheets
-    {
-        get
-        {
-            if (s_sheets == null)
-            {
-                TextAsset asset = Resources.Load<TextAsset>("Language");
-                s_sheets = asset == null
-                    ? new Dictionary<string, Dictionary<string, string>>()
-                    : JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(asset.text);
-            }
-            return s_sheets;
-        }
-    }
+    static readonly Dictionary<string, Dictionary<string, string>> s_sheets = new Dictionary<string, Dictionary<string, string>>();
 
     public static string Get(string key, string sheet)
     {
         Dictionary<string, string> table;
+        if (!s_sheets.TryGetValue(sheet, out table))
+        {
+            TextAsset asset = Resources.Load<TextAsset>("Language/" + sheet);
+            table = asset == null ? new Dictionary<string, string>() : JsonConvert.DeserializeObject<Dictionary<string, string>>(asset.text);
+            s_sheets[sheet] = table;
+        }
         string text;
-        if (Sheets.TryGetValue(sheet, out table) && table.TryGetValue(key, out text))
-            return text;
-        return key;
+        return table.TryGetValue(key, out text) ? text : key;
     }
 
     public static string Get(string key)
     {
-        string text;
-        foreach (Dictionary<string, string> table in Sheets.Values)
-        {
-            if (table.TryGetValue(key, out text))
-                return text;
-        }
-        return key;
+        return Get(key, "Game");
     }
 }

@@ -57,6 +57,9 @@ public static class SceneBuilder
             return Array.CreateInstance(type.GetElementType(), 0);
         if (typeof(IList).IsAssignableFrom(type) && type.IsGenericType)
             return Activator.CreateInstance(type);
+        // A reference hidden from the editor is set at run time, not in the scene.
+        if (field.GetCustomAttribute<HideInInspector>() != null)
+            return null;
         if (type == typeof(GameObject))
             return Child(owner, field.Name).gameObject;
         if (type == typeof(Transform))
@@ -75,6 +78,8 @@ public static class SceneBuilder
             type = typeof(BoxCollider);
         else if (type == typeof(Renderer))
             type = typeof(MeshRenderer);
+        else if (type == typeof(tk2dBaseSprite))
+            type = typeof(tk2dSprite);
         if (type.IsAbstract || type.IsInterface)
             return null;
 
@@ -90,6 +95,10 @@ public static class SceneBuilder
                     return null;
             }
         }
+
+        // A button takes the touches on its own object: its collider and UI item are there.
+        if (owner is ButtonBase && (type == typeof(BoxCollider) || type == typeof(tk2dUIItem)))
+            return owner.GetComponent(type) ?? owner.gameObject.AddComponent(type);
 
         Component component = Child(owner, name).gameObject.AddComponent(type);
         if (gameType)

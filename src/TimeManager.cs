@@ -7,12 +7,15 @@ using UnityEngine;
 /// </summary>
 public class TimeManager : MonoSingleton<TimeManager>
 {
+    // The clock does not go back when the game starts again in the same run of the program.
+    static DateTime s_latestUtcTime;
+
     DateTime m_startUtcTime;
     float m_startGameTime;
 
     protected override void init()
     {
-        m_startUtcTime = DateTime.UtcNow;
+        m_startUtcTime = DateTime.UtcNow > s_latestUtcTime ? DateTime.UtcNow : s_latestUtcTime;
         m_startGameTime = Time.unscaledTime;
     }
 
@@ -23,7 +26,13 @@ public class TimeManager : MonoSingleton<TimeManager>
 
     public DateTime ServerUtcTime
     {
-        get { return m_startUtcTime.AddSeconds(Time.unscaledTime - m_startGameTime); }
+        get
+        {
+            DateTime now = m_startUtcTime.AddSeconds(Time.unscaledTime - m_startGameTime);
+            if (now > s_latestUtcTime)
+                s_latestUtcTime = now;
+            return now;
+        }
     }
 
     public DateTime GetLocalTimeZone()

@@ -82,6 +82,8 @@ namespace UnityEngine
             string path = string.Join(" ", words, 1, words.Length - 2), method = words[words.Length - 1];
             GameObject go = GameObject.Find(path);
             if (go == null) return "no active object at " + path;
+            Collider collider = go.GetComponent<Collider>();
+            if (collider != null && !collider.enabled) return "not clickable (its collider is off): " + path;
             try
             {
                 IClickable clickable = go.GetComponent<IClickable>();
