@@ -364,7 +364,6 @@ public class GiftManager : ManagerBase<GiftManager>, ISaveGameDataHandler
             yield return null;
 
         //unlock&wear dress
-        next = false;
         Dress newDress = ManagerBase<AvatarManager>.Instance.GetNewDress(2, DressData.DRESS_TYPE.Body, true);
         ManagerBase<AvatarManager>.Instance.ChangeDress(newDress);
 
