@@ -479,6 +479,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
 
         ManagerBase<StageManagerUI>.Instance.DisplayAvatarButtonUI(ManagerBase<TutorialManager>.Instance.m_cottageFound);
         ManagerBase<StageManagerUI>.Instance.DisplayShopButtonUI(ManagerBase<TutorialManager>.Instance.m_unlockFirstChest, false);
+        ManagerBase<StageManagerUI>.Instance.m_preRegisterGiftButtonUI.Open();
         ManagerBase<StageManagerUI>.Instance.DisplayQuestButtonUI(ManagerBase<TutorialManager>.Instance.m_prefixFirstBossIntro && !ManagerBase<TutorialManager>.Instance.m_firstLightUpBuffs, false);
         ManagerBase<StageManagerUI>.Instance.DisplayGuildButtonUI(ManagerBase<TutorialManager>.Instance.m_introGuildLightSeed, false);
 
