@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The shop's part of the start: the shop's sprites, the keys of the limited-offer buttons, and the ancient
-/// fey promo prefab.
+/// The shop's part of the start: the shop's sprites, the keys of the limited-offer buttons, the target of
+/// the pre-register claim button, and the ancient fey promo prefab.
 /// </summary>
 public partial class GameSystem
 {
@@ -18,6 +18,7 @@ public partial class GameSystem
         s_ui.m_stardustStormButtonUI.m_itemKey = "STARDUST_STORM_2019";
         s_ui.m_guildPack1ButtonUI.m_itemKey = "GUILD_PACK1_2019";
         s_ui.m_ancientFeyOfferButtonUI.m_itemKey = "ANCIENT_FEY_PROMO";
+        s_ui.m_preRegisterPopUp.m_claimButton.m_tk2dUIItem.sendMessageTarget = s_ui.m_preRegisterPopUp.gameObject;
 
         Resources.RegisterPrefab("Objects/AncientFeyPromo", () => new GameObject("AncientFeyPromo"));
     }

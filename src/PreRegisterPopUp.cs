@@ -77,5 +77,7 @@ public class PreRegisterPopUp : PopUpBase
     public void OnClickClaim()
     {
         ManagerBase<StageManagerUI>.Instance.ClosePopUp();
+        ManagerBase<GiftManager>.Instance.m_preRegisterClaim = true;
+        ManagerBase<GiftManager>.Instance.StartCoroutine("DisplayReward");
     }
 }
