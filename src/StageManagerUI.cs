@@ -46,7 +46,7 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
     public MessagePopUp m_errorPopUp;
     public MessagePopUp m_noInternetPopUp;
     public MessagePopUp m_gemPurchasePopUp;
-    public MessagePopUp m_notEnoughGemPopUp;
+    public GemOfferPopUp m_notEnoughGemPopUp;
     public MessagePopUp m_storySummaryPopUp;
     // Not on the stack: it blocks the screen while a request runs.
     public MessagePopUp m_requestBlockerUI;
@@ -295,12 +295,14 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
     {
         string result = success ? "success" : "fail";
         m_gemPurchasePopUp.SetMessage(Language.Get("ui_popup_gempurchase_title"), Language.Get("ui_popup_gempurchase_" + result), onClose);
+        PlayerManager.Instance.MatchDisplayGem();
         DisplayPopUp(m_gemPurchasePopUp, style);
     }
 
     public void DisplayNotEnoughGemPopUp(int gemsNeeded, POP_STYLE style)
     {
         m_notEnoughGemPopUp.SetMessage(Language.Get("ui_popup_notenoughgem_title"), Language.Get("ui_popup_notenoughgem_desc") + " " + gemsNeeded);
+        m_notEnoughGemPopUp.SetOffer(ShopManager.Instance.GetGemOffer(gemsNeeded));
         DisplayPopUp(m_notEnoughGemPopUp, style);
     }
 
