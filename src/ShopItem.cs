@@ -72,7 +72,7 @@ public class ShopItem
             }
             if (currency == CurrencyType.None)
             {
-                return Language.Get("ui_shop_free");
+                return Language.Get("ui_shop_free", "Shop");
             }
             return Price.ToString();
         }
@@ -80,7 +80,7 @@ public class ShopItem
 
     public string Name
     {
-        get { return Language.Get("shop_item_" + shortKey); }
+        get { return Language.Get("shop_item_" + shortKey, "Shop"); }
     }
 
     public void SetIAPProduct(IAPProduct product)

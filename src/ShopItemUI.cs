@@ -73,7 +73,7 @@ public class ShopItemUI : MonoBehaviour
         }
         else
         {
-            m_priceText.text = CanBuy ? SaleItem.FormattedPrice : Language.Get("ui_shop_owned");
+            m_priceText.text = CanBuy ? SaleItem.FormattedPrice : Language.Get("ui_shop_owned", "Shop");
         }
     }
 

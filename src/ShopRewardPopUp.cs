@@ -14,7 +14,7 @@ public class ShopRewardPopUp : PopUpBase
 
     public void SetContent(string titleKey, tk2dSpriteCollectionData collection, string spriteName, string content, Callback onClose)
     {
-        m_titleText.text = Language.Get(titleKey);
+        m_titleText.text = Language.Get(titleKey, "Shop");
         m_icon.gameObject.SetActive(!string.IsNullOrEmpty(spriteName));
         if (!string.IsNullOrEmpty(spriteName))
         {
