@@ -93,7 +93,7 @@ public class AvatarManager : ManagerBase<AvatarManager>, ISaveGameDataHandler
         return dress == m_head || dress == m_body;
     }
 
-    /// <summary>Makes the dress owned and saves; with notify, m_onReceiveDress tells the avatar button.</summary>
+    /// <summary>Makes the dress owned (its giver saves); with notify, m_onReceiveDress tells the avatar button.</summary>
     public Dress GetNewDress(int id, DressData.DRESS_TYPE type, bool notify)
     {
         Dress dress = GetDress(id, type);
@@ -101,7 +101,6 @@ public class AvatarManager : ManagerBase<AvatarManager>, ISaveGameDataHandler
         m_checkForUpgradeableDress = true;
         if (notify && m_onReceiveDress != null)
             m_onReceiveDress(dress);
-        SaveSystem.SaveGame();
         return dress;
     }
 

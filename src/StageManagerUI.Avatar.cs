@@ -20,7 +20,7 @@ public partial class StageManagerUI
     /// <summary>Shows the dress in the reward pop-up; onClose runs when the pop-up closes.</summary>
     public void DisplayAvatarRewardUI(int id, DressData.DRESS_TYPE type, AvatarRewardUI.DISPLAY_TYPE displayType, Callback onClose, POP_STYLE style)
     {
-        m_avatarRewardUI.SetReward(id, type, displayType, onClose);
         DisplayPopUp(m_avatarRewardUI, style);
+        m_avatarRewardUI.SetReward(id, type, displayType, onClose);
     }
 }
