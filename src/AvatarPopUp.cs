@@ -9,7 +9,6 @@ public class AvatarPopUp : PopUpBase
 {
     public AvatarCustomController m_avatar;
     public tk2dTextMesh m_dressNameTxt;
-    public tk2dTextMesh m_dressDescTxt;
     public tk2dTextMesh m_levelTxt;
     public tk2dTextMesh m_stateTxt;
     public IconText m_upgradeButton;
@@ -47,7 +46,6 @@ public class AvatarPopUp : PopUpBase
         List<Stat> stats = dress.m_dressData.m_statList;
         m_avatar.Init(dress.m_dressData.m_id);
         m_dressNameTxt.text = dress.m_dressData.Name;
-        m_dressDescTxt.text = dress.m_dressData.Description;
         m_levelTxt.text = string.Format(Language.Get("ui_textformat_level", "Game"), dress.m_level);
         if (ManagerBase<AvatarManager>.Instance.IsWorn(dress))
             m_stateTxt.text = Language.Get("avatar_worn");
