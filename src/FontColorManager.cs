@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The named text colours, and their codes inside a text: Unity rich text (&lt;color=#RRGGBBAA&gt;) and
-/// tk2d inline colour (^CRRGGBBAA).
+/// The named text colours, and their codes inside a text: the hex for Unity rich text (RRGGBBAA, which the
+/// caller puts in &lt;color=#...&gt;) and tk2d inline colour (^CRRGGBBAA).
 /// </summary>
 public static class FontColorManager
 {
@@ -22,7 +22,7 @@ public static class FontColorManager
 
     public static string GetColorCodeUnity(FONT_COLOR_TYPE type)
     {
-        return "<color=#" + Hex(GetColor(type)) + ">";
+        return Hex(GetColor(type));
     }
 
     public static string GetColorCodeTK2D(FONT_COLOR_TYPE type)
