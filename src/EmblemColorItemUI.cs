@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A choice of colour for the emblem's icon, or for its frame (m_isFrame), on the guild's edit page.
+/// A choice of colour for the emblem's icon, or for its frame (m_isFrame), on the guild's edit page, named by
+/// its kind and id.
 /// </summary>
 public class EmblemColorItemUI : MonoBehaviour
 {
@@ -15,6 +16,7 @@ public class EmblemColorItemUI : MonoBehaviour
     {
         m_editPage = editPage;
         m_id = id;
+        name = (m_isFrame ? "FrameColor" : "IconColor") + id;
         m_colorSprite.color = m_isFrame ? GuildSettings.Instance.GetFrameColor(id) : GuildSettings.Instance.GetIconColor(id);
     }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A choice of emblem icon, or of frame (m_isFrame), on the guild's edit page.
+/// A choice of emblem icon, or of frame (m_isFrame), on the guild's edit page, named by its kind and id.
 /// </summary>
 public class EmblemSpriteItemUI : MonoBehaviour
 {
@@ -15,6 +15,7 @@ public class EmblemSpriteItemUI : MonoBehaviour
     {
         m_editPage = editPage;
         m_id = id;
+        name = (m_isFrame ? "Frame" : "Icon") + id;
         GuildSettings settings = GuildSettings.Instance;
         m_colorSprite.SetSprite(m_isFrame ? settings.m_emblemFrameSpriteList[id - 1] : settings.m_emblemIconSpriteList[id - 1]);
     }

@@ -345,6 +345,7 @@ public class GuildEditPage : MonoBehaviour, IGuildUI {
     {
         ManagerBase<AudioManager>.Instance.PlaySFX(AudioDefination.ICON_OPEN, 0);
         SetState(PAGE_STATE.Detail);
+        UpdateEmblem();
     }
     #endregion
 }

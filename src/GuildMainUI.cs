@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// The guild screen: the player's light seeds above its pages (main, edit, tree of members' pets, chat),
 /// and the way to the guild boss fight.
@@ -65,11 +67,12 @@ public class GuildMainUI : PopUpBase
         m_lightSeedTxt.text = ManagerBase<GuildManager>.Instance.DisplayLightSeed.ToString();
     }
 
-    /// <summary>A light seed flies to the counter, which counts it on arrival; at once when the screen is shut.</summary>
+    /// <summary>A light seed flies from the middle to the counter, which counts it on arrival; at once when the screen is shut.</summary>
     public void PlayLightSeed(int amount)
     {
         if (gameObject.activeInHierarchy)
         {
+            m_lightSeedObj.m_explosion.transform.localPosition = Vector3.zero;
             m_lightSeedObj.Play(amount, m_lightSeedTxt.transform);
         }
         else
