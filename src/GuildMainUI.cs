@@ -67,7 +67,8 @@ public class GuildMainUI : PopUpBase
         m_lightSeedTxt.text = ManagerBase<GuildManager>.Instance.DisplayLightSeed.ToString();
     }
 
-    /// <summary>A light seed flies from the middle to the counter, which counts it on arrival; at once when the screen is shut.</summary>
+    /// <summary>A light seed flies from the middle to the counter, which counts it on arrival; at once when the
+    /// screen is shut.</summary>
     public void PlayLightSeed(int amount)
     {
         if (gameObject.activeInHierarchy)
