@@ -65,7 +65,8 @@ public class GiftManager : ManagerBase<GiftManager>, ISaveGameDataHandler
 
     protected override void StartManager()
     {
-        
+        LoadGlobalGifts();
+        LoadUserGifts();
     }    
 
     void LoadGlobalGifts()
