@@ -140,7 +140,7 @@ public class PreRegisterGiftButtonUI : ButtonBase
         {
             ManagerBase<StageManagerUI>.Instance.DisplayPreRegisterPopUp(StageManagerUI.POP_STYLE.Stack);
         }
-        else
+        else if (ManagerBase<GiftManager>.Instance.GiftAvailable)
         {
             ManagerBase<StageManagerUI>.Instance.DisplayGiftUI(StageManagerUI.POP_STYLE.Stack, ManagerBase<GiftManager>.Instance.GetGift());
         }
