@@ -87,7 +87,8 @@ public class InstaDressCamUpgradePopUp : PopUpBase
     public override void Focus()
     {
         // Runs again when a stacked pop-up returns focus, for example after the camera level
-        // changed.
+        // changed; the next upgrade asks for its confirmation again.
+        waitingConfirmation = false;
         PopulateInfo();
     }
 
@@ -128,7 +129,7 @@ public class InstaDressCamUpgradePopUp : PopUpBase
             {
                 // Gems are taken before the upgrade; the level-up pop-up then reads the raised
                 // level.
-                ManagerBase<PlayerManager>.Instance.AddGems(-cost);
+                ManagerBase<PlayerManager>.Instance.AddGems(-cost, true);
                 m_eventMission.UpgradeCamBird();
                 // At max level this pop-up is replaced outright, since there is nothing more to
                 // upgrade; otherwise it is kept under the reveal.

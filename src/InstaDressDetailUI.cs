@@ -286,7 +286,7 @@ public class InstaDressDetailUI : PopUpBase
         {
             ManagerBase<AudioManager>.Instance.PlaySFX(AudioDefination.PURCHASE_PREMIUM_ITEM);
 
-            ManagerBase<PlayerManager>.Instance.AddGems(-cost);
+            ManagerBase<PlayerManager>.Instance.AddGems(-cost, true);
             // Passes the reduced point amount; the flag marks the purchase as a gem buy.
             m_mission.BuyDress(m_dress.m_dressData, value, true);
             ManagerBase<StageManagerUI>.Instance.DisplayAvatarRewardUI(m_dress.m_dressData.m_id, m_dress.m_dressData.m_dressType, AvatarRewardUI.DISPLAY_TYPE.Obtain, null, StageManagerUI.POP_STYLE.Switch);
