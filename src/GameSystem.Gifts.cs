@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The start's part for gifts and the Insta Dress event: the prefabs of the camera bird and its cam points.
+/// The start's part for gifts and the Insta Dress event: the prefabs of the camera bird and its cam points,
+/// and the Insta Dress pop-ups' buttons.
 /// </summary>
 public partial class GameSystem
 {
@@ -17,5 +18,23 @@ public partial class GameSystem
             return camBird.gameObject;
         });
         Resources.RegisterPrefab("Objects/CamPointObj", () => SceneBuilder.Create<CamPointObject>("CamPointObj", null).gameObject);
+
+        // The pop-ups' buttons send their clicks to their pop-up; the upgrade button's label is the pop-up's button
+        // text; the outfit's buy buttons are in its button group.
+        InstaDressAdsUI ads = s_ui.m_instaDressAdsUI;
+        InstaDressCamUpgradePopUp upgrade = s_ui.m_instaDressCamUpgradePopUp;
+        InstaDressDetailUI detail = s_ui.m_instaDressDetailUI;
+        ClickTarget(ads, ads.m_okBtn, ads.m_watchAdBtn, ads.m_okAfterAdBtn);
+        ClickTarget(upgrade, upgrade.m_upgradeButton);
+        ClickTarget(detail, detail.m_redeemButton, detail.m_bigRedeemButton, detail.m_buyNowButton);
+        upgrade.m_buttonTxt = upgrade.m_upgradeButton.m_text;
+        foreach (Component part in new Component[] { detail.m_redeemButton, detail.m_bigRedeemButton, detail.m_buyNowButton, detail.m_buyNowGemIconTxt })
+            part.transform.SetParent(detail.m_buttonGroup.transform, false);
+    }
+
+    static void ClickTarget(PopUpBase popUp, params ButtonBase[] buttons)
+    {
+        foreach (ButtonBase button in buttons)
+            button.m_tk2dUIItem.sendMessageTarget = popUp.gameObject;
     }
 }

@@ -8,7 +8,7 @@ public class InstaDressItemUI : MonoBehaviour
 {
     public tk2dTextMesh m_costTxt;
     public tk2dTextMesh m_favCountTxt;
-    public GameObject m_ownedObj;
+    public tk2dTextMesh m_ownedTxt;
 
     int m_dressId;
     DressData.DRESS_TYPE m_dressType;
@@ -24,7 +24,8 @@ public class InstaDressItemUI : MonoBehaviour
         Dress dress = ManagerBase<AvatarManager>.Instance.GetDress(m_dressId, m_dressType);
         m_costTxt.text = InstaDressData.Instance.GetCost(m_dressType).ToString();
         m_favCountTxt.text = string.Format(Language.Get("ui_textformat_totalowned", "Game"), eventMission.GetFavCount(dress));
-        m_ownedObj.SetActive(dress.m_owned);
+        m_ownedTxt.text = Language.Get("event_instadress_owned", "Events");
+        m_ownedTxt.gameObject.SetActive(dress.m_owned);
     }
 
     public void OnClick()

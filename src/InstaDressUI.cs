@@ -4,14 +4,16 @@ using UnityEngine;
 /// <summary>
 /// The Insta Dress event screen: the player's cam points, the camera bird's level (its upgrade opens from
 /// here), the days left and the event outfits, whose popularity counts refresh while the screen is open.
-/// Past the event's grace date it is the last-chance screen: closing it ends the event.
+/// Once the event is no longer known as active before its grace date, it is the last-chance screen: the
+/// outfits' pop-ups are gone (they leave on their Init once the event has ended), so it shows the points
+/// and the notice; closing it ends the event.
 /// </summary>
 public class InstaDressUI : PopUpBase
 {
     public IconText m_camPointTxt;
     public tk2dTextMesh m_camBirdLvlTxt;
     public tk2dTextMesh m_remainingDayTxt;
-    public GameObject m_lastChanceGroup;
+    public tk2dTextMesh m_lastChanceTxt;
     public Transform m_itemContainer;
 
     EvtInstaDress m_eventMission;
@@ -34,6 +36,7 @@ public class InstaDressUI : PopUpBase
             }
         }
 
+        m_lastChanceTxt.text = Language.Get("event_instadress_lastchance", "Events");
         gameObject.SetActive(false);
     }
 
@@ -42,7 +45,8 @@ public class InstaDressUI : PopUpBase
         base.Open();
 
         m_lastChance = !MonoSingleton<GameEventManager>.Instance.CheckEventIsActiveBeforeGracePeriod(m_eventMission.m_eventCode);
-        m_lastChanceGroup.SetActive(m_lastChance);
+        m_lastChanceTxt.gameObject.SetActive(m_lastChance);
+        m_itemContainer.gameObject.SetActive(!m_lastChance);
         m_eventMission.m_updateUI += Refresh;
         m_eventMission.CheckFavCountUpdate();
         Refresh();
