@@ -26,7 +26,9 @@ public partial class GameSystem
         InstaDressDetailUI detail = s_ui.m_instaDressDetailUI;
         ClickTarget(ads, ads.m_okBtn, ads.m_watchAdBtn, ads.m_okAfterAdBtn);
         ClickTarget(upgrade, upgrade.m_upgradeButton);
+        ClickTarget(s_ui.m_instaDressUI, s_ui.m_instaDressUI.m_upgradeCamBirdBtn);
         ClickTarget(detail, detail.m_redeemButton, detail.m_bigRedeemButton, detail.m_buyNowButton);
+        Object.Destroy(upgrade.m_buttonTxt.gameObject);
         upgrade.m_buttonTxt = upgrade.m_upgradeButton.m_text;
         foreach (Component part in new Component[] { detail.m_redeemButton, detail.m_bigRedeemButton, detail.m_buyNowButton, detail.m_buyNowGemIconTxt })
             part.transform.SetParent(detail.m_buttonGroup.transform, false);

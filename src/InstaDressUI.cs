@@ -5,8 +5,8 @@ using UnityEngine;
 /// The Insta Dress event screen: the player's cam points, the camera bird's level (its upgrade opens from
 /// here), the days left and the event outfits, whose popularity counts refresh while the screen is open.
 /// Once the event is no longer known as active before its grace date, it is the last-chance screen: the
-/// outfits' pop-ups are gone (they leave on their Init once the event has ended), so it shows the points
-/// and the notice; closing it ends the event.
+/// outfit and upgrade pop-ups are gone (they leave on their Init once the event has ended), so it shows the
+/// points and the notice; closing it ends the event.
 /// </summary>
 public class InstaDressUI : PopUpBase
 {
@@ -15,6 +15,7 @@ public class InstaDressUI : PopUpBase
     public tk2dTextMesh m_remainingDayTxt;
     public tk2dTextMesh m_lastChanceTxt;
     public Transform m_itemContainer;
+    public ButtonBase m_upgradeCamBirdBtn;
 
     EvtInstaDress m_eventMission;
     List<InstaDressItemUI> m_items = new List<InstaDressItemUI>();
@@ -47,6 +48,7 @@ public class InstaDressUI : PopUpBase
         m_lastChance = !MonoSingleton<GameEventManager>.Instance.CheckEventIsActiveBeforeGracePeriod(m_eventMission.m_eventCode);
         m_lastChanceTxt.gameObject.SetActive(m_lastChance);
         m_itemContainer.gameObject.SetActive(!m_lastChance);
+        m_upgradeCamBirdBtn.gameObject.SetActive(!m_lastChance);
         m_eventMission.m_updateUI += Refresh;
         m_eventMission.CheckFavCountUpdate();
         Refresh();
