@@ -44,9 +44,9 @@ public class GiftsTests : GameTest
         return output.Split('\n').Last(l => l.StartsWith("popups:"));
     }
 
-    internal JObject Saved(string key)
+    internal static JObject Saved(string dataDir, string key)
     {
-        JObject save = JObject.Parse(File.ReadAllText(Path.Combine(m_dataDir, "save.json")));
+        JObject save = JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "save.json")));
         return JObject.Parse((string)save["m_data"][key]);
     }
 
@@ -94,7 +94,7 @@ public class GiftsTests : GameTest
         Assert.Equal("popups: ", PopUps(output));
         Assert.True(AvatarManager.Instance.GetDress(3, DressData.DRESS_TYPE.Body).m_owned);
         Assert.False(GiftManager.Instance.GiftAvailable);
-        Assert.Empty(Saved("GIFT_SAVE")["m_globalGiftSaveId"]);
+        Assert.Empty(Saved(m_dataDir, "GIFT_SAVE")["m_globalGiftSaveId"]);
         Assert.Empty(EngineLoop.Exceptions);
 
         // Claimed gifts are not fetched again; the button then opens nothing.
@@ -110,13 +110,13 @@ public class GiftsTests : GameTest
         Prepare(m_dataDir, Claimed(), new { GlobalGift = new[] { Gift("g1", "gift_welcome", GemGift) } });
         GameSystem.Boot();
         Run("wait 1\nquit\n");
-        Assert.Equal(new[] { "g1" }, Saved("GIFT_SAVE")["m_globalGiftSaveId"].ToObject<string[]>());
+        Assert.Equal(new[] { "g1" }, Saved(m_dataDir, "GIFT_SAVE")["m_globalGiftSaveId"].ToObject<string[]>());
 
         // A later check would not find it by date: the saved id brings it back, and it is listed once.
         GameSystem.Boot();
         Run("wait 1\nquit\n");
         Assert.Single(GiftManager.Instance.m_globalGiftDataList);
-        Assert.Equal(new[] { "g1" }, Saved("GIFT_SAVE")["m_globalGiftSaveId"].ToObject<string[]>());
+        Assert.Equal(new[] { "g1" }, Saved(m_dataDir, "GIFT_SAVE")["m_globalGiftSaveId"].ToObject<string[]>());
     }
 
     [Fact]
