@@ -19,8 +19,8 @@ public partial class GameSystem
         });
         Resources.RegisterPrefab("Objects/CamPointObj", () => SceneBuilder.Create<CamPointObject>("CamPointObj", null).gameObject);
 
-        // The pop-ups' buttons send their clicks to their pop-up; the upgrade button's label is the pop-up's button
-        // text; the outfit's buy buttons are in its button group.
+        // The pop-ups' buttons send their clicks to their pop-up; the upgrade button holds the pop-up's button text
+        // and the cost; the outfit's buy buttons are in its button group.
         InstaDressAdsUI ads = s_ui.m_instaDressAdsUI;
         InstaDressCamUpgradePopUp upgrade = s_ui.m_instaDressCamUpgradePopUp;
         InstaDressDetailUI detail = s_ui.m_instaDressDetailUI;
@@ -30,6 +30,7 @@ public partial class GameSystem
         ClickTarget(detail, detail.m_redeemButton, detail.m_bigRedeemButton, detail.m_buyNowButton);
         Object.Destroy(upgrade.m_buttonTxt.gameObject);
         upgrade.m_buttonTxt = upgrade.m_upgradeButton.m_text;
+        upgrade.m_costIconTxt.transform.SetParent(upgrade.m_upgradeButton.transform, false);
         foreach (Component part in new Component[] { detail.m_redeemButton, detail.m_bigRedeemButton, detail.m_buyNowButton, detail.m_buyNowGemIconTxt })
             part.transform.SetParent(detail.m_buttonGroup.transform, false);
     }
