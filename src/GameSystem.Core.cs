@@ -93,6 +93,12 @@ public partial class GameSystem
     static void BuildCharacters(PlayerManager player, StageManager stage)
     {
         Place(player.m_player, "Player", -1.8f, -2.5f, -310f);
+        // The jump's ease curves (the hero's shadow, the queen's leap), as the scene holds them.
+        AnimationCurve linear = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        player.m_player.m_shadowAnimCurve = linear;
+        player.m_player.m_shadowAnimDuration = 0.5f;
+        player.queenContainer.normalQueen.m_tweenCurve = linear;
+        player.queenContainer.upgradedQueen.m_tweenCurve = linear;
         Place(stage.m_playerPos, "PlayerPos", -1.8f, -2.5f, -310f);
         Place(stage.m_playerPivot, "PlayerPivot", -1.8f, -2.5f, -310f);
 
