@@ -41,8 +41,10 @@ public class CurrencyManager : ManagerBase<CurrencyManager>
     void CreateGoldParticles(CurrencyType type, BigNumber amount, int count, Vector3 position, Transform target)
     {
         count = Mathf.Max(count, 1);
-        // Equal shares; the last coin carries what the rounding left over.
+        // Equal whole shares, rounded down; the last coin carries what is left over.
         BigNumber share = BigNumber.Round(amount / count);
+        if (share * count > amount)
+            share = share - BigNumber.ONE;
         for (int i = 0; i < count; i++)
         {
             BigNumber gold = i < count - 1 ? share : amount - share * (count - 1);
