@@ -13,4 +13,18 @@ public class HostTests : GameTest
         Assert.Contains("popups: ", output);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void ASecondStartReadsTheSaveThatTheFirstWrote()
+    {
+        GameSystem.Boot();
+        // A monster of 10 health falls to five taps of 2; its gold is 2, and quit saves.
+        Run("wait 1.5\n" + string.Concat(System.Linq.Enumerable.Repeat("tap 360 640\nwait 0.05\n", 5)) + "wait 3.5\nquit\n");
+
+        GameSystem.Boot();
+        string output = Run("screen\n");
+        Assert.Contains("UI/m_currencyUI/m_goldText: 2\n", output);
+        Assert.Contains("UI/m_stageIndicatorUI/m_progressText: 2/10\n", output);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
