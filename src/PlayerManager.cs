@@ -602,13 +602,13 @@ public class PlayerManager : ManagerBase<PlayerManager>, ISaveGameDataHandler
 		saveData.m_pass = false;
 
 		// Last login only moves forward after offline gold has been checked this session;
-		// otherwise the saved date keeps its default value and the away time since the real last
+		// otherwise the saved date keeps the loaded one and the away time since the real last
 		// login stays counted on the next load.
 		if (m_checkOfflineGold) 
 		{
 			m_lastLoginDate = TimeManager.Instance.ServerUtcTime;
-			saveData.m_lastLoginDate = m_lastLoginDate;
 		}
+		saveData.m_lastLoginDate = m_lastLoginDate;
 
 		saveData.Timestamp = TimeManager.Instance.ServerUtcTime;
 

@@ -23,8 +23,6 @@ public class PlayerManagerSaveData
     public bool m_cheat;
     public bool m_rateMe;
     public bool m_pass;
-    // PlayerManager writes the login date only once offline gold was checked this session; a save
-    // written without that check keeps the time of the save, not the year 1.
-    public DateTime m_lastLoginDate = TimeManager.Instance.ServerUtcTime;
+    public DateTime m_lastLoginDate;
     public DateTime Timestamp;
 }
