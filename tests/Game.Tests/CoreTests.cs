@@ -209,6 +209,22 @@ public class CoreTests : GameTest
     }
 
     [Fact]
+    public void AStartWithoutInternetLeavesTheTimeAwayToTheNextStart()
+    {
+        string away = ",\"m_lastLoginDate\":\"" + DateTime.UtcNow.AddHours(-20).ToString("o") + "\"";
+        WriteSave(Player(35, extra: away), "{\"m_levels\":[1]}");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        GameSystem.Boot();
+        Run("wait 1\nquit\n");
+        Assert.Equal(BigNumber.ZERO, (BigNumber)PlayerManager.Instance.m_uncollectedOfflineGold);
+
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        GameSystem.Boot();
+        Assert.Equal((BigNumber)7855, (BigNumber)PlayerManager.Instance.m_uncollectedOfflineGold);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void TheCoinsOfAKillAddUpToItsGoldOnTheCounter()
     {
         GameSystem.Boot();
