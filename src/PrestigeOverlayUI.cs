@@ -81,8 +81,10 @@ public class PrestigeOverlayUI : MonoBehaviour
         return false;
     }
 
+    /// <summary>The blessing rolled for the slot shows; the gems paid for it leave the menu's count.</summary>
     public void RevealNewPrestigeBonus(int index, PrestigeBonusData bonus)
     {
+        PlayerManager.Instance.MatchDisplayGem();
         Panels[index].PlayRevealAnimation(bonus);
     }
 
@@ -102,7 +104,7 @@ public class PrestigeOverlayUI : MonoBehaviour
         }
     }
 
-    /// <summary>Ends the rebirth once no blessing is rolling: relics paid, start level set, play goes on.</summary>
+    /// <summary>Ends the rebirth once no blessing is rolling: relics paid (the menu's count follows), start level set, play goes on.</summary>
     public void OnClickContinue()
     {
         if (!PrestigeManager.Instance.readyToRoll || IsRollingBonus())
@@ -110,6 +112,7 @@ public class PrestigeOverlayUI : MonoBehaviour
 
         gameObject.SetActive(false);
         PrestigeManager.Instance.CompletePrestige();
+        PlayerManager.Instance.MatchDisplayRelic();
         StageManager.Instance.ShowInGameCharacters();
     }
 }
