@@ -355,7 +355,8 @@ public class PrestigeManager : ManagerBase<PrestigeManager>, ISaveGameDataHandle
 
     /// <summary>
     /// Shows the bonus already rolled for a slot when the overlay is reopened. Slot 0 shows nothing
-    /// without the extra unlock, and locked slots 2 and 3 show their lock panel instead.
+    /// without the extra unlock, locked slots 2 and 3 show their lock panel instead, and an open slot
+    /// without a bonus rolls one.
     /// </summary>
     public void GetOldPrestigeBonus(int index)
     {
@@ -371,6 +372,11 @@ public class PrestigeManager : ManagerBase<PrestigeManager>, ISaveGameDataHandle
         else if (index == 3 && !_thirdSlotUnlocked)
         {
             StageManagerUI.Instance.m_prestigeOverlay.RevealLockedPanel(index);
+        }
+        else if (!_curPrestigeBonusDataList.ContainsKey(index))
+        {
+            // Saved before its roll: the extra slot bought in the rebirth (its purchase saves at once).
+            AssigNewPrestigeBonus(index);
         }
         else
         {

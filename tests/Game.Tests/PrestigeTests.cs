@@ -233,18 +233,26 @@ public class PrestigeTests : GameTest
         string screen = Play("wait 4\nscreen\n");
         Assert.True(Blessings.ContainsKey(1));
         Assert.DoesNotContain(Overlay + "/m_basePanel/descriptionText: Unlock", screen);
+
+        // The Divine Tiara paid in the rebirth opens the extra slot; its purchase saves before the slot's
+        // roll, so the rebirth loaded from that save rolls it.
+        IAPAgent.Instance.m_payNextPurchase = true;
+        ShopManager.Instance.RequestItemPurchase(ShopManager.Instance.GetPremiumShopItem(PremiumShopItem.PREMIUM_TYPE.DivineTiara), CloudSaveManager.Instance.UserId, null);
+        Restart();
+        Play("wait 4\n");
+        Assert.True(Blessings.ContainsKey(0) && Blessings.ContainsKey(1));
+        Assert.True(StageManagerUI.Instance.m_prestigeOverlay.m_continueButton.gameObject.activeSelf);
         Play("click " + Overlay + "/m_basePanel/rerollButtonObj OnClickReroll\nwait 2\n"
             + "click " + Overlay + "/m_secondPanel/unlockButtonObj OnClickUnlock\nwait 2\n"
             + "click " + Overlay + "/m_continueButton OnClickContinue\nwait 1\n");
         Assert.Equal(7, (int)PlayerManager.Instance.m_relic);
-        PrestigeBonusData[] held = { Blessings[1], Blessings[2] };
+        Dictionary<int, PrestigeBonusData> held = new Dictionary<int, PrestigeBonusData>(Blessings);
         int stats = StatsTotal();
 
         Restart();
         Assert.False(Prestige.isPrestiging);
-        Assert.Equal(2, Blessings.Count);
-        Assert.True(Blessings[1].IsSameBonus(held[0]) && Blessings[1].buffAmount == held[0].buffAmount);
-        Assert.True(Blessings[2].IsSameBonus(held[1]) && Blessings[2].buffAmount == held[1].buffAmount);
+        Assert.Equal(new[] { 0, 1, 2 }, Blessings.Keys.OrderBy(k => k));
+        Assert.All(held, b => Assert.True(Blessings[b.Key].IsSameBonus(b.Value) && Blessings[b.Key].buffAmount == b.Value.buffAmount));
         Assert.Equal(stats, StatsTotal());
         Assert.Equal(7, (int)PlayerManager.Instance.m_relic);
         // The reroll counter and the slot unlock ended with the rebirth.
