@@ -234,12 +234,14 @@ public class PrestigeTests : GameTest
         Assert.True(Blessings.ContainsKey(1));
         Assert.DoesNotContain(Overlay + "/m_basePanel/descriptionText: Unlock", screen);
 
-        // The Divine Tiara paid in the rebirth opens the extra slot; its purchase saves before the slot's
-        // roll, so the rebirth loaded from that save rolls it.
+        // The Divine Tiara paid in the rebirth opens the extra slot; its purchase saves (with the reroll
+        // counter) before the slot's roll, so the rebirth loaded from that save rolls it.
+        Play("click " + Overlay + "/m_basePanel/rerollButtonObj OnClickReroll\nwait 2\n");
         IAPAgent.Instance.m_payNextPurchase = true;
         ShopManager.Instance.RequestItemPurchase(ShopManager.Instance.GetPremiumShopItem(PremiumShopItem.PREMIUM_TYPE.DivineTiara), CloudSaveManager.Instance.UserId, null);
         Restart();
         Play("wait 4\n");
+        Assert.Equal(20, Prestige.GetRerollCost(1));
         Assert.True(Blessings.ContainsKey(0) && Blessings.ContainsKey(1));
         Assert.True(StageManagerUI.Instance.m_prestigeOverlay.m_continueButton.gameObject.activeSelf);
         Play("click " + Overlay + "/m_basePanel/rerollButtonObj OnClickReroll\nwait 2\n"
