@@ -237,6 +237,9 @@ public class CreaturesTests : GameTest
         Run("wait 3\n");
         Assert.Null(Object.FindObjectOfType<KeeperOfTheLightEvolve>());
         Assert.All(PlayerManager.Instance.m_playerFairyList, f => Assert.Equal("head_evolved", f.m_fairySkeleton.skeleton.FindSlot("head").Attachment.Name));
+
+        Restart();
+        Assert.All(PlayerManager.Instance.m_playerFairyList, f => Assert.Equal("head_evolved", f.m_fairySkeleton.skeleton.FindSlot("head").Attachment.Name));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -262,11 +265,18 @@ public class CreaturesTests : GameTest
         Assert.False(GameObject.Find(Tab + "/m_upgradeLanternButton"));
         Assert.True(StageManagerUI.Instance.m_menuUI.m_autoCreatureUI.m_upgradedLanternBg.activeSelf);
 
-        // The upgraded queen summons the bought creature.
-        Enemy monster = MonsterManager.Instance.CurrentMonster;
-        BigNumber health = monster.m_currHealth;
-        Run("wait " + (Slot(0).m_finalSpawnInterval + 1f) + "\n");
-        Assert.True(monster.m_currHealth < health || MonsterManager.Instance.CurrentMonster != monster);
+        // The upgraded queen summons the bought creature, also after a new start.
+        for (int i = 0; i < 2; i++)
+        {
+            Enemy monster = MonsterManager.Instance.CurrentMonster;
+            BigNumber health = monster.m_currHealth;
+            Run("wait " + (Slot(0).m_finalSpawnInterval + 1f) + "\n");
+            Assert.True(monster.m_currHealth < health || MonsterManager.Instance.CurrentMonster != monster);
+            Restart();
+            queens = PlayerManager.Instance.queenContainer;
+            Assert.Same(queens.upgradedQueen, queens.currentQueenHive);
+            Play("wait 2\n");
+        }
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
