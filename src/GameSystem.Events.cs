@@ -25,6 +25,7 @@ public partial class GameSystem
             GameObject go = new GameObject("RainbowLumi");
             go.layer = LiveOpsLumiLayer;
             RainbowLumi lumi = go.AddComponent<RainbowLumi>();
+            go.AddComponent<FlyerScreenPoint>();
             Set(lumi, "m_collider", go.AddComponent<BoxCollider>(), "m_rotateDegree", 15f);
             SceneBuilder.Fill(lumi);
             return go;
@@ -53,9 +54,10 @@ public partial class GameSystem
         Point(miniGame.transform, "m_lumiSpawnPos", 6f, 2f);
         Point(miniGame.transform, "m_lumiLeavePos", -6f, 3f);
         int wallLayer = LayerOf(settings.m_wallLayerMask);
-        Wall(miniGame.transform, wallLayer, new Vector3(-3.5f, 2f), new Vector3(0.5f, 7f, 2f));
-        Wall(miniGame.transform, wallLayer, new Vector3(3.5f, 2f), new Vector3(0.5f, 7f, 2f));
-        Wall(miniGame.transform, wallLayer, new Vector3(0f, 5.5f), new Vector3(7.5f, 0.5f, 2f));
+        // The walls keep her inside the tap area (up to y 4.5).
+        Wall(miniGame.transform, wallLayer, new Vector3(-3.5f, 1.5f), new Vector3(0.5f, 6.5f, 2f));
+        Wall(miniGame.transform, wallLayer, new Vector3(3.5f, 1.5f), new Vector3(0.5f, 6.5f, 2f));
+        Wall(miniGame.transform, wallLayer, new Vector3(0f, 4.75f), new Vector3(7.5f, 0.5f, 2f));
         Wall(miniGame.transform, wallLayer, new Vector3(0f, -1.5f), new Vector3(7.5f, 0.5f, 2f));
         Manager<LiveOpsTokenHunt>().m_miniGame = miniGame;
 
@@ -74,6 +76,14 @@ public partial class GameSystem
         Wire(s_ui.m_rioCarnivalDetailPopUp.m_redeemButton, s_ui.m_rioCarnivalDetailPopUp, "OnClickRedeem");
         RioCarnivalItemUI rioRow = s_ui.m_rioCarnivalMainPopUp.m_itemTemplate;
         rioRow.m_panelList = new[] { RioPanel(rioRow, "BodyPanel", "OnClickDressPanel"), RioPanel(rioRow, "HeadPanel", "OnClickHeadDressPanel") };
+        OwnedLabel(s_ui.m_rioCarnivalDetailPopUp.m_ownedTxt.transform);
+    }
+
+    /// <summary>The "owned" label that shows in place of a price.</summary>
+    static GameObject OwnedLabel(Transform label)
+    {
+        label.gameObject.AddComponent<tk2dTextMesh>().text = Language.Get("event_owned", "Events");
+        return label.gameObject;
     }
 
     /// <summary>A tappable flyer: its collider on its own object, in the layer StageManager.CheckTap looks at.</summary>
@@ -85,6 +95,7 @@ public partial class GameSystem
         go.layer = layer;
         BoxCollider collider = go.AddComponent<BoxCollider>();
         T flyer = go.AddComponent<T>();
+        go.AddComponent<FlyerScreenPoint>();
         if (flyer is BirdScript bird)
             bird.m_collider = collider;
         SceneBuilder.Fill(flyer);
@@ -95,14 +106,15 @@ public partial class GameSystem
     {
         Transform panel = new GameObject(name).transform;
         panel.SetParent(row.transform, false);
+        Transform pricePanel = Point(panel, "m_pricePanel", 0f, 0f);
         RioCarnivalItemUI.ChildPanelUI panelUI = new RioCarnivalItemUI.ChildPanelUI
         {
             m_spineAnim = SceneBuilder.Create<SkeletonAnimation>("m_spineAnim", panel),
             m_panelButton = SceneBuilder.Create<ButtonBase>("m_panelButton", panel),
-            m_featherIconTxt = SceneBuilder.Create<IconText>("m_featherIconTxt", panel),
+            m_featherIconTxt = SceneBuilder.Create<IconText>("m_featherIconTxt", pricePanel),
             m_favCountIconTxt = SceneBuilder.Create<IconText>("m_favCountIconTxt", panel),
-            m_pricePanel = Point(panel, "m_pricePanel", 0f, 0f).gameObject,
-            m_ownedPanel = Point(panel, "m_ownedPanel", 0f, 0f).gameObject
+            m_pricePanel = pricePanel.gameObject,
+            m_ownedPanel = OwnedLabel(Point(panel, "m_ownedPanel", 0f, 0f))
         };
         Wire(panelUI.m_panelButton, row, method);
         return panelUI;
