@@ -472,6 +472,7 @@ public class LiveOpsMiniGame : MonoBehaviour
                     LN_EVENT_END_KEY, 2, "icon_not");
 
                 m_isNotifySet = true;
+                m_eventId = ManagerBase<LiveOpsTokenHunt>.Instance.m_eventId;
             }
         }
     }
