@@ -2,14 +2,15 @@ using System;
 using Newtonsoft.Json;
 
 /// <summary>
-/// The daily gem subscription: a purchase pays gems on each of the next days, on the day's first
-/// start or resume. Saved under DAILY_GEM_KEY.
+/// The daily gem subscription (the diamond angel's offer): a purchase pays gems on each of the next days,
+/// on the day's first start or resume, brought by the diamond angel. Saved under DAILY_GEM_KEY.
 /// </summary>
 [JsonObject(MemberSerialization.OptIn)]
 public class DailyGemManager : ManagerBase<DailyGemManager>, ISaveGameDataHandler
 {
     public int m_gemsPerDay = 50;
     public int m_days = 30;
+    public DiamondAngel m_diamondAngel;
 
     [JsonProperty]
     public int m_daysLeft;
@@ -44,7 +45,9 @@ public class DailyGemManager : ManagerBase<DailyGemManager>, ISaveGameDataHandle
             return;
         m_lastClaimDay = today;
         m_daysLeft--;
-        ManagerBase<PlayerManager>.Instance.AddGems(m_gemsPerDay, true);
+        // The diamond angel brings the day's gems: its pearls raise the shown gems as they arrive.
+        ManagerBase<PlayerManager>.Instance.AddGems(m_gemsPerDay);
+        m_diamondAngel.InitDiamondAngel(m_gemsPerDay);
     }
 
     public void LoadDefaultData()
