@@ -4,9 +4,9 @@ using Spine.Unity;
 using UnityEngine;
 
 /// <summary>
-/// The flying bonuses' and events' part of the start: the bonus bird, the token hunt's mini-game with
-/// Lumi's points and walls, the prefabs of Lumi, the bean and the event birds and pickups, and the
-/// clicks of the events' buttons.
+/// The flying bonuses' and events' part of the start: the bonus bird, the diamond angel, the token
+/// hunt's mini-game with Lumi's points and walls, the prefabs of Lumi, the bean and the event birds and
+/// pickups, and the clicks of the events' buttons.
 /// </summary>
 public partial class GameSystem
 {
@@ -40,6 +40,17 @@ public partial class GameSystem
         });
 
         Manager<BirdManager>().m_bird = Flyer<BirdScript>("BonusBird", s_world, BirdLayer);
+
+        // The diamond angel crosses the top of the screen from right to left; the diamond rides its
+        // bone and bursts at the middle of the screen.
+        DiamondAngel angel = Manager<DailyGemManager>().m_diamondAngel;
+        angel.transform.SetParent(s_world, false);
+        angel.transform.position = new Vector3(0f, 0f, FLYER_Z);
+        angel.diamondBone.SetParent(angel.diamondAngelSkeleton.transform, false);
+        Set(angel, "_yStartPos", 2.5f, "_yEndPos", 3.5f, "_diamondFallSpeed", 0.5f, "_diamondExplodeYPos", 0f, "_flightEase", Ease.Linear);
+        angel.flyAnimation = "fly";
+        angel.dropDiamondAnimation = "drop";
+        angel.gameObject.SetActive(false);
 
         // Lumi comes in from the right, flies between the walls of the play area and leaves to the left.
         LiveOpsMiniGameSettings settings = LiveOpsMiniGameSettings.Instance;
