@@ -53,7 +53,8 @@ public partial class GameSystem
         stage.m_normalBgCamColor = MainCameraSystem.MainCamera.backgroundColor;
         stage.m_limboBgCamColor = new Color(0.2f, 0.05f, 0.25f, 0f);
 
-        // The tap area covers the stage across the screen, the monster in its middle, up to the bonus bird's flight (y 3.7).
+        // The tap area covers the stage across the screen, the monster in its middle, up to the bonus
+        // bird's flight (y 3.7).
         BoxCollider tapArea = (BoxCollider)stage.m_tapCollider;
         Place(tapArea, "TapArea", 0f, 0f, 0f);
         tapArea.size = new Vector3(width, 9f, 1f);
