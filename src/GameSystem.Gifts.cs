@@ -12,6 +12,7 @@ public partial class GameSystem
         {
             CamBird camBird = SceneBuilder.Create<CamBird>("CamBird", null);
             camBird.gameObject.AddComponent<BoxCollider>();
+            camBird.gameObject.AddComponent<FlyerScreenPoint>();
             // A tap finds flying bonuses on the bird layer (StageManager.m_birdLayer, the mask of that one layer).
             for (int mask = ManagerBase<StageManager>.Instance.m_birdLayer; mask > 1; mask >>= 1)
                 camBird.gameObject.layer++;

@@ -24,7 +24,7 @@ public class InstaDressItemUI : MonoBehaviour
         Dress dress = ManagerBase<AvatarManager>.Instance.GetDress(m_dressId, m_dressType);
         m_costTxt.text = InstaDressData.Instance.GetCost(m_dressType).ToString();
         m_favCountTxt.text = string.Format(Language.Get("ui_textformat_totalowned", "Game"), eventMission.GetFavCount(dress));
-        m_ownedTxt.text = Language.Get("event_instadress_owned", "Events");
+        m_ownedTxt.text = Language.Get("event_owned", "Events");
         m_ownedTxt.gameObject.SetActive(dress.m_owned);
     }
 

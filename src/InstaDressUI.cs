@@ -75,7 +75,7 @@ public class InstaDressUI : PopUpBase
         m_camPointTxt.SetText(m_eventMission.m_playerCamPoints.ToString(), true);
         m_camBirdLvlTxt.text = string.Format(Language.Get("ui_textformat_level", "Game"), m_eventMission.m_camBirdLvl);
         int remainingDay = m_lastChance ? 0 : MonoSingleton<GameEventManager>.Instance.GetEvent(m_eventMission.m_eventCode).RemainingDay;
-        m_remainingDayTxt.text = string.Format(Language.Get("event_instadress_textformat_daysleft", "Events"), remainingDay);
+        m_remainingDayTxt.text = string.Format(Language.Get("event_remainingday", "Events"), remainingDay);
 
         foreach (InstaDressItemUI item in m_items)
             item.Refresh(m_eventMission);
