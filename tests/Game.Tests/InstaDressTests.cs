@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
@@ -53,13 +52,13 @@ public class InstaDressTests : GameTest
         }
     }
 
-    /// <summary>Waits for the next cam bird and taps it where it flies.</summary>
+    /// <summary>Waits for the next cam bird and taps it where the screen shows it.</summary>
     static string TapBird()
     {
-        for (int i = 0; i < 70 && UnityEngine.Object.FindObjectOfType<CamBird>() == null; i++)
-            Run("wait 1\n");
-        Vector3 point = MainCameraSystem.MainCamera.WorldToScreenPoint(UnityEngine.Object.FindObjectOfType<CamBird>().transform.position);
-        return Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}\nwait 1\nscreen\n", point.x, point.y));
+        string tap = null;
+        for (int i = 0; i < 70 && tap == null; i++)
+            tap = Shown(Run("wait 1\nscreen\n"), "CamBirdContainer/CamBird(Clone)");
+        return Run(tap + "\nwait 1\nscreen\n");
     }
 
     JObject SavedEvent()
