@@ -53,10 +53,11 @@ public partial class GameSystem
         stage.m_normalBgCamColor = MainCameraSystem.MainCamera.backgroundColor;
         stage.m_limboBgCamColor = new Color(0.2f, 0.05f, 0.25f, 0f);
 
-        // The tap area covers the stage across the screen, the monster in its middle.
+        // The tap area covers the stage across the screen, the monster in its middle, up to the bonus
+        // bird's flight (y 3.7).
         BoxCollider tapArea = (BoxCollider)stage.m_tapCollider;
-        Place(tapArea, "TapArea", 0f, -0.5f, 0f);
-        tapArea.size = new Vector3(width, 8f, 1f);
+        Place(tapArea, "TapArea", 0f, 0f, 0f);
+        tapArea.size = new Vector3(width, 9f, 1f);
         tapArea.gameObject.layer = TapLayer;
         stage.m_checkTapRayLayer = 1 << TapLayer;
         stage.m_allTappableObjLayer = (1 << BirdLayer) | (1 << CoinLayer) | (1 << PetLayer) | (1 << LiveOpsLumiLayer);
@@ -93,6 +94,12 @@ public partial class GameSystem
     static void BuildCharacters(PlayerManager player, StageManager stage)
     {
         Place(player.m_player, "Player", -1.8f, -2.5f, -310f);
+        // The jump's ease curves (the hero's shadow, the queen's leap), as the scene holds them.
+        AnimationCurve linear = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        player.m_player.m_shadowAnimCurve = linear;
+        player.m_player.m_shadowAnimDuration = 0.5f;
+        player.queenContainer.normalQueen.m_tweenCurve = linear;
+        player.queenContainer.upgradedQueen.m_tweenCurve = linear;
         Place(stage.m_playerPos, "PlayerPos", -1.8f, -2.5f, -310f);
         Place(stage.m_playerPivot, "PlayerPivot", -1.8f, -2.5f, -310f);
 

@@ -4,15 +4,18 @@ using UnityEngine;
 /// <summary>
 /// The Insta Dress event screen: the player's cam points, the camera bird's level (its upgrade opens from
 /// here), the days left and the event outfits, whose popularity counts refresh while the screen is open.
-/// Past the event's grace date it is the last-chance screen: closing it ends the event.
+/// Once the event is no longer known as active before its grace date, it is the last-chance screen: the
+/// outfit and upgrade pop-ups are gone (they leave on their Init once the event has ended), so it shows the
+/// points and the notice; closing it ends the event.
 /// </summary>
 public class InstaDressUI : PopUpBase
 {
     public IconText m_camPointTxt;
     public tk2dTextMesh m_camBirdLvlTxt;
     public tk2dTextMesh m_remainingDayTxt;
-    public GameObject m_lastChanceGroup;
+    public tk2dTextMesh m_lastChanceTxt;
     public Transform m_itemContainer;
+    public ButtonBase m_upgradeCamBirdBtn;
 
     EvtInstaDress m_eventMission;
     List<InstaDressItemUI> m_items = new List<InstaDressItemUI>();
@@ -34,6 +37,7 @@ public class InstaDressUI : PopUpBase
             }
         }
 
+        m_lastChanceTxt.text = Language.Get("event_instadress_lastchance", "Events");
         gameObject.SetActive(false);
     }
 
@@ -42,7 +46,9 @@ public class InstaDressUI : PopUpBase
         base.Open();
 
         m_lastChance = !MonoSingleton<GameEventManager>.Instance.CheckEventIsActiveBeforeGracePeriod(m_eventMission.m_eventCode);
-        m_lastChanceGroup.SetActive(m_lastChance);
+        m_lastChanceTxt.gameObject.SetActive(m_lastChance);
+        m_itemContainer.gameObject.SetActive(!m_lastChance);
+        m_upgradeCamBirdBtn.gameObject.SetActive(!m_lastChance);
         m_eventMission.m_updateUI += Refresh;
         m_eventMission.CheckFavCountUpdate();
         Refresh();
@@ -69,7 +75,7 @@ public class InstaDressUI : PopUpBase
         m_camPointTxt.SetText(m_eventMission.m_playerCamPoints.ToString(), true);
         m_camBirdLvlTxt.text = string.Format(Language.Get("ui_textformat_level", "Game"), m_eventMission.m_camBirdLvl);
         int remainingDay = m_lastChance ? 0 : MonoSingleton<GameEventManager>.Instance.GetEvent(m_eventMission.m_eventCode).RemainingDay;
-        m_remainingDayTxt.text = string.Format(Language.Get("event_instadress_textformat_daysleft", "Events"), remainingDay);
+        m_remainingDayTxt.text = string.Format(Language.Get("event_remainingday", "Events"), remainingDay);
 
         foreach (InstaDressItemUI item in m_items)
             item.Refresh(m_eventMission);
