@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The UI of the stage: its panels and buttons, and the pop-ups, which open on a stack.
 /// </summary>
-public partial class StageManagerUI : ManagerBase<StageManagerUI>
+public class StageManagerUI : ManagerBase<StageManagerUI>
 {
     public enum POP_STYLE
     {
@@ -325,5 +325,272 @@ public partial class StageManagerUI : ManagerBase<StageManagerUI>
     {
         m_requestBlockerUI.SetMessage("", Language.Get(message));
         m_requestBlockerUI.gameObject.SetActive(flag);
+    }
+
+    // The avatar room's part of the UI: its menu button, its pop-up and the dress reward pop-up.
+    public AvatarButtonUI m_avatarButtonUI;
+    public AvatarPopUp m_avatarPopUp;
+    public AvatarRewardUI m_avatarRewardUI;
+
+    public void DisplayAvatarButtonUI(bool show)
+    {
+        m_avatarButtonUI.gameObject.SetActive(show);
+    }
+
+    public void DisplayAvatarPopUp(POP_STYLE style)
+    {
+        DisplayPopUp(m_avatarPopUp, style);
+    }
+
+    /// <summary>Shows the dress in the reward pop-up; onClose runs when the pop-up closes.</summary>
+    public void DisplayAvatarRewardUI(int id, DressData.DRESS_TYPE type, AvatarRewardUI.DISPLAY_TYPE displayType, Callback onClose, POP_STYLE style)
+    {
+        DisplayPopUp(m_avatarRewardUI, style);
+        m_avatarRewardUI.SetReward(id, type, displayType, onClose);
+    }
+
+    // The flying bonuses' and seasonal events' part of the UI: the live-ops button and bonus pop-up, the
+    // event buttons, and the Rio Carnival and Evmevan Day pop-ups.
+    public LiveOpsButtonUI m_liveOpsButtonUI;
+    public LiveOpsBonusPopUp m_liveOpsBonusPopUp;
+    public EventPointButtonUI m_rioCarnivalButtonUI;
+    public EventPointButtonUI m_thanksGivingButtonUI;
+    public EventPointButtonUI m_evmevanDayButtonUI;
+    public RioCarnivalMainPopUp m_rioCarnivalMainPopUp;
+    public RioCarnivalDetailPopUp m_rioCarnivalDetailPopUp;
+    public EvmevanDayConvertTokenPopUp m_evmevanDayConvertTokenPopUp;
+
+    public void DisplayLiveOpsButtonUI(bool display, bool animate)
+    {
+        m_liveOpsButtonUI.SetActive(display, animate);
+    }
+
+    public void DisplayLiveOpsBonusPopUp(LiveOpsMiniGame miniGame, int multiplier)
+    {
+        m_liveOpsBonusPopUp.SetBonus(miniGame, multiplier);
+        DisplayPopUp(m_liveOpsBonusPopUp, POP_STYLE.Stack);
+    }
+
+    public void DisplayRioCarnivalMainPopUp(POP_STYLE style)
+    {
+        DisplayPopUp(m_rioCarnivalMainPopUp, style);
+    }
+
+    public void DisplayRioCarnivalDetailUI(RioCarnivalDressData data, DressData dressData)
+    {
+        m_rioCarnivalDetailPopUp.SetDress(m_rioCarnivalMainPopUp.m_eventMission, data, dressData);
+        DisplayPopUp(m_rioCarnivalDetailPopUp, POP_STYLE.Stack);
+    }
+
+    public void DisplayEvmevanDayConvertTokenPopUp(POP_STYLE style)
+    {
+        DisplayPopUp(m_evmevanDayConvertTokenPopUp, style);
+    }
+
+    // StageManagerUI's part for gifts and the Insta Dress event: the gift pop-up, the event's button, screen,
+    // intro and pop-ups.
+    public GiftUI m_giftUI;
+    public InstaDressButtonUI m_instaDressButtonUI;
+    public InstaDressUI m_instaDressUI;
+    public InstaDressIntroOverlay m_instaDressIntroOverlay;
+    public InstaDressAdsUI m_instaDressAdsUI;
+    public InstaDressCamUpgradePopUp m_instaDressCamUpgradePopUp;
+    public InstaDressCamUpgDiscoverPopUp m_instaDressCamUpgDiscoverPopUp;
+    public InstaDressDetailUI m_instaDressDetailUI;
+
+    public void DisplayGiftUI(POP_STYLE style, GiftData gift)
+    {
+        m_giftUI.SetGift(gift);
+        DisplayPopUp(m_giftUI, style);
+    }
+
+    public void DisplayInstaDressButtonUI(bool show)
+    {
+        m_instaDressButtonUI.SetActive(show);
+    }
+
+    public void DisplayInstaDressUI(POP_STYLE style)
+    {
+        DisplayPopUp(m_instaDressUI, style);
+    }
+
+    public void DisplayInstaDressIntroOverlay()
+    {
+        DisplayPopUp(m_instaDressIntroOverlay, POP_STYLE.Stack);
+    }
+
+    public void DisplayInstaDressAdsUI()
+    {
+        DisplayPopUp(m_instaDressAdsUI, POP_STYLE.Stack);
+    }
+
+    public void DisplayInstaDressCamUpgradePopUp(POP_STYLE style)
+    {
+        DisplayPopUp(m_instaDressCamUpgradePopUp, style);
+    }
+
+    public void DisplayInstaDressCamUpgradeDiscoverPopUp(POP_STYLE style)
+    {
+        DisplayPopUp(m_instaDressCamUpgDiscoverPopUp, style);
+    }
+
+    public void DisplayInstaDressDetailUI(InstaDressData instaDressData, DressData dressData, POP_STYLE style)
+    {
+        m_instaDressDetailUI.SetViewType(instaDressData, dressData);
+        DisplayPopUp(m_instaDressDetailUI, style);
+    }
+
+    // The guild's part of the stage UI: the guild button, the guild screen and the guild boss result.
+    public GuildButtonUI m_guildButtonUI;
+    public GuildMainUI m_guildMainUI;
+    public GuildBossVictoryPopUp m_guildBossVictoryPopUp;
+
+    public void DisplayGuildButtonUI(bool flag, bool reminder)
+    {
+        m_guildButtonUI.Display(flag, reminder);
+    }
+
+    public void DisplayGuildUI(POP_STYLE style)
+    {
+        DisplayPopUp(m_guildMainUI, style);
+    }
+
+    public void DisplayGuildBossVictoryPopUp(POP_STYLE style)
+    {
+        DisplayPopUp(m_guildBossVictoryPopUp, style);
+    }
+
+    // StageManagerUI's prestige and auto-creature pieces: the rebirth's preview, overlay and gem store,
+    // the queen's profile, the lantern offer and the creature detail.
+    public PrestigeDetailUI m_prestigeDetailUI;
+    public PrestigeOverlayUI m_prestigeOverlay;
+    public PrestigeStorePopUp m_prestigeStorePopUp;
+    public QueenyDetailUI m_queenyDetailUI;
+    public LumiLanternPremiumPopUp m_lumiLanternPremiumPopUp;
+    public AutoCreatureDetailUI m_autoCreatureDetailUI;
+
+    public void DisplayPrestigeDetailUI(POP_STYLE style)
+    {
+        DisplayPopUp(m_prestigeDetailUI, style);
+    }
+
+    /// <summary>The prestige button: the preview of the rebirth.</summary>
+    public void OnClickPrestigeButton()
+    {
+        DisplayPrestigeDetailUI(POP_STYLE.Stack);
+    }
+
+    /// <summary>Shows the rebirth overlay: show is true for a new rebirth (blessings rolled), false for one loaded from a save.</summary>
+    public void DisplayPrestigeOverlay(bool show)
+    {
+        m_prestigeOverlay.Open(show);
+    }
+
+    public void DisplayPrestigeStorePopUP(int cost)
+    {
+        m_prestigeStorePopUp.SetCost(cost);
+        DisplayPopUp(m_prestigeStorePopUp, POP_STYLE.Stack);
+    }
+
+    public void DisplayQueenyDetailUI(POP_STYLE style)
+    {
+        DisplayPopUp(m_queenyDetailUI, style);
+    }
+
+    public void DisplayLumiLanternPremiumPopUp(POP_STYLE style)
+    {
+        DisplayPopUp(m_lumiLanternPremiumPopUp, style);
+    }
+
+    public void DisplayAutoCreatureDetailUI(AutoCreatureSlot slot, POP_STYLE style)
+    {
+        m_autoCreatureDetailUI.SetSlot(slot);
+        DisplayPopUp(m_autoCreatureDetailUI, style);
+    }
+
+    /// <summary>A rebirth starts: the pop-ups close and the fight's bars and buttons hide.</summary>
+    public void PrestigeReset()
+    {
+        CloseAllPopUp();
+        DisplayHealthBar(false);
+        DisplayBossTimer(false);
+        DisplayBossButton(false);
+    }
+
+    // The shop's part of the stage UI: the shop and its button, the limited-offer buttons and pop-up, the
+    // pop-ups of what was bought, and the pre-register gift.
+    public ShopButtonUI m_shopButtonUI;
+    public ShopUI m_shopUI;
+    public LimitedOfferButtonUI m_starterPack1ButtonUI;
+    public LimitedOfferButtonUI m_stardustStormButtonUI;
+    public LimitedOfferButtonUI m_guildPack1ButtonUI;
+    public LimitedOfferButtonUI m_ancientFeyOfferButtonUI;
+    public LimitedOfferPopUp m_limitedOfferPopUp;
+    public ChestDiscoverUI m_chestDiscoverUI;
+    public ShopRewardPopUp m_lightSeedPurchasePopUp;
+    public ShopRewardPopUp m_guildChestRewardUI;
+    public ShopRewardPopUp m_shopItemPurchaseDiscoverUI;
+    public PreRegisterGiftButtonUI m_preRegisterGiftButtonUI;
+    public PreRegisterPopUp m_preRegisterPopUp;
+
+    public void DisplayShopButtonUI(bool flag, bool animate)
+    {
+        m_shopButtonUI.Show(flag, animate);
+    }
+
+    public void DisplayStarterPack1Button(bool flag, bool animate)
+    {
+        m_starterPack1ButtonUI.Show(flag, animate);
+    }
+
+    public void DisplayStardustStormButton(bool flag, bool animate)
+    {
+        m_stardustStormButtonUI.Show(flag, animate);
+    }
+
+    public void DisplayGuildPack1Button(bool flag, bool animate)
+    {
+        m_guildPack1ButtonUI.Show(flag, animate);
+    }
+
+    public void DisplayGuildPack1PopUp(POP_STYLE style)
+    {
+        m_limitedOfferPopUp.SetOffer(m_guildPack1ButtonUI.m_itemKey);
+        DisplayPopUp(m_limitedOfferPopUp, style);
+    }
+
+    public void DisplayAncientFeyOfferButton(bool flag, bool animate)
+    {
+        m_ancientFeyOfferButtonUI.Show(flag, animate);
+    }
+
+    public void DisplayDiscoverChestPopUp(ChestPurchaseResult result, ChestDiscoverUI.CHEST_TYPE chestType, POP_STYLE style, Callback callback)
+    {
+        m_chestDiscoverUI.SetChest(result, chestType, callback);
+        DisplayPopUp(m_chestDiscoverUI, style);
+    }
+
+    public void DisplayLightSeedPurchasePopUp(bool success, POP_STYLE style, Callback callback)
+    {
+        m_lightSeedPurchasePopUp.SetContent(success ? "ui_shop_lightseed_success" : "ui_shop_lightseed_fail", null, "icon_lightseed", string.Empty, callback);
+        DisplayPopUp(m_lightSeedPurchasePopUp, style);
+    }
+
+    public void DisplayGuildChestRewardUI(List<MaterialRewardObj> rewards, POP_STYLE style)
+    {
+        string content = string.Join("\n", rewards.Select(r => r.m_data.Name + " x" + r.m_amount));
+        m_guildChestRewardUI.SetContent("ui_guild_chest_reward", null, null, content, null);
+        DisplayPopUp(m_guildChestRewardUI, style);
+    }
+
+    public void DisplayShopItemPurchaseDiscoverUI(PremiumShopItem item, POP_STYLE style, Callback callback)
+    {
+        m_shopItemPurchaseDiscoverUI.SetContent("ui_shop_obtained", item.spriteCollectionData, item.spriteName, item.Name, callback);
+        DisplayPopUp(m_shopItemPurchaseDiscoverUI, style);
+    }
+
+    public void DisplayPreRegisterPopUp(POP_STYLE style)
+    {
+        DisplayPopUp(m_preRegisterPopUp, style);
     }
 }
