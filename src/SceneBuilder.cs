@@ -43,7 +43,7 @@ public static class SceneBuilder
 
     static bool IsSerialized(FieldInfo field)
     {
-        if (field.IsInitOnly || field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType))
+        if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(field.FieldType))
             return false;
         return field.IsPublic || field.GetCustomAttribute<SerializeField>() != null;
     }
