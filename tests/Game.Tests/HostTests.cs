@@ -10,7 +10,8 @@ public class HostTests : GameTest
         int startFrame = Time.frameCount;
         string output = Run("wait 2\nscreen\nquit\n");
         Assert.Equal(startFrame + 120, Time.frameCount);
-        Assert.Contains("popups: ", output);
+        Assert.Contains("UI/m_stageIndicatorUI/m_stageText: Stage 1\n", output);
+        Assert.Contains("popups: \n", output);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
