@@ -16,8 +16,6 @@ public class AvatarRewardUI : PopUpBase
     public SkeletonAnimation m_dressSpineAnim;
     public AvatarDetailStatItemUI m_statItem;
 
-    Callback m_onClose;
-
     public void SetReward(int id, DressData.DRESS_TYPE type, DISPLAY_TYPE displayType, Callback onClose)
     {
         Dress dress = ManagerBase<AvatarManager>.Instance.GetDress(id, type);
@@ -28,15 +26,6 @@ public class AvatarRewardUI : PopUpBase
         m_statItem.SetAsUnlock(dress.m_dressData.m_statList[0]);
     }
 
-    public override bool Close()
-    {
-        base.Close();
-        Callback onClose = m_onClose;
-        m_onClose = null;
-        if (onClose != null)
-            onClose();
-        return true;
-    }
 
     //tk2d use
     public void OnClickClose()

@@ -7,8 +7,6 @@ public class MessagePopUp : PopUpBase
     public tk2dTextMesh m_titleText;
     public tk2dTextMesh m_messageText;
 
-    Callback m_onClose;
-
     public void SetMessage(string title, string message, Callback onClose = null)
     {
         m_titleText.text = title;
@@ -16,15 +14,6 @@ public class MessagePopUp : PopUpBase
         m_onClose = onClose;
     }
 
-    public override bool Close()
-    {
-        base.Close();
-        Callback onClose = m_onClose;
-        m_onClose = null;
-        if (onClose != null)
-            onClose();
-        return true;
-    }
 
     public void OnClickClose()
     {

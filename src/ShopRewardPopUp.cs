@@ -10,8 +10,6 @@ public class ShopRewardPopUp : PopUpBase
     public tk2dSprite m_icon;
     public tk2dTextMesh m_contentText;
 
-    private Callback m_onClose;
-
     public void SetContent(string titleKey, tk2dSpriteCollectionData collection, string spriteName, string content, Callback onClose)
     {
         m_titleText.text = Language.Get(titleKey, "Shop");
@@ -24,14 +22,6 @@ public class ShopRewardPopUp : PopUpBase
         m_onClose = onClose;
     }
 
-    public override bool Close()
-    {
-        base.Close();
-        Callback onClose = m_onClose;
-        m_onClose = null;
-        onClose?.Invoke();
-        return true;
-    }
 
     public void OnClickClose()
     {
