@@ -46,6 +46,7 @@ namespace UnityEngine
             s_roots.Clear(); s_behaviours.Clear(); s_pendingStart.Clear(); s_coroutines.Clear();
             s_destroys.Clear(); s_invokes.Clear(); Exceptions.Clear();
             Time.time = 0; Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
+            Random.InitState(1);
             OnReset?.Invoke();
         }
 
