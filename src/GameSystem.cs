@@ -44,6 +44,7 @@ public class GameSystem : MonoBehaviour
         s_world = Root("World");
         s_ui = Root("UI").gameObject.AddComponent<StageManagerUI>();
         SceneBuilder.Fill(s_ui);
+        HostCommands.UIRoot = s_ui.transform;
         foreach (Type type in typeof(GameSystem).Assembly.GetTypes().Where(IsManagerType).OrderBy(t => t.Name))
         {
             if (type == typeof(StageManagerUI))
@@ -109,8 +110,7 @@ public class GameSystem : MonoBehaviour
         }
         NestStatRow(s_ui.m_avatarRewardUI.m_statItem);
 
-        AvatarButtonUI button = s_ui.m_avatarButtonUI;
-        button.m_tk2dUIItem.sendMessageTarget = button.gameObject;
+        Wire(s_ui.m_avatarButtonUI, s_ui.m_avatarButtonUI, "OnClick");
     }
 
     /// <summary>A stat row's lock text is in its locked group, its icon and description in its unlocked group.</summary>
@@ -465,7 +465,7 @@ public class GameSystem : MonoBehaviour
     }
 
     // The start's part for gifts and the Insta Dress event: the prefabs of the camera bird and its cam points,
-    // and the Insta Dress pop-ups' buttons.
+    // and the Insta Dress button and pop-ups' buttons.
     static void BuildGifts()
     {
         Resources.RegisterPrefab("Objects/CamBird", () =>
@@ -485,10 +485,15 @@ public class GameSystem : MonoBehaviour
         InstaDressAdsUI ads = s_ui.m_instaDressAdsUI;
         InstaDressCamUpgradePopUp upgrade = s_ui.m_instaDressCamUpgradePopUp;
         InstaDressDetailUI detail = s_ui.m_instaDressDetailUI;
-        ClickTarget(ads, ads.m_okBtn, ads.m_watchAdBtn, ads.m_okAfterAdBtn);
-        ClickTarget(upgrade, upgrade.m_upgradeButton);
-        ClickTarget(s_ui.m_instaDressUI, s_ui.m_instaDressUI.m_upgradeCamBirdBtn);
-        ClickTarget(detail, detail.m_redeemButton, detail.m_bigRedeemButton, detail.m_buyNowButton);
+        Wire(s_ui.m_instaDressButtonUI, s_ui.m_instaDressButtonUI, "OnClick");
+        Wire(ads.m_okBtn, ads, "OnClickOk");
+        Wire(ads.m_watchAdBtn, ads, "OnClickWatchAds");
+        Wire(ads.m_okAfterAdBtn, ads, "OnClickOk");
+        Wire(upgrade.m_upgradeButton, upgrade, "OnClickUpgrade");
+        Wire(s_ui.m_instaDressUI.m_upgradeCamBirdBtn, s_ui.m_instaDressUI, "OnClickUpgradeCamBird");
+        Wire(detail.m_redeemButton, detail, "OnClickRedeem");
+        Wire(detail.m_bigRedeemButton, detail, "OnClickRedeem");
+        Wire(detail.m_buyNowButton, detail, "OnClickBuyNow");
         UnityEngine.Object.Destroy(upgrade.m_buttonTxt.gameObject);
         upgrade.m_buttonTxt = upgrade.m_upgradeButton.m_text;
         upgrade.m_costIconTxt.transform.SetParent(upgrade.m_upgradeButton.transform, false);
@@ -496,14 +501,8 @@ public class GameSystem : MonoBehaviour
             part.transform.SetParent(detail.m_buttonGroup.transform, false);
     }
 
-    static void ClickTarget(PopUpBase popUp, params ButtonBase[] buttons)
-    {
-        foreach (ButtonBase button in buttons)
-            button.m_tk2dUIItem.sendMessageTarget = popUp.gameObject;
-    }
-
-    // The guild's part of the scene: the player's pet, the guild boss stage, the tree's slots and the edit
-    // page's emblem choices.
+    // The guild's part of the scene: the player's pet, the guild boss stage, the guild button's click, the
+    // tree's slots and the edit page's emblem choices.
     static void BuildGuild()
     {
         GuildSettings settings = GuildSettings.Instance;
@@ -526,6 +525,8 @@ public class GameSystem : MonoBehaviour
             bossManager.m_spawnPoints[i] = spawnPoint;
         }
         bossManager.m_turtiePrefab.m_lineColorList = new Color[] { Color.red, Color.green, Color.blue };
+
+        Wire(s_ui.m_guildButtonUI, s_ui.m_guildButtonUI, "OnClick");
 
         // The tree: a slot per place in the guild; its pet comes from the pool when shown.
         GuildTreePage treePage = s_ui.m_guildMainUI.m_treePage;
@@ -672,8 +673,8 @@ public class GameSystem : MonoBehaviour
         item.SendMessageOnClickMethodName = method;
     }
 
-    // The shop's part of the start: the shop's sprites, the keys of the limited-offer buttons, the target of
-    // the pre-register claim button, and the ancient fey promo prefab.
+    // The shop's part of the start: the shop's sprites, the keys of the limited-offer buttons, the clicks of
+    // the shop, offer and pre-register buttons, and the ancient fey promo prefab.
     static void BuildShop()
     {
         ShopManager shop = Manager<ShopManager>();
@@ -686,7 +687,10 @@ public class GameSystem : MonoBehaviour
         s_ui.m_stardustStormButtonUI.m_itemKey = "STARDUST_STORM_2019";
         s_ui.m_guildPack1ButtonUI.m_itemKey = "GUILD_PACK1_2019";
         s_ui.m_ancientFeyOfferButtonUI.m_itemKey = "ANCIENT_FEY_PROMO";
-        s_ui.m_preRegisterPopUp.m_claimButton.m_tk2dUIItem.sendMessageTarget = s_ui.m_preRegisterPopUp.gameObject;
+        foreach (ButtonBase button in new ButtonBase[] { s_ui.m_shopButtonUI, s_ui.m_starterPack1ButtonUI, s_ui.m_stardustStormButtonUI, s_ui.m_guildPack1ButtonUI, s_ui.m_ancientFeyOfferButtonUI })
+            Wire(button, button, "OnClick");
+        Wire(s_ui.m_preRegisterGiftButtonUI, s_ui.m_preRegisterGiftButtonUI, "OnClickGift");
+        Wire(s_ui.m_preRegisterPopUp.m_claimButton, s_ui.m_preRegisterPopUp, "OnClickClaim");
 
         Resources.RegisterPrefab("Objects/AncientFeyPromo", () => new GameObject("AncientFeyPromo"));
     }

@@ -121,9 +121,10 @@ public class GuildTests : GameTest
         Run("click " + Edit + " OnClickOk\n");
         Assert.Equal(new[] { icons, 1, colors, 2 }, StoredGuild["emblem"].ToObject<int[]>());
 
+        Run("click UI/m_guildMainUI OnClickEdit\nclick " + Edit + " OnClickEdit\n");
         for (int i = 0; i < 40; i++)
         {
-            Run("click " + Edit + " OnClickShuffle\n");
+            Assert.DoesNotContain("error:", Run("click " + Edit + " OnClickShuffle\n"));
             Assert.InRange(Manager.EmblemData[0], 1, icons);
             Assert.InRange(Manager.EmblemData[2], 1, colors);
         }

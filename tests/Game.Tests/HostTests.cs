@@ -28,4 +28,16 @@ public class HostTests : GameTest
         Assert.Contains("UI/m_stageIndicatorUI/m_progressText: 2/10\n", output);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void AClickReachesOnlyWhatAPlayersPressReaches()
+    {
+        GameSystem.Boot();
+        string output = Run("wait 1\nclick Managers/CreatureManager ActivateLumiCrownLantern\nclick UI/m_shopButtonUI OnClickRestore\n"
+            + "click UI/m_shopButtonUI OnClick\nscreen\n");
+        Assert.Contains("error: no button sends ActivateLumiCrownLantern to Managers/CreatureManager\n", output);
+        Assert.Contains("error: the UI item sends OnClick, not OnClickRestore\n", output);
+        Assert.False(CreatureManager.Instance.PurchasedLumiCrownLantern);
+        Assert.Contains("popups: m_shopUI\n", output);
+    }
 }

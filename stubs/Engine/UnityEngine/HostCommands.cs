@@ -13,16 +13,19 @@ namespace UnityEngine
         string ScreenText { get; }
     }
 
-    /// <summary>A component that takes the `click` command (a UI item that sends its message to its target).</summary>
+    /// <summary>A component that takes the `click` command (a UI item that sends its message to its target);
+    /// it gives back an error when the typed method is not what it sends.</summary>
     public interface IClickable
     {
-        void Click(string methodName);
+        string Click(string methodName);
     }
 
     public static class HostCommands
     {
         /// <summary>Lines that the game adds to `screen` (the open pop-ups).</summary>
         public static Func<IEnumerable<string>> ScreenExtras;
+        /// <summary>The root of the UI: an object without a UI item takes a click only under it.</summary>
+        public static Transform UIRoot;
 
         /// <summary>Runs one command per line until `quit` or the end of the input (which quits too).
         /// Blank lines and lines starting with # are skipped; a bad command prints a line starting with "error:".</summary>
@@ -75,7 +78,9 @@ namespace UnityEngine
 
         static bool TryFloat(string s, out float f) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
 
-        /// <summary>`click PATH METHOD`: the path is every word between the command and the method.</summary>
+        /// <summary>`click PATH METHOD`: the path is every word between the command and the method. A UI item
+        /// sends only its own message; an object without one, under the UI root, takes a button's handler
+        /// (a method named OnClick… or Click…).</summary>
         static string Click(string[] words)
         {
             if (words.Length < 3) return "usage: click PATH METHOD";
@@ -84,15 +89,27 @@ namespace UnityEngine
             if (go == null) return "no active object at " + path;
             Collider collider = go.GetComponent<Collider>();
             if (collider != null && !collider.enabled) return "not clickable (its collider is off): " + path;
+            IClickable clickable = go.GetComponent<IClickable>();
+            if (clickable == null && !IsHandler(go, method)) return "no button sends " + method + " to " + path;
+            string error = null;
             try
             {
-                IClickable clickable = go.GetComponent<IClickable>();
-                if (clickable != null) clickable.Click(method);
+                if (clickable != null) error = clickable.Click(method);
                 else go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
             }
             catch (Exception e) { EngineLoop.ReportException(e); }
-            EngineLoop.RunFrame();
-            return null;
+            if (error == null) EngineLoop.RunFrame();
+            return error;
+        }
+
+        static bool IsHandler(GameObject go, string method)
+        {
+            Transform t = go.transform;
+            while (t != null && t != UIRoot) t = t.parent;
+            if (t == null || !(method.StartsWith("OnClick") || method.StartsWith("Click"))) return false;
+            foreach (Component c in go.GetComponents<Component>())
+                if (EngineLoop.FindMethod(c.GetType(), method) != null) return true;
+            return false;
         }
 
         /// <summary>`type PATH TEXT`: the path is one word, the text the rest of the line.</summary>

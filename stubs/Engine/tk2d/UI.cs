@@ -12,16 +12,17 @@ public class tk2dUIItem : MonoBehaviour, IClickable
     public event Action OnClick;
     public event Action<tk2dUIItem> OnClickUIItem;
 
-    /// <summary>A press: the click events, then the method (or SendMessageOnClickMethodName) sent with the
-    /// item as argument to sendMessageTarget, or to this object when it has none.</summary>
-    public void Click(string methodName)
+    /// <summary>A press: the click events, then SendMessageOnClickMethodName sent with the item as argument to
+    /// sendMessageTarget, or to this object when it has none. A method other than that one is refused.</summary>
+    public string Click(string methodName)
     {
+        if (methodName != SendMessageOnClickMethodName)
+            return "the UI item sends " + (string.IsNullOrEmpty(SendMessageOnClickMethodName) ? "no message" : SendMessageOnClickMethodName) + ", not " + methodName;
         OnClick?.Invoke();
         OnClickUIItem?.Invoke(this);
-        if (string.IsNullOrEmpty(methodName)) methodName = SendMessageOnClickMethodName;
-        if (string.IsNullOrEmpty(methodName)) return;
         GameObject target = sendMessageTarget != null ? sendMessageTarget : gameObject;
         target.SendMessage(methodName, this, SendMessageOptions.DontRequireReceiver);
+        return null;
     }
 }
 
