@@ -129,11 +129,6 @@ public class GameSystem : MonoBehaviour
 
     static void BuildCore()
     {
-        LayerMask.SetLayerName(TapLayer, "Tap");
-        LayerMask.SetLayerName(BirdLayer, "Bird");
-        LayerMask.SetLayerName(CoinLayer, "Coin");
-        LayerMask.SetLayerName(PetLayer, "Pet");
-        LayerMask.SetLayerName(LiveOpsLumiLayer, "LiveOpsLumi");
 
         // Cameras: 12.8 units high, 7.2 wide on the 9:16 screen. The guild boss scene lies apart.
         Camera main = Camera.main;

@@ -16,7 +16,6 @@ public static class MainCameraSystem
     public static Camera MainCamera { get; set; }
     public static Camera GuildBossCamera { get; set; }
 
-    public static CAMERA_TYPE CurrentCamera { get; private set; }
     public static Vector3 MainCamMinPoint { get; private set; }
     public static Vector3 MainCamMaxPoint { get; private set; }
     public static float PixelPerMeter { get; private set; }
@@ -30,7 +29,6 @@ public static class MainCameraSystem
 
     public static void SwitchCamera(CAMERA_TYPE type)
     {
-        CurrentCamera = type;
         MainCamera.enabled = type == CAMERA_TYPE.Main;
         GuildBossCamera.enabled = type == CAMERA_TYPE.GuildBoss;
     }

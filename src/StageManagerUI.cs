@@ -221,17 +221,6 @@ public class StageManagerUI : ManagerBase<StageManagerUI>
         m_backButtonEnabled = flag;
     }
 
-    /// <summary>The device's back button: it closes the pop-up on top, else the menu.</summary>
-    public void OnClickBack()
-    {
-        if (!m_backButtonEnabled)
-            return;
-        if (!IsAllPopUpClear())
-            ClosePopUp();
-        else
-            m_menuUI.CloseMenu();
-    }
-
     // ---- Side buttons ----
 
     public void DisplayReturnGoldButton(bool flag)

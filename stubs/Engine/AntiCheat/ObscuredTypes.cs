@@ -19,7 +19,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
         public static implicit operator int(ObscuredInt value) => value.m_value;
         public static ObscuredInt operator ++(ObscuredInt value) => value.m_value + 1;
-        public static ObscuredInt operator --(ObscuredInt value) => value.m_value - 1;
         public override string ToString() => m_value.ToString();
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Spine runtime's animation state: tracks, each with a current entry and entries queued
 // after it. Every animation lasts one second. Complete fires at the end of each loop (once for an entry
-// that does not loop), Start when an entry becomes current, End when it is replaced or cleared.
+// that does not loop), End when it is replaced or cleared.
 using System;
 using System.Collections.Generic;
 
@@ -30,7 +30,7 @@ namespace Spine
         public float timeScale { get => TimeScale; set => TimeScale = value; }
         /// <summary>Seconds played on this entry, scaled by its TimeScale.</summary>
         public float TrackTime { get; set; }
-        public event AnimationState.TrackEntryDelegate Start, End, Complete;
+        public event AnimationState.TrackEntryDelegate End, Complete;
 
         /// <summary>While current: seconds to wait before it plays. While queued: the previous entry's TrackTime at which it starts.</summary>
         internal float m_delay;
@@ -42,25 +42,17 @@ namespace Spine
             Loop = loop;
         }
 
-        internal void Fire(int kind)
-        {
-            if (kind == 0) Start?.Invoke(this);
-            else if (kind == 1) End?.Invoke(this);
-            else Complete?.Invoke(this);
-        }
+        internal void FireEnd() => End?.Invoke(this);
+        internal void FireComplete() => Complete?.Invoke(this);
     }
 
     public class AnimationState
     {
         public delegate void TrackEntryDelegate(TrackEntry trackEntry);
-        public event TrackEntryDelegate Start, End, Complete;
-
-        const int StartEvent = 0, EndEvent = 1, CompleteEvent = 2;
         const float Epsilon = 1e-4f;
         readonly List<TrackEntry> m_tracks = new List<TrackEntry>();
 
         public float TimeScale { get; set; } = 1f;
-        public float timeScale { get => TimeScale; set => TimeScale = value; }
 
         public TrackEntry GetCurrent(int trackIndex) => trackIndex < m_tracks.Count ? m_tracks[trackIndex] : null;
 
@@ -117,7 +109,7 @@ namespace Spine
             if (old == null) return;
             m_tracks[trackIndex] = null;
             old.m_next = null;
-            Fire(old, EndEvent);
+            old.FireEnd();
         }
 
         /// <summary>Advances every track by delta seconds (scaled by TimeScale and each entry's TimeScale).</summary>
@@ -142,7 +134,7 @@ namespace Spine
                 float after = e.TrackTime + Epsilon, length = e.Animation.Duration;
                 int completes = e.Loop ? (int)(after / length) - (int)(before / length)
                     : (before < length && after >= length ? 1 : 0);
-                for (int k = 0; k < completes && m_tracks[i] == e; k++) Fire(e, CompleteEvent);
+                for (int k = 0; k < completes && m_tracks[i] == e; k++) e.FireComplete();
 
                 TrackEntry next = e.m_next;
                 if (next != null && m_tracks[i] == e && after >= next.m_delay)
@@ -159,15 +151,7 @@ namespace Spine
             while (m_tracks.Count <= trackIndex) m_tracks.Add(null);
             TrackEntry old = m_tracks[trackIndex];
             m_tracks[trackIndex] = entry;
-            Fire(entry, StartEvent);
-            if (old != null) Fire(old, EndEvent);
-        }
-
-        void Fire(TrackEntry entry, int kind)
-        {
-            entry.Fire(kind);
-            TrackEntryDelegate handlers = kind == StartEvent ? Start : kind == EndEvent ? End : Complete;
-            handlers?.Invoke(entry);
+            if (old != null) old.FireEnd();
         }
     }
 }

@@ -8,9 +8,6 @@ namespace Spine
     {
         readonly Dictionary<string, Slot> m_slots = new Dictionary<string, Slot>();
 
-        public float R { get; set; } = 1f;
-        public float G { get; set; } = 1f;
-        public float B { get; set; } = 1f;
         public float A { get; set; } = 1f;
         public bool FlipX { get; set; }
         public Skin Skin { get; private set; }

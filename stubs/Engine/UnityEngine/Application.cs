@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Application: the data folder is GAME_DATA_DIR (default ./gamedata); Quit sends
-// the quit messages and ends the host's command loop.
+// Stand-in for UnityEngine.Application: the data folder is GAME_DATA_DIR (default ./gamedata), and the
+// connection.
 using System;
 using System.IO;
 
@@ -21,15 +21,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(dir);
                 return dir;
             }
-        }
-
-        internal static bool s_quitRequested;
-
-        public static void Quit()
-        {
-            if (s_quitRequested) return;
-            s_quitRequested = true;
-            EngineLoop.Quit();
         }
     }
 }

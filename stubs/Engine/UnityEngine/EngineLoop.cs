@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => FrameTime;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; internal set; }
     }
 
@@ -37,7 +36,7 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by game code during frames (they are logged, and the loop goes on, as in Unity).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        class Invocation { public MonoBehaviour target; public string method; public float time; public float repeat; }
+        class Invocation { public MonoBehaviour target; public string method; public float time; }
 
         /// <summary>Clears the scene, the clock and the plug-ins' state.</summary>
         public static void Reset()
@@ -86,7 +85,7 @@ namespace UnityEngine
             foreach (Invocation inv in s_invokes.ToArray())
             {
                 if (inv.time > Time.time || !s_invokes.Contains(inv)) continue;
-                if (inv.repeat > 0) inv.time += inv.repeat; else s_invokes.Remove(inv);
+                s_invokes.Remove(inv);
                 if (inv.target && inv.target.isActiveAndEnabled) Send(inv.target, inv.method);
             }
 
@@ -113,12 +112,6 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in s_behaviours.ToArray()) if (b.m_awoken) Send(b, "OnApplicationPause", true);
             foreach (MonoBehaviour b in s_behaviours.ToArray()) if (b.m_awoken) Send(b, "OnApplicationQuit");
-        }
-
-        /// <summary>Sends a message with an optional argument to every awake script that has the method.</summary>
-        public static void Broadcast(string message, object arg = null)
-        {
-            foreach (MonoBehaviour b in s_behaviours.ToArray()) if (b.m_awoken && !b.m_destroyed) Send(b, message, arg);
         }
 
         public static void ReportException(Exception e)
@@ -243,16 +236,14 @@ namespace UnityEngine
 
         internal static void AddCoroutine(Coroutine c) { s_coroutines.Add(c); }
 
-        internal static void AddInvoke(MonoBehaviour b, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour b, string method, float time)
         {
-            s_invokes.Add(new Invocation { target = b, method = method, time = Time.time + time, repeat = repeat });
+            s_invokes.Add(new Invocation { target = b, method = method, time = Time.time + time });
         }
         internal static void CancelInvoke(MonoBehaviour b, string method)
         {
             s_invokes.RemoveAll(i => i.target == (object)b && (method == null || i.method == method));
         }
-        internal static bool IsInvoking(MonoBehaviour b, string method) =>
-            s_invokes.Exists(i => i.target == (object)b && i.method == method);
 
         // ---- messages ----
 

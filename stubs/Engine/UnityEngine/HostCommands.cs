@@ -31,7 +31,6 @@ namespace UnityEngine
         /// Blank lines and lines starting with # are skipped; a bad command prints a line starting with "error:".</summary>
         public static int Run(TextReader input, TextWriter output)
         {
-            Application.s_quitRequested = false;
             string line;
             while ((line = input.ReadLine()) != null)
             {
@@ -70,7 +69,6 @@ namespace UnityEngine
                         break;
                 }
                 if (error != null) output.WriteLine("error: " + error);
-                if (Application.s_quitRequested) return 0;
             }
             EngineLoop.Quit();
             return 0;

@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public static int touchCount => s_touches.Length;
         public static Touch[] touches => (Touch[])s_touches.Clone();
-        public static Touch GetTouch(int index) => s_touches[index];
         public static Vector3 mousePosition => s_mousePosition;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_touches.Length > 0;
         public static bool GetKeyDown(KeyCode key) => false;

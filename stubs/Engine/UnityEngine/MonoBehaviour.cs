@@ -36,10 +36,6 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_coroutines.ToArray()) if (c.m_root == routine) c.Stop();
-        }
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in m_coroutines.ToArray()) if (c.m_methodName == methodName) c.Stop();
@@ -49,18 +45,12 @@ namespace UnityEngine
             foreach (Coroutine c in m_coroutines.ToArray()) c.Stop();
         }
 
-        public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
+        public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time);
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -75,12 +65,6 @@ namespace UnityEngine
     {
         internal readonly float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
-    }
-
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float m_seconds;
-        public WaitForSecondsRealtime(float time) { m_seconds = time; }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -100,31 +84,21 @@ namespace UnityEngine
         public override bool keepWaiting => !m_predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting => m_predicate();
-    }
-
     /// <summary>A running routine: a stack of enumerators (nested IEnumerators run first) and what it waits for.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_root;
         internal string m_methodName;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal bool m_done;
         internal bool m_endOfFrame;
         float m_resumeTime = float.MinValue;
-        bool m_realtime;
         int m_resumeFrame;
         Coroutine m_waitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
-            m_root = routine;
             m_stack.Push(routine);
         }
 
@@ -139,7 +113,7 @@ namespace UnityEngine
             if (m_endOfFrame) return !endOfFramePhase;
             if (endOfFramePhase) return true;
             if (Time.frameCount < m_resumeFrame) return true;
-            if ((m_realtime ? Time.unscaledTime : Time.time) < m_resumeTime) return true;
+            if (Time.time < m_resumeTime) return true;
             if (m_waitFor != null && !m_waitFor.m_done) return true;
             return false;
         }
@@ -175,13 +149,7 @@ namespace UnityEngine
                         m_stack.Push(nested);
                         continue;
                     case WaitForSeconds w:
-                        m_realtime = false;
                         m_resumeTime = Time.time + w.m_seconds;
-                        m_resumeFrame = Time.frameCount + 1;
-                        return;
-                    case WaitForSecondsRealtime w:
-                        m_realtime = true;
-                        m_resumeTime = Time.unscaledTime + w.m_seconds;
                         m_resumeFrame = Time.frameCount + 1;
                         return;
                     case WaitForEndOfFrame _:

@@ -17,7 +17,6 @@ namespace UnityEngine
         string m_name;
 
         public virtual string name { get => m_name; set => m_name = value; }
-        public int GetInstanceID() => m_id;
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.m_destroyed;
         public static bool operator ==(Object a, Object b)
@@ -40,7 +39,6 @@ namespace UnityEngine
         {
             if (obj) EngineLoop.DestroyNow(obj);
         }
-        public static void DontDestroyOnLoad(Object obj) { }
 
         internal virtual void OnDestroyed() { m_destroyed = true; }
 
@@ -52,7 +50,6 @@ namespace UnityEngine
             (T)Cloner.Clone(original, null, true, (position, rotation));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)Cloner.Clone(original, parent, true, (position, rotation));
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
 
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -78,7 +75,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, EngineLoop.s_buildingAsset) { }
         internal GameObject(string name, bool asAsset)
         {
@@ -88,10 +84,6 @@ namespace UnityEngine
             m_transform.Attach(this);
             m_components.Add(m_transform);
             if (!asAsset) EngineLoop.AddRoot(this);
-        }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform => m_transform;
@@ -156,15 +148,6 @@ namespace UnityEngine
             if (!includeInactive && !go.activeInHierarchy) return;
             list.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform.m_children.ToArray()) Collect(child.gameObject, includeInactive, list);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && !c.Equals(null)) return c;
-            }
-            return default;
         }
 
         /// <summary>An active object by name, or by a path of names from a root ("UI/Shop/Button").</summary>
@@ -235,15 +218,10 @@ namespace UnityEngine
         public Transform transform => m_gameObject?.transform;
         public override string name { get => m_gameObject?.name; set { if (m_gameObject != null) m_gameObject.name = value; } }
         public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
-        public bool CompareTag(string t) => m_gameObject.CompareTag(t);
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            m_gameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component

@@ -25,7 +25,6 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size => extents * 2f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
     }
@@ -38,12 +37,10 @@ namespace UnityEngine
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
-    /// <summary>Its world box: the transform's position and lossy scale applied to center and size; rotation is ignored.</summary>
+    /// <summary>Its world box: the transform's position, and its size by the lossy scale; rotation is ignored.</summary>
     public class BoxCollider : Collider
     {
-        [SerializeField] Vector3 m_center;
         [SerializeField] Vector3 m_size = Vector3.one;
-        public Vector3 center { get => m_center; set => m_center = value; }
         public Vector3 size { get => m_size; set => m_size = value; }
 
         public override Bounds bounds
@@ -52,8 +49,7 @@ namespace UnityEngine
             {
                 Vector3 s = transform.lossyScale;
                 Vector3 size = Vector3.Scale(m_size, s);
-                return new Bounds(transform.position + Vector3.Scale(m_center, s),
-                    new Vector3(Math.Abs(size.x), Math.Abs(size.y), Math.Abs(size.z)));
+                return new Bounds(transform.position, new Vector3(Math.Abs(size.x), Math.Abs(size.y), Math.Abs(size.z)));
             }
         }
     }

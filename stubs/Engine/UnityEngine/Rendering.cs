@@ -45,24 +45,15 @@ namespace UnityEngine
         public float GetFloat(int id) => m_floats.TryGetValue(id, out float f) ? f : 0f;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public void SetColor(int id, Color value) { m_colors[id] = value; }
-        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
-        public Color GetColor(int id) => m_colors.TryGetValue(id, out Color c) ? c : Color.clear;
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
     }
 
     /// <summary>One material slot: sharedMaterial is the asset; material makes (once) this renderer's own copy.</summary>
     public class Renderer : Component
     {
-        [SerializeField] bool m_enabled = true;
         [SerializeField] Material m_material;
         bool m_instanced;
 
-        public bool enabled { get => m_enabled; set => m_enabled = value; }
-        public Material sharedMaterial
-        {
-            get => m_material ??= new Material();
-            set { m_material = value; m_instanced = false; }
-        }
+        public Material sharedMaterial => m_material ??= new Material();
         public Material material
         {
             get
@@ -70,7 +61,6 @@ namespace UnityEngine
                 if (!m_instanced) { m_material = new Material(sharedMaterial); m_instanced = true; }
                 return m_material;
             }
-            set => sharedMaterial = value;
         }
     }
 
@@ -97,7 +87,6 @@ namespace UnityEngine
         bool m_playing;
         float m_emitUntil = float.NegativeInfinity, m_aliveUntil = float.NegativeInfinity;
 
-        public bool isPlaying => m_playing && Time.time < m_aliveUntil;
         public bool isEmitting => m_playing && Time.time < m_emitUntil;
         public bool IsAlive() => Time.time < m_aliveUntil;
 
@@ -111,10 +100,6 @@ namespace UnityEngine
         {
             m_playing = false;
             m_aliveUntil = Math.Min(m_aliveUntil, Time.time + Lifetime);
-        }
-        public void Clear()
-        {
-            m_aliveUntil = isEmitting ? m_emitUntil + Lifetime : Time.time;
         }
         public void Emit(int count)
         {

@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit's sprites (tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite), sprite collections and
-// sprite animator. They hold what they show (sprite, colour, scale, size, clip); nothing is drawn.
+// sprite animator. They hold what they show (sprite, colour, scale, size); nothing is drawn.
 // A collection finds any sprite name, giving it a stable id; sprites without a collection use a shared one.
 using System.Collections.Generic;
 using UnityEngine;
@@ -33,7 +33,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
     [SerializeField] Vector3 _scale = Vector3.one;
 
     public tk2dSpriteCollectionData Collection => collection != null ? collection : tk2dSpriteCollectionData.s_shared;
-    public int spriteId { get => _spriteId; set => _spriteId = value; }
     public tk2dSpriteDefinition CurrentSprite => new tk2dSpriteDefinition { name = Collection.SpriteName(_spriteId) };
     public Color color { get => _color; set => _color = value; }
     public Vector3 scale { get => _scale; set => _scale = value; }
@@ -70,9 +69,6 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-    string m_clip;
-
-    /// <summary>Plays the named clip (it keeps playing; clips have no length here).</summary>
-    public void Play(string name) { m_clip = name; }
-    public bool IsPlaying(string name) => m_clip == name && isActiveAndEnabled;
+    /// <summary>Plays the named clip: nothing is shown, so nothing is kept.</summary>
+    public void Play(string name) { }
 }

@@ -10,16 +10,14 @@ public class tk2dUIItem : MonoBehaviour, IClickable
     public string SendMessageOnClickMethodName = "";
 
     public event Action OnClick;
-    public event Action<tk2dUIItem> OnClickUIItem;
 
-    /// <summary>A press: the click events, then SendMessageOnClickMethodName sent with the item as argument to
+    /// <summary>A press: the click event, then SendMessageOnClickMethodName sent with the item as argument to
     /// sendMessageTarget, or to this object when it has none. A method other than that one is refused.</summary>
     public string Click(string methodName)
     {
         if (methodName != SendMessageOnClickMethodName)
             return "the UI item sends " + (string.IsNullOrEmpty(SendMessageOnClickMethodName) ? "no message" : SendMessageOnClickMethodName) + ", not " + methodName;
         OnClick?.Invoke();
-        OnClickUIItem?.Invoke(this);
         GameObject target = sendMessageTarget != null ? sendMessageTarget : gameObject;
         target.SendMessage(methodName, this, SendMessageOptions.DontRequireReceiver);
         return null;

@@ -6,7 +6,6 @@ namespace UnityEngine.UI
     public class Text : MonoBehaviour, IScreenText
     {
         [SerializeField] string m_Text = "";
-        public Color color = new Color(0.196f, 0.196f, 0.196f, 1f);
         public int fontSize = 14;
 
         public string text { get => m_Text; set => m_Text = value ?? ""; }
