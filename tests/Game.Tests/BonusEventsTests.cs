@@ -45,7 +45,7 @@ public abstract class EventTest : GameTest
     }
 }
 
-/// <summary>The flying bonuses and the seasonal events (issue [bonus-events]).</summary>
+/// <summary>The flying bonuses and the seasonal events.</summary>
 public class BonusEventsTests : EventTest
 {
     static BirdManager Birds { get { return ManagerBase<BirdManager>.Instance; } }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>[creatures]: the auto-creature tab, the queen hive, the fairies and the paid looks.</summary>
+/// <summary>The auto-creature tab, the queen hive, the fairies and the paid looks.</summary>
 public class CreaturesTests : GameTest
 {
     const string Tab = "UI/m_menuUI/m_autoCreatureUI";

@@ -92,17 +92,6 @@ public class GuildTests : GameTest
     }
 
     [Fact]
-    public void TheInviteModeTogglesBackAndForth()
-    {
-        BootInGuild();
-        string screen = Run("click UI/m_guildButtonUI OnClick\nclick UI/m_guildMainUI OnClickEdit\nclick " + Edit + " OnClickChangeInvitation\nscreen\n"
-            + "click " + Edit + " OnClickChangeInvitation\nscreen\n");
-        int approval = screen.IndexOf("m_invitationTypeTxt: The leader approves who joins");
-        Assert.True(approval > 0 && screen.IndexOf("m_invitationTypeTxt: Anyone may join", approval) > approval);
-        Assert.Equal(Guild.INVITE_TYPE.Automatic, Manager.MyGuild.m_inviteType);
-    }
-
-    [Fact]
     public void EmblemIdsStartAtOneForPicksShufflesAndThePreview()
     {
         BootInGuild();

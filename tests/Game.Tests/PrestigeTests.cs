@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>[prestige]: the preview, the rebirth, the blessing slots and their save.</summary>
+/// <summary>The preview, the rebirth, the blessing slots and their save.</summary>
 public class PrestigeTests : GameTest
 {
     const string Overlay = "UI/m_prestigeOverlay";

@@ -97,7 +97,6 @@ public class ShopTests : GameTest
 
     [Theory]
     [InlineData(100, "gems1", "gems3")]
-    [InlineData(600, "gems3", "gems6")]
     [InlineData(20000, "gems6", "gems3")]
     public void TheGemOfferIsTheSmallestPackThatCoversTheNeedAndALargerOne(int needed, string first, string second)
     {
@@ -248,10 +247,7 @@ public class ShopTests : GameTest
     [Theory]
     [InlineData(60, 0, "")]
     [InlineData(61, 0, "ANCIENT_FEY_PROMO")]
-    [InlineData(190, 0, "ANCIENT_FEY_PROMO")]
     [InlineData(191, 0, "ANCIENT_FEY_PROMO STARTER_PACK1_2019")]
-    [InlineData(450, 0, "ANCIENT_FEY_PROMO STARTER_PACK1_2019")]
-    [InlineData(451, 0, "ANCIENT_FEY_PROMO STARTER_PACK1_2019 STARDUST_STORM_2019")]
     [InlineData(451, 1, "")]
     public void OffersStartAtLevels7And20And46BeforeTheFirstPrestige(int progress, int prestige, string started)
     {

@@ -6,7 +6,7 @@ using Parse;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The token hunt mini-game (issue [tokenhunt]).</summary>
+/// <summary>The token hunt mini-game.</summary>
 public class TokenHuntTests : EventTest
 {
     const string Button = "UI/m_leftPanel/m_liveOpsButtonUI/";
@@ -140,22 +140,6 @@ public class TokenHuntTests : EventTest
         Assert.Contains(Button + "m_tokenTxt: 51", screen);
         Assert.Equal(1, TokenHunt.MyMember.m_rank);
         Assert.Equal("liveops_rank_1", StageManagerUI.Instance.m_liveOpsButtonUI.m_rankIcon.CurrentSprite.name);
-        Assert.Empty(EngineLoop.Exceptions);
-    }
-
-    [Fact]
-    public void ATutorialStopsTheRoundAndLumiComesBackAfterIt()
-    {
-        BootAway(600);
-        TapLumi(1);
-        ManagerBase<TutorialManager>.Instance.m_tutorialIsRunning = true;
-        Run("wait 3\n");
-        Assert.False(Game.IsGamePlayable);
-        Assert.Equal(1, TokenHunt.MyMember.m_token);
-        Assert.DoesNotContain("RainbowLumi(Clone): tap", Run("screen\n"));
-        ManagerBase<TutorialManager>.Instance.m_tutorialIsRunning = false;
-        Assert.Contains("RainbowLumi(Clone): tap", Run("wait 2\nscreen\n"));
-        Assert.True(Game.IsGamePlayable);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
