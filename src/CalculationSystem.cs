@@ -62,7 +62,9 @@ public static class CalculationSystem
 
         BigNumber damage = (BigNumber)f.m_damageVars.m_baseTapDamage
             + creatures.m_totalAutoCreatureDPS * (BigNumber)f.m_damageVars.m_tapDamageFromAutoDPS;
-        int bonus = g.m_allCreatureDamageIncrease + g.m_allPlayerCreatureDamageIncrease + g.m_dressAllDamageIncrease;
+        // The three fairies make the taps: each one's blessing raises them.
+        int bonus = g.m_allCreatureDamageIncrease + g.m_allPlayerCreatureDamageIncrease + g.m_dressAllDamageIncrease
+            + g.m_prestigeBonusDamageTypeA + g.m_prestigeBonusDamageTypeB + g.m_prestigeBonusDamageTypeC;
         if (creatures.PurchasedKeepersOfTheLight)
             bonus += CreatureSettings.Instance.m_keepersOfTheLightDamageIncrease;
         return AtLeastOne(damage * Percent(bonus));
@@ -72,7 +74,8 @@ public static class CalculationSystem
     {
         GlobalStatsManager g = ManagerBase<GlobalStatsManager>.Instance;
         int bonus = g.m_allCreatureChargeDamageIncrease + g.m_allPlayerCreatureChargeDamageIncrease
-            + g.m_constellationChargeDamageIncrease + g.m_dressChargeDamageIncrease;
+            + g.m_constellationChargeDamageIncrease + g.m_dressChargeDamageIncrease
+            + g.m_prestigeBonusChargeDamageTypeA + g.m_prestigeBonusChargeDamageTypeB + g.m_prestigeBonusChargeDamageTypeC;
         return AtLeastOne(CalculateTapDamage() * (BigNumber)FormulaSettings.Instance.m_damageVars.m_chargeDamageMultiplier * Percent(bonus));
     }
 

@@ -38,10 +38,14 @@ public class CreatureManager : ManagerBase<CreatureManager>, ISaveGameDataHandle
 
     readonly Dictionary<int, AutoCreature> m_autoCreatures = new Dictionary<int, AutoCreature>();
 
-    /// <summary>Taps that fill the charge bar; the bonus lowers it.</summary>
+    /// <summary>Taps that fill the charge bar; the bonus lowers it, and with the multiplier each tap counts more.</summary>
     public int ChargeMax
     {
-        get { return Mathf.Max(1, FormulaSettings.Instance.m_damageVars.m_chargeTapCount - ManagerBase<GlobalStatsManager>.Instance.m_chargeAmountMaxDecrease); }
+        get
+        {
+            GlobalStatsManager g = ManagerBase<GlobalStatsManager>.Instance;
+            return Mathf.Max(1, Mathf.CeilToInt((FormulaSettings.Instance.m_damageVars.m_chargeTapCount - g.m_chargeAmountMaxDecrease) * 100f / (100 + g.m_chargeCountMutliplier)));
+        }
     }
 
     protected override void InitManager()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -198,6 +199,31 @@ public class PrestigeTests : GameTest
             Assert.Equal(baseStats + Blessings.Values.Sum(b => b.buffAmount), StatsTotal());
         }
         Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void EachBlessingKindRaisesTheNumberItsTextNames()
+    {
+        BootAt(155);
+        Dictionary<string, Func<double>> numbers = new Dictionary<string, Func<double>>
+        {
+            { "tap damage", () => CalculationSystem.CalculateTapDamage().ToDouble() },
+            { "charge damage", () => CalculationSystem.CalculateChargeDamage().ToDouble() },
+            { "toward the charge", () => -CreatureManager.Instance.ChargeMax },
+            { "relics", () => Prestige.GetTotalRelicGain() },
+            { "gold", () => CalculationSystem.CalculateMonsterGold(16, MONSTER_TYPE.Normal).ToDouble() },
+        };
+        PrestigeSettings settings = Prestige.prestigeSettings;
+        // The start-progress blessing's stage is checked by a prestige above.
+        foreach (PrestigeBonusData kind in settings.tier1BonusList.Concat(settings.tier2BonusList).Concat(settings.tier3BonusList)
+            .Select(b => b.prestigeBonusData).Where(b => b.prestigeStatType != Stat.Type.PrestigeStartProgress))
+        {
+            Func<double> number = numbers.Single(n => kind.Description.Contains(n.Key)).Value;
+            double before = number();
+            GlobalStatsManager.Instance.UpdateStats(kind.prestigeStatType, 100);
+            Assert.True(number() > before, kind.prestigeStatType.ToString());
+            GlobalStatsManager.Instance.UpdateStats(kind.prestigeStatType, -100);
+        }
     }
 
     [Fact]
