@@ -142,7 +142,8 @@ public static class CalculationSystem
     {
         int relics = CalculateRelicsForTotalQueenLevels(totalQueenLevels) + CalculateRelicsForProgress(progress);
         relics += CalculateRelicsForMutationBonus(relics, artifactsCount);
-        return (int)(relics * (1 + ManagerBase<GlobalStatsManager>.Instance.m_relicsDroppedIncrease / 100.0));
+        GlobalStatsManager g = ManagerBase<GlobalStatsManager>.Instance;
+        return (int)(relics * (1 + (g.m_relicsDroppedIncrease + g.m_dressRelicDroppedIncrease) / 100.0));
     }
 
     /// <summary>The level the prestige reward mission asks for at that reward level.</summary>

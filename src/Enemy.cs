@@ -44,6 +44,8 @@ public class Enemy : MonoBehaviour
         if (m_isInvulnerable || m_currHealth <= BigNumber.ZERO)
             return;
 
+        if (m_monsterType == MONSTER_TYPE.Boss || m_monsterType == MONSTER_TYPE.MiniBoss)
+            damage *= (BigNumber)(1 + ManagerBase<GlobalStatsManager>.Instance.m_dressAllDamageVsBossIncrease / 100.0);
         m_currHealth -= damage;
         if (m_currHealth < BigNumber.ZERO)
             m_currHealth = BigNumber.ZERO;

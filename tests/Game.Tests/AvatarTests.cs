@@ -10,13 +10,13 @@ public class AvatarTests : GameTest
     static GlobalStatsManager Stats { get { return ManagerBase<GlobalStatsManager>.Instance; } }
     static AvatarButtonUI Button { get { return ManagerBase<StageManagerUI>.Instance.m_avatarButtonUI; } }
 
-    void Boot(string avatarMissionSave = null)
+    void Boot(string saveKey = null, string saveData = null)
     {
-        if (avatarMissionSave != null)
+        if (saveKey != null)
         {
             Directory.CreateDirectory(m_dataDir);
             File.WriteAllText(Path.Combine(m_dataDir, "save.json"),
-                "{\"m_version\": 27, \"m_data\": {\"AVATAR_MISSION_KEY\": \"" + avatarMissionSave.Replace("\"", "\\\"") + "\"}}");
+                "{\"m_version\": 27, \"m_data\": {\"" + saveKey + "\": \"" + saveData.Replace("\"", "\\\"") + "\"}}");
         }
         GameSystem.Boot();
     }
@@ -64,9 +64,29 @@ public class AvatarTests : GameTest
     }
 
     [Fact]
+    public void ADressWornInABossFightChangesTheDamageItTakesAndTheRelics()
+    {
+        Boot("PLAYER_KEY", "{\"m_name\": \"Hero\", \"m_progress\": 20, \"m_bossFight\": true, \"m_fightingBoss\": true}");
+        // The mini-boss of stage 2: 52 health, 2 a tap.
+        Run("wait 3\n" + Taps(2));
+        Enemy boss = ManagerBase<MonsterManager>.Instance.CurrentMonster;
+        Assert.Equal(48, boss.m_currHealth.ToDouble());
+        Assert.Equal(95, CalculationSystem.CalculateTotalRelicsAmount(0, 1000, 0));
+
+        // Hat No. 3 at level 2: +5% damage against bosses, no +5% relics of the first hat.
+        Dress hat = Avatar.GetNewDress(3, DressData.DRESS_TYPE.Head, true);
+        hat.m_level = 2;
+        Avatar.ChangeDress(hat);
+        Assert.Equal(91, CalculationSystem.CalculateTotalRelicsAmount(0, 1000, 0));
+        Run(Taps(2));
+        Assert.Equal(43.8, boss.m_currHealth.ToDouble(), 6);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void TheAvatarButtonOpensOnceAMissionGivesADress()
     {
-        Boot("{\"ExpelUmbras\":499}");
+        Boot("AVATAR_MISSION_KEY", "{\"ExpelUmbras\":499}");
         string locked = Run("wait 1\nclick UI/m_avatarButtonUI OnClick\nscreen\n");
         Assert.Contains("error: not clickable", locked);
         Assert.Contains("popups: \n", locked);
