@@ -933,6 +933,8 @@ public class GlobalStatsManager : ManagerBase<GlobalStatsManager>
                 m_petBoostOrbC5 += amount;
                 break;
         }
+        // A gold bonus may have changed: the monster on screen takes its gold again.
+        ManagerBase<MonsterManager>.Instance.RecalculateMonsterGold();
     }
 
     /// <summary>
@@ -1614,6 +1616,8 @@ public class GlobalStatsManager : ManagerBase<GlobalStatsManager>
                 m_petBoostOrbC5 = amount;
                 break;
         }
+        // A gold bonus may have changed: the monster on screen takes its gold again.
+        ManagerBase<MonsterManager>.Instance.RecalculateMonsterGold();
     }
 
     /// <summary>

@@ -64,19 +64,21 @@ public class AvatarTests : GameTest
     }
 
     [Fact]
-    public void ADressWornInABossFightChangesTheDamageItTakesAndTheRelics()
+    public void ADressWornInABossFightChangesTheBossGoldItsDamageAndTheRelics()
     {
         Boot("PLAYER_KEY", "{\"m_name\": \"Hero\", \"m_progress\": 20, \"m_bossFight\": true, \"m_fightingBoss\": true}");
-        // The mini-boss of stage 2: 52 health, 2 a tap.
+        // The mini-boss of stage 2: 52 health, 8 gold; 2 a tap.
         Run("wait 3\n" + Taps(2));
         Enemy boss = ManagerBase<MonsterManager>.Instance.CurrentMonster;
         Assert.Equal(48, boss.m_currHealth.ToDouble());
+        Assert.Equal(8, boss.m_currGold.ToDouble());
         Assert.Equal(95, CalculationSystem.CalculateTotalRelicsAmount(0, 1000, 0));
 
-        // Hat No. 3 at level 2: +5% damage against bosses, no +5% relics of the first hat.
+        // Hat No. 3 at level 2: +5% damage against bosses and +10% gold of bosses, no +5% relics of the first hat.
         Dress hat = Avatar.GetNewDress(3, DressData.DRESS_TYPE.Head, true);
         hat.m_level = 2;
         Avatar.ChangeDress(hat);
+        Assert.Equal(9, boss.m_currGold.ToDouble());
         Assert.Equal(91, CalculationSystem.CalculateTotalRelicsAmount(0, 1000, 0));
         Run(Taps(2));
         Assert.Equal(43.8, boss.m_currHealth.ToDouble(), 6);
