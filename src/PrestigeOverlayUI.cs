@@ -104,13 +104,17 @@ public class PrestigeOverlayUI : MonoBehaviour
         }
     }
 
-    /// <summary>Ends the rebirth once no blessing is rolling: relics paid (the menu's count follows), start level set, play goes on.</summary>
+    /// <summary>
+    /// Ends the rebirth once no blessing is rolling: relics paid (the menu's count follows), start level set, play goes on.
+    /// The first one ends the blessings' tutorial: from then on each roll is saved.
+    /// </summary>
     public void OnClickContinue()
     {
         if (!PrestigeManager.Instance.readyToRoll || IsRollingBonus())
             return;
 
         gameObject.SetActive(false);
+        TutorialManager.Instance.m_firstLightUpBuffs = true;
         PrestigeManager.Instance.CompletePrestige();
         PlayerManager.Instance.MatchDisplayRelic();
         StageManager.Instance.ShowInGameCharacters();

@@ -227,6 +227,22 @@ public class PrestigeTests : GameTest
     }
 
     [Fact]
+    public void AfterTheFirstPrestigeARerollInTheOverlayIsSavedWithItsCost()
+    {
+        BootAt(155, 95);
+        Play(StartPrestige + "wait 4\nclick " + Overlay + "/m_continueButton OnClickContinue\nwait 1\n");
+        PlayerManager.Instance.m_progress = 155;
+        Play(StartPrestige + "wait 4\nclick " + Overlay + "/m_basePanel/rerollButtonObj OnClickReroll\nwait 2\n");
+        PrestigeBonusData rolled = Blessings[1];
+        Restart();
+        Play("wait 4\n");
+        Assert.True(Blessings[1].IsSameBonus(rolled) && Blessings[1].buffAmount == rolled.buffAmount);
+        Assert.Equal(90, (int)PlayerManager.Instance.m_gem);
+        Assert.Equal(20, Prestige.GetRerollCost(1));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void TheRelicGainAddsTheMilestoneAndTheRelicBlessing()
     {
         // Stage 21 reaches the first milestone (stage 20): 12 for the distance and 10 for the milestone,
