@@ -62,7 +62,9 @@ public static class CalculationSystem
 
         BigNumber damage = (BigNumber)f.m_damageVars.m_baseTapDamage
             + creatures.m_totalAutoCreatureDPS * (BigNumber)f.m_damageVars.m_tapDamageFromAutoDPS;
-        int bonus = g.m_allCreatureDamageIncrease + g.m_allPlayerCreatureDamageIncrease + g.m_dressAllDamageIncrease;
+        // The three fairies make the taps: each one's blessing raises them.
+        int bonus = g.m_allCreatureDamageIncrease + g.m_allPlayerCreatureDamageIncrease + g.m_dressAllDamageIncrease
+            + g.m_prestigeBonusDamageTypeA + g.m_prestigeBonusDamageTypeB + g.m_prestigeBonusDamageTypeC;
         if (creatures.PurchasedKeepersOfTheLight)
             bonus += CreatureSettings.Instance.m_keepersOfTheLightDamageIncrease;
         return AtLeastOne(damage * Percent(bonus));
@@ -72,7 +74,8 @@ public static class CalculationSystem
     {
         GlobalStatsManager g = ManagerBase<GlobalStatsManager>.Instance;
         int bonus = g.m_allCreatureChargeDamageIncrease + g.m_allPlayerCreatureChargeDamageIncrease
-            + g.m_constellationChargeDamageIncrease + g.m_dressChargeDamageIncrease;
+            + g.m_constellationChargeDamageIncrease + g.m_dressChargeDamageIncrease
+            + g.m_prestigeBonusChargeDamageTypeA + g.m_prestigeBonusChargeDamageTypeB + g.m_prestigeBonusChargeDamageTypeC;
         return AtLeastOne(CalculateTapDamage() * (BigNumber)FormulaSettings.Instance.m_damageVars.m_chargeDamageMultiplier * Percent(bonus));
     }
 
@@ -139,7 +142,8 @@ public static class CalculationSystem
     {
         int relics = CalculateRelicsForTotalQueenLevels(totalQueenLevels) + CalculateRelicsForProgress(progress);
         relics += CalculateRelicsForMutationBonus(relics, artifactsCount);
-        return (int)(relics * (1 + ManagerBase<GlobalStatsManager>.Instance.m_relicsDroppedIncrease / 100.0));
+        GlobalStatsManager g = ManagerBase<GlobalStatsManager>.Instance;
+        return (int)(relics * (1 + (g.m_relicsDroppedIncrease + g.m_dressRelicDroppedIncrease) / 100.0));
     }
 
     /// <summary>The level the prestige reward mission asks for at that reward level.</summary>

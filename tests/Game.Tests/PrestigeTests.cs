@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -197,6 +198,47 @@ public class PrestigeTests : GameTest
             Assert.Equal(unique.Count, unique.Distinct().Count());
             Assert.Equal(baseStats + Blessings.Values.Sum(b => b.buffAmount), StatsTotal());
         }
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void EachBlessingKindRaisesTheNumberItsTextNames()
+    {
+        BootAt(155);
+        Dictionary<string, Func<double>> numbers = new Dictionary<string, Func<double>>
+        {
+            { "tap damage", () => CalculationSystem.CalculateTapDamage().ToDouble() },
+            { "charge damage", () => CalculationSystem.CalculateChargeDamage().ToDouble() },
+            { "toward the charge", () => -CreatureManager.Instance.ChargeMax },
+            { "relics", () => Prestige.GetTotalRelicGain() },
+            { "gold", () => CalculationSystem.CalculateMonsterGold(16, MONSTER_TYPE.Normal).ToDouble() },
+        };
+        PrestigeSettings settings = Prestige.prestigeSettings;
+        // The start-progress blessing's stage is checked by a prestige above.
+        foreach (PrestigeBonusData kind in settings.tier1BonusList.Concat(settings.tier2BonusList).Concat(settings.tier3BonusList)
+            .Select(b => b.prestigeBonusData).Where(b => b.prestigeStatType != Stat.Type.PrestigeStartProgress))
+        {
+            Func<double> number = numbers.Single(n => kind.Description.Contains(n.Key)).Value;
+            double before = number();
+            GlobalStatsManager.Instance.UpdateStats(kind.prestigeStatType, 100);
+            Assert.True(number() > before, kind.prestigeStatType.ToString());
+            GlobalStatsManager.Instance.UpdateStats(kind.prestigeStatType, -100);
+        }
+    }
+
+    [Fact]
+    public void AfterTheFirstPrestigeARerollInTheOverlayIsSavedWithItsCost()
+    {
+        BootAt(155, 95);
+        Play(StartPrestige + "wait 4\nclick " + Overlay + "/m_continueButton OnClickContinue\nwait 1\n");
+        PlayerManager.Instance.m_progress = 155;
+        Play(StartPrestige + "wait 4\nclick " + Overlay + "/m_basePanel/rerollButtonObj OnClickReroll\nwait 2\n");
+        PrestigeBonusData rolled = Blessings[1];
+        Restart();
+        Play("wait 4\n");
+        Assert.True(Blessings[1].IsSameBonus(rolled) && Blessings[1].buffAmount == rolled.buffAmount);
+        Assert.Equal(90, (int)PlayerManager.Instance.m_gem);
+        Assert.Equal(20, Prestige.GetRerollCost(1));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
