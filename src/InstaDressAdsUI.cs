@@ -31,7 +31,7 @@ public class InstaDressAdsUI : PopUpBase
     {
         // When the event is not running, the pop-up removes itself, so every later call assumes
         // the event mission was found.
-        if (MonoSingleton<GameEventManager>.Instance.CheckEventIsActive("INSTA_DRESS_2018") == false)
+        if (MonoSingleton<GameEventManager>.Instance.CheckEventIsActiveBeforeGracePeriod("INSTA_DRESS_2018") == false)
         {
             Destroy(gameObject);
             return;

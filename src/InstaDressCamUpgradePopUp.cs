@@ -52,7 +52,7 @@ public class InstaDressCamUpgradePopUp : PopUpBase
 
     public override void Init()
     {
-        if (MonoSingleton<GameEventManager>.Instance.CheckEventIsActive("INSTA_DRESS_2018") == false)
+        if (MonoSingleton<GameEventManager>.Instance.CheckEventIsActiveBeforeGracePeriod("INSTA_DRESS_2018") == false)
         {
             Destroy(gameObject);
             return;

@@ -42,7 +42,7 @@ public class InstaDressDetailUI : PopUpBase
 
     public override void Init()
     {
-        if (MonoSingleton<GameEventManager>.Instance.CheckEventIsActive("INSTA_DRESS_2018") == false)
+        if (MonoSingleton<GameEventManager>.Instance.CheckEventIsActiveBeforeGracePeriod("INSTA_DRESS_2018") == false)
         {
             Destroy(gameObject);
             return;

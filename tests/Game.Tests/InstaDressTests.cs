@@ -218,11 +218,22 @@ public class InstaDressTests : GameTest
     }
 
     [Fact]
-    public void AfterTheEndTheLastChanceShowsOnceAndOutsideTheWindowTheEventQuits()
+    public void UntilTheGraceDateOutfitsAreRedeemedThenTheLastChanceShowsOnceAndTheEventQuits()
     {
-        Prepare(18, 0, Started(14, 1), new double[] { -5, -0.1, 2 });
+        // Ended yesterday: no more birds, but the button and the outfits stay till the grace date.
+        Prepare(18, 0, Started(200, 1), new double[] { -5, -1, 3 });
         GameSystem.Boot();
-        string output = Run("wait 1\nscreen\n");
+        Assert.Equal("popups: ", PopUps(Run("wait 20\nscreen\n")));
+        string output = Run("click UI/m_instaDressButtonUI OnClick\nclick UI/m_instaDressUI/m_itemContainer/Body12 OnClick\n"
+            + "click UI/m_instaDressDetailUI/m_buttonGroup/m_bigRedeemButton OnClickRedeem\nwait 0.1\nscreen\n");
+        Assert.Equal("popups: m_instaDressUI > m_avatarRewardUI", PopUps(output));
+        Assert.Equal("2 days left", Shown(output, "UI/m_instaDressUI/m_remainingDayTxt"));
+        Assert.True(AvatarManager.Instance.GetDress(12, DressData.DRESS_TYPE.Body).m_owned);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<CamBird>());
+
+        Prepare(18, 0, Started(14, 1), new double[] { -5, -3, -1 });
+        GameSystem.Boot();
+        output = Run("wait 1\nscreen\n");
         Assert.Equal("popups: m_instaDressUI", PopUps(output));
         Assert.NotNull(Shown(output, "UI/m_instaDressUI/m_lastChanceTxt"));
         Assert.Equal("14", Shown(output, "UI/m_instaDressUI/m_camPointTxt/m_text"));
