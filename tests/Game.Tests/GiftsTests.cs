@@ -83,7 +83,7 @@ public class GiftsTests : GameTest
         // The global gift comes first, then the user's.
         output = PressGiftButton();
         Assert.Equal("popups: m_giftUI", PopUps(output));
-        Assert.Equal("gift_welcome", Shown(output, "UI/m_giftUI/m_messageTxt"));
+        Assert.Equal("Welcome! Here is a gift for you.", Shown(output, "UI/m_giftUI/m_messageTxt"));
         Assert.Equal("Gem x50", Shown(output, "UI/m_giftUI/m_contentTxt"));
         output = Run("click UI/m_giftUI OnClickClaim\nwait 2\nscreen\n");
         Assert.Equal((gems + 50).ToString(), Shown(output, "UI/m_menuUI/m_gemPanel/m_text"));
