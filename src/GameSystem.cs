@@ -325,7 +325,9 @@ public class GameSystem : MonoBehaviour
             return bean.gameObject;
         });
 
+        // The bonus bird waits hidden until BirdManager sends it.
         Manager<BirdManager>().m_bird = Flyer<BirdScript>("BonusBird", s_world, BirdLayer);
+        Manager<BirdManager>().m_bird.gameObject.SetActive(false);
 
         // The diamond angel crosses the top of the screen from right to left; the diamond rides its
         // bone and bursts at the middle of the screen.
