@@ -283,6 +283,8 @@ public class GameSystem : MonoBehaviour
         }
         ui.m_returnGoldButtonUI.m_tk2dUIItem.sendMessageTarget = ui.gameObject;
         ui.m_returnGoldButtonUI.m_tk2dUIItem.SendMessageOnClickMethodName = "OnClickReturnGold";
+        Wire(ui.m_dailyMonsterButtonUI, Manager<DailyMonsterManager>(), "SummonDailyMonster");
+        Wire(ui.m_dailyLootRewardButtonUI, Manager<DailyLootManager>(), "Reveal");
     }
 
     static void Place(Component part, string name, float x, float y, float z)

@@ -31,6 +31,36 @@ public class SideButtonsTests : GameTest
     }
 
     [Fact]
+    public void TheDailyMonsterComesAfterThirtyKillsAndPaysItsGemsOnceADay()
+    {
+        const string Summon = "click UI/m_dailyMonsterButtonUI SummonDailyMonster\nwait 3\n";
+        BootWith("PLAYER_KEY", "m_progress", 52, "DAILY_MONSTER_KEY", "m_dailyProgress", 29);
+        Run("wait 1.5\n" + Summon);
+        Assert.Equal(MONSTER_TYPE.Normal, MonsterManager.Instance.CurrentMonster.m_monsterType);
+
+        Run(Taps(20) + "wait 4\n" + Summon);
+        Assert.Equal(MONSTER_TYPE.DailyBoss, MonsterManager.Instance.CurrentMonster.m_monsterType);
+        int gems = Gems;
+        Run(Taps(80) + "wait 4\n" + Summon);
+        Assert.Equal(gems + 10, Gems);
+        Assert.Equal(MONSTER_TYPE.Normal, MonsterManager.Instance.CurrentMonster.m_monsterType);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void ADayBegunWhilePlayingShowsTheDailyLootButtonWhichPaysOnce()
+    {
+        GameSystem.Boot();
+        DailyLootManager.Instance.m_lastRevealDay = DailyLootManager.Instance.m_lastRevealDay.AddDays(-1);
+        Assert.Contains("UI/m_dailyLootRewardButtonUI/m_label: Daily loot", Run("wait 1.5\n" + Taps(5) + "wait 4\nscreen\n"));
+        int gems = Gems;
+        string screen = Run("click UI/m_dailyLootRewardButtonUI Reveal\nscreen\n");
+        Assert.Equal(gems + 5, Gems);
+        Assert.DoesNotContain("m_dailyLootRewardButtonUI", screen);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void TheBonusBirdWaitsHiddenUntilItsRoutineSendsIt()
     {
         BootWith("TUTORIAL_KEY", "m_currStep", 1);
