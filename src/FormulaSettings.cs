@@ -31,6 +31,9 @@ public class FormulaSettings : ScriptableObject
     public class MonsterGoldVars
     {
         public int m_monsterGoldBoostUnlockStageRequirement;
+        // The gold boost button's boost: percent more monster gold for that many seconds.
+        public int m_monsterGoldBoostPercent;
+        public float m_monsterGoldBoostDuration;
         // Starting gold after a prestige, in normal monster kills at the start level.
         public int m_prestigeMultiplier;
         public double m_baseGold;

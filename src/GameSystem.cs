@@ -283,6 +283,7 @@ public class GameSystem : MonoBehaviour
         }
         ui.m_returnGoldButtonUI.m_tk2dUIItem.sendMessageTarget = ui.gameObject;
         ui.m_returnGoldButtonUI.m_tk2dUIItem.SendMessageOnClickMethodName = "OnClickReturnGold";
+        Wire(ui.m_monsterGoldBoostBtnUI, Manager<MonsterManager>(), "StartMonsterGoldBoost");
         Wire(ui.m_dailyMonsterButtonUI, Manager<DailyMonsterManager>(), "SummonDailyMonster");
         Wire(ui.m_dailyLootRewardButtonUI, Manager<DailyLootManager>(), "Reveal");
     }

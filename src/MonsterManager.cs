@@ -37,6 +37,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     private Tweener m_monsterSpawnTweener;
     private Coroutine m_monsterSpawnCoroutine;
+    private Coroutine m_monsterGoldBoostCoroutine;
     public float m_delayTillNextSpawn = 1f;
 
     public ParticleSystem m_monsterDeathParticle;
@@ -1158,6 +1159,33 @@ public class MonsterManager : ManagerBase<MonsterManager>
         {
             m_currMonster.RecalculateGold();
         }
+    }
+
+    /// <summary>
+    /// The gold boost button: once its ad is watched, monsters pay the boost's percent more gold for
+    /// the boost's time. A click while a boost runs adds nothing.
+    /// </summary>
+    public void StartMonsterGoldBoost()
+    {
+        if (m_monsterGoldBoostCoroutine != null)
+            return;
+
+        ManagerBase<AdManager>.Instance.ShowVideoAds(VideoAdsLocation.MONSTER_GOLD_BOOST, watched =>
+        {
+            if (watched && m_monsterGoldBoostCoroutine == null)
+                m_monsterGoldBoostCoroutine = StartCoroutine(MonsterGoldBoostRoutine());
+        });
+    }
+
+    private IEnumerator MonsterGoldBoostRoutine()
+    {
+        FormulaSettings.MonsterGoldVars vars = FormulaSettings.Instance.m_monsterGoldVars;
+        ManagerBase<GlobalStatsManager>.Instance.SetStats(Stat.Type.MonsterGoldBoost, vars.m_monsterGoldBoostPercent);
+        RecalculateMonsterGold();
+        yield return new WaitForSeconds(vars.m_monsterGoldBoostDuration);
+        ManagerBase<GlobalStatsManager>.Instance.SetStats(Stat.Type.MonsterGoldBoost, 0);
+        RecalculateMonsterGold();
+        m_monsterGoldBoostCoroutine = null;
     }
 
     public void SetFeyInsideMonster()

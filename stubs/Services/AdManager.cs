@@ -6,7 +6,8 @@ using UnityEngine;
 public enum VideoAdsLocation
 {
     INSTA_CAMPOINT_BOOST,
-    BONUS_BIRD
+    BONUS_BIRD,
+    MONSTER_GOLD_BOOST
 }
 
 public class AdManager : ManagerBase<AdManager>

@@ -61,6 +61,21 @@ public class SideButtonsTests : GameTest
     }
 
     [Fact]
+    public void TheGoldBoostDoublesTheKillsGoldForAMinuteAndAClickDuringItAddsNothing()
+    {
+        const string Boost = "click UI/m_monsterGoldBoostBtnUI StartMonsterGoldBoost\n";
+        BootWith("PLAYER_KEY", "m_progress", 52);
+        BigNumber gold = Gold;
+        Run("wait 1.5\n" + Taps(20) + "wait 4\n");
+        Assert.Equal(gold + 6, Gold);
+        Run(Boost + Taps(20) + "wait 4\n" + Boost);
+        Assert.Equal(gold + 19, Gold);
+        Run("wait 56\n" + Taps(20) + "wait 4\n");
+        Assert.Equal(gold + 25, Gold);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void TheBonusBirdWaitsHiddenUntilItsRoutineSendsIt()
     {
         BootWith("TUTORIAL_KEY", "m_currStep", 1);
