@@ -448,6 +448,9 @@ public class StageManagerUI : ManagerBase<StageManagerUI>
     public void DisplayGuildButtonUI(bool flag, bool reminder)
     {
         m_guildButtonUI.Display(flag, reminder);
+        // The guild pack is offered when the guild first opens (it starts once).
+        if (flag)
+            ManagerBase<ShopManager>.Instance.StartGuildPack1();
     }
 
     public void DisplayGuildUI(POP_STYLE style)

@@ -57,7 +57,8 @@ public class GuildTests : GameTest
 
         BootInGuild();
         string screen = Run("click UI/m_guildButtonUI OnClick\nscreen\nclick UI/m_guildMainUI OnClickTree\n");
-        Assert.Contains("popups: m_guildMainUI", screen);
+        // The guild pack, offered as the guild first opened, waits under the guild screen.
+        Assert.Contains("popups: m_limitedOfferPopUp > m_guildMainUI", screen);
         Assert.Contains("m_mainPage/m_guildNameTxt: Guild ", screen);
         Assert.Contains("m_mainPage/m_bossTxt: 1 10000/10000", screen);
         Assert.True(GuildUI.m_treePage.gameObject.activeSelf);

@@ -76,6 +76,24 @@ public class SideButtonsTests : GameTest
     }
 
     [Fact]
+    public void AfterTheFirstPrestigeTheGuildPackIsOfferedOnceAndComesBackWithItsTimer()
+    {
+        BootWith("PLAYER_KEY", "m_prestigeLevel", 1);
+        string screen = Run("wait 1\nscreen\nclick UI/m_limitedOfferPopUp OnClickBuy\n");
+        Assert.Contains("UI/m_limitedOfferPopUp/m_nameText: Guild Pack", screen);
+        Assert.Contains("UI/m_guildPack1ButtonUI/m_timerText: 2:00:00", screen);
+        Assert.Contains("popups: m_limitedOfferPopUp\n", screen);
+        Assert.False(ShopManager.Instance.GetLimitedTimeIAP("GUILD_PACK1_2019").m_bought);
+
+        Run("wait 30\nquit\n");
+        GameSystem.Boot();
+        screen = Run("wait 1\nscreen\n");
+        Assert.Contains("UI/m_guildPack1ButtonUI/m_timerText: 1:59:2", screen);
+        Assert.Contains("popups: \n", screen);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void TheBonusBirdWaitsHiddenUntilItsRoutineSendsIt()
     {
         BootWith("TUTORIAL_KEY", "m_currStep", 1);
