@@ -278,6 +278,9 @@ public class GameSystem : MonoBehaviour
         }
         ui.m_returnGoldButtonUI.m_tk2dUIItem.sendMessageTarget = ui.gameObject;
         ui.m_returnGoldButtonUI.m_tk2dUIItem.SendMessageOnClickMethodName = "OnClickReturnGold";
+        Wire(ui.m_monsterGoldBoostBtnUI, Manager<MonsterManager>(), "StartMonsterGoldBoost");
+        Wire(ui.m_dailyMonsterButtonUI, Manager<DailyMonsterManager>(), "SummonDailyMonster");
+        Wire(ui.m_dailyLootRewardButtonUI, Manager<DailyLootManager>(), "Reveal");
     }
 
     static void Place(Component part, string name, float x, float y, float z)
@@ -320,7 +323,9 @@ public class GameSystem : MonoBehaviour
             return bean.gameObject;
         });
 
+        // The bonus bird waits hidden until BirdManager sends it.
         Manager<BirdManager>().m_bird = Flyer<BirdScript>("BonusBird", s_world, BirdLayer);
+        Manager<BirdManager>().m_bird.gameObject.SetActive(false);
 
         // The diamond angel crosses the top of the screen from right to left; the diamond rides its
         // bone and bursts at the middle of the screen.
