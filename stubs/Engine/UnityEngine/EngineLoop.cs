@@ -13,8 +13,10 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float deltaTime => FrameTime * timeScale;
         public static float unscaledDeltaTime => FrameTime;
-        public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
+        // Summed as double, as Unity does, so long runs keep the clock's pace.
+        internal static double s_time, s_unscaledTime;
+        public static float time => (float)s_time;
+        public static float unscaledTime => (float)s_unscaledTime;
         public static int frameCount { get; internal set; }
     }
 
@@ -44,7 +46,7 @@ namespace UnityEngine
             foreach (GameObject go in AllGameObjects()) go.OnDestroyed();
             s_roots.Clear(); s_behaviours.Clear(); s_pendingStart.Clear(); s_coroutines.Clear();
             s_destroys.Clear(); s_invokes.Clear(); Exceptions.Clear();
-            Time.time = 0; Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
+            Time.s_time = 0; Time.s_unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
             Random.InitState(1);
             OnReset?.Invoke();
         }
@@ -58,8 +60,8 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.frameCount++;
-            Time.time += Time.deltaTime;
-            Time.unscaledTime += Time.FrameTime;
+            Time.s_time += Time.deltaTime;
+            Time.s_unscaledTime += Time.FrameTime;
             Input.BeginFrame();
 
             while (s_pendingStart.Count > 0)
