@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,22 @@ public abstract class GameTest : IDisposable
         StringWriter output = new StringWriter();
         HostCommands.Run(new StringReader(commands), output);
         return output.ToString();
+    }
+
+    /// <summary>A new game is started and saved, the saved fields are changed (key, field, value, ...), and the game starts again.</summary>
+    protected void BootWith(params object[] changes)
+    {
+        GameSystem.Boot();
+        string path = Path.Combine(m_dataDir, "save.json");
+        JObject save = JObject.Parse(File.ReadAllText(path));
+        for (int i = 0; i < changes.Length; i += 3)
+        {
+            JObject data = JObject.Parse((string)save["m_data"][(string)changes[i]]);
+            data[(string)changes[i + 1]] = JToken.FromObject(changes[i + 2]);
+            save["m_data"][(string)changes[i]] = data.ToString();
+        }
+        File.WriteAllText(path, save.ToString());
+        GameSystem.Boot();
     }
 
     public void Dispose()

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,19 +13,6 @@ public class ShopTests : GameTest
     static string Buy(string row) => "click UI/m_shopUI/m_itemContainer/" + row + "/m_buyButton OnClickBuy\n";
 
     static ShopItem Item(string shortKey) => Manager.m_items.Find(i => i.shortKey == shortKey && !i.m_isPromoItem);
-
-    /// <summary>A new game is started and saved, the player's save is changed, and the game starts again.</summary>
-    void BootWithPlayer(string field, object value)
-    {
-        GameSystem.Boot();
-        string path = Path.Combine(m_dataDir, "save.json");
-        JObject save = JObject.Parse(File.ReadAllText(path));
-        JObject player = JObject.Parse((string)save["m_data"]["PLAYER_KEY"]);
-        player[field] = JToken.FromObject(value);
-        save["m_data"]["PLAYER_KEY"] = player.ToString();
-        File.WriteAllText(path, save.ToString());
-        GameSystem.Boot();
-    }
 
     /// <summary>A store purchase that the test pays, then every pop-up it opens is closed in turn.</summary>
     static void PayAndClose(ShopItem item)
@@ -208,7 +194,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ProgressStartsTheOffersWithTheirTimersAndTheyComeBackOnTheNextStart()
     {
-        BootWithPlayer("m_progress", 451);
+        BootWith("PLAYER_KEY", "m_progress", 451);
         Assert.True(Manager.IsThisLimitedIAPRunning("ANCIENT_FEY_PROMO"));
         Assert.True(Manager.IsThisLimitedIAPRunning("STARTER_PACK1_2019"));
         Assert.True(Manager.IsThisLimitedIAPRunning("STARDUST_STORM_2019"));
@@ -261,7 +247,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ThePreRegisterGiftIsClaimedOnceItsStageIsReached()
     {
-        BootWithPlayer("m_progress", 91);
+        BootWith("PLAYER_KEY", "m_progress", 91);
         string screen = Run("wait 1\nclick UI/m_preRegisterGiftButtonUI OnClickGift\nscreen\n");
         Assert.Contains("m_preRegisterPopUp/m_stageProgressTxt: 10/10", screen);
         Run("click UI/m_preRegisterPopUp/m_claimButton OnClickClaim\n");

@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,22 +10,6 @@ public class SideButtonsTests : GameTest
     static string Taps(int count)
     {
         return string.Concat(Enumerable.Repeat("tap 360 640\nwait 0.05\n", count));
-    }
-
-    /// <summary>A new game is started and saved, the saved fields are changed (key, field, value, ...), and the game starts again.</summary>
-    void BootWith(params object[] changes)
-    {
-        GameSystem.Boot();
-        string path = Path.Combine(m_dataDir, "save.json");
-        JObject save = JObject.Parse(File.ReadAllText(path));
-        for (int i = 0; i < changes.Length; i += 3)
-        {
-            JObject data = JObject.Parse((string)save["m_data"][(string)changes[i]]);
-            data[(string)changes[i + 1]] = JToken.FromObject(changes[i + 2]);
-            save["m_data"][(string)changes[i]] = data.ToString();
-        }
-        File.WriteAllText(path, save.ToString());
-        GameSystem.Boot();
     }
 
     [Fact]
