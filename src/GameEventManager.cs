@@ -177,11 +177,11 @@ public class GameEventManager : MonoSingleton<GameEventManager>
     {
         if (m_activeEvents.ContainsKey(eventCode))
         {
-            // An event found to be over is dropped from the dictionary, so later lookups of this
-            // code, including GetEvent and the grace-period check, no longer find it.
+            // An event found to be over is dropped from the dictionary once its grace period has
+            // ended too, so GetEvent and the grace-period check still find it until then.
             if (m_activeEvents[eventCode].IsActive)
                 return true;
-            else
+            else if (!m_activeEvents[eventCode].IsStillBeforGracePeriod)
                 RemoveActiveEvent(eventCode);
         }
 

@@ -4,10 +4,9 @@ using UnityEngine;
 /// <summary>
 /// The Insta Dress event screen: the player's cam points, the camera bird's level (its upgrade opens from
 /// here), the days left and the event outfits, whose popularity counts refresh while the screen is open.
-/// Past the grace date of the event as loaded at the start, it is the last-chance screen: the outfit and
-/// upgrade pop-ups are gone (they leave on their Init then), so it shows the points and the notice; closing it
-/// ends the event. The event is kept from the start: the spawn timer's check drops an ended event from the
-/// active events.
+/// Once the event is no longer known as active before its grace date, it is the last-chance screen: the
+/// outfit and upgrade pop-ups are gone (they leave on their Init once the grace date has passed), so it shows the
+/// points and the notice; closing it ends the event.
 /// </summary>
 public class InstaDressUI : PopUpBase
 {
@@ -19,7 +18,6 @@ public class InstaDressUI : PopUpBase
     public ButtonBase m_upgradeCamBirdBtn;
 
     EvtInstaDress m_eventMission;
-    GameEventManager.Event m_event;
     List<InstaDressItemUI> m_items = new List<InstaDressItemUI>();
     bool m_lastChance;
 
@@ -28,8 +26,6 @@ public class InstaDressUI : PopUpBase
         EventMission eventMission;
         ManagerBase<EventMissionManager>.Instance.GetEventMission(EventMissionManager.EVENT_MISSION_TYPE.EvtInstaDress, out eventMission);
         m_eventMission = (EvtInstaDress)eventMission;
-        if (MonoSingleton<GameEventManager>.Instance.CheckEventIsActiveBeforeGracePeriod(m_eventMission.m_eventCode))
-            m_event = MonoSingleton<GameEventManager>.Instance.GetEvent(m_eventMission.m_eventCode);
 
         foreach (int dressId in InstaDressData.Instance.m_dressIds)
         {
@@ -49,7 +45,7 @@ public class InstaDressUI : PopUpBase
     {
         base.Open();
 
-        m_lastChance = m_event == null || !m_event.IsStillBeforGracePeriod;
+        m_lastChance = !MonoSingleton<GameEventManager>.Instance.CheckEventIsActiveBeforeGracePeriod(m_eventMission.m_eventCode);
         m_lastChanceTxt.gameObject.SetActive(m_lastChance);
         m_itemContainer.gameObject.SetActive(!m_lastChance);
         m_upgradeCamBirdBtn.gameObject.SetActive(!m_lastChance);
@@ -78,7 +74,7 @@ public class InstaDressUI : PopUpBase
     {
         m_camPointTxt.SetText(m_eventMission.m_playerCamPoints.ToString(), true);
         m_camBirdLvlTxt.text = string.Format(Language.Get("ui_textformat_level", "Game"), m_eventMission.m_camBirdLvl);
-        int remainingDay = m_lastChance ? 0 : m_event.RemainingDay;
+        int remainingDay = m_lastChance ? 0 : MonoSingleton<GameEventManager>.Instance.GetEvent(m_eventMission.m_eventCode).RemainingDay;
         m_remainingDayTxt.text = string.Format(Language.Get("event_remainingday", "Events"), remainingDay);
 
         foreach (InstaDressItemUI item in m_items)
