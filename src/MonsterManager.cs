@@ -709,7 +709,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
     private IEnumerator SummonGoldenMonster(Monster monster)
     {
         yield return StartCoroutine(ReturnAnimation(monster));
-        m_currMonster = SpawnMonster();
+        m_currMonster = SpawnMonster(true);
         yield return StartCoroutine(SpawnAnimation());
     }
 
@@ -850,7 +850,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
         return m_towerOfLight;
     }
 
-    public Monster SpawnMonster()
+    public Monster SpawnMonster(bool golden = false)
     {
         bool goldenChance = false;
 
@@ -870,7 +870,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
         BigNumber monsterGold = new BigNumber();
         MONSTER_TYPE monsterType = MONSTER_TYPE.Normal;
         monsterHealth = CalculationSystem.CalculateMonsterHealth(monsterLevel, MONSTER_TYPE.Normal);
-        if (goldenChance)
+        if (goldenChance || golden)
         {
             FormulaSettings f = FormulaSettings.Instance;
             // The base chance is read as a percentage and scaled by ten so it can be compared with
@@ -881,7 +881,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
             // The int overload of Random.Range excludes the upper bound, so the roll is 0 to 999
             // and a chance of 1000 or more always succeeds.
             int randomRoll = Random.Range(0, 1000);
-            bool goldenMonsterChance = (randomRoll < goldenChanceBase) ? true : false;
+            bool goldenMonsterChance = (golden || randomRoll < goldenChanceBase) ? true : false;
             if (goldenMonsterChance)
             {
                 monsterGold = CalculationSystem.CalculateMonsterGold(monsterLevel, MONSTER_TYPE.Golden);

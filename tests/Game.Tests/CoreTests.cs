@@ -266,6 +266,14 @@ public class CoreTests : GameTest
         Assert.Equal(MONSTER_TYPE.Golden, MonsterManager.Instance.CurrentMonster.m_monsterType);
         // A normal monster of level 3 pays 3, a golden one ten times as much.
         Assert.Equal("36", Gold(output));
+
+        // A switch brings a golden monster whatever the roll.
+        GlobalStatsManager.Instance.m_goldenMonsterChanceIncrease = -100;
+        Run(Taps(9) + "wait 3.5\n");
+        Assert.Equal(MONSTER_TYPE.Normal, MonsterManager.Instance.CurrentMonster.m_monsterType);
+        MonsterManager.Instance.SwitchToGoldenMonster();
+        Run("wait 3\n");
+        Assert.Equal(MONSTER_TYPE.Golden, MonsterManager.Instance.CurrentMonster.m_monsterType);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
