@@ -99,6 +99,7 @@ public class PreRegisterGiftButtonUI : ButtonBase
     public void Close()
     {
         //scale down on preregister button resulting in disappearing itself
+        m_isAnimating = true;
         m_presentSprite.transform.SetLocalScale(1, 1);
         // Unsubscribes before the tween, so a progress event during the 0.5 s scale-out cannot
         // relight the glow.
