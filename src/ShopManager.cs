@@ -2054,9 +2054,9 @@ public class ShopManager : ManagerBase<ShopManager>, ISaveGameDataHandler
                 {
                     yield return null;
                 }
-                // The entry is only removed once a popup was found and has closed.
-                RemovePrompt();
             }
+            // The entry is removed once its popup has closed, or at once when none was found.
+            RemovePrompt();
         }
 
         ManagerBase<TutorialManager>.Instance.m_disableTutorial = false;
