@@ -1946,7 +1946,8 @@ public class ShopManager : ManagerBase<ShopManager>, ISaveGameDataHandler
             StartCoroutine(DisplayPromptRoutine());
 
             ItemPurchaseCompletedCallback?.Invoke(_product.validationData);
-            OnShopItemPurchased?.Invoke(itemsDictionary[_product.productId]);
+            if (itemsDictionary.ContainsKey(_product.productId))
+                OnShopItemPurchased?.Invoke(itemsDictionary[_product.productId]);
 
             IAPAgent.Instance.confirmPurchase(_product.productId);
             ManagerBase<TutorialManager>.Instance.m_disableTutorial = false;
