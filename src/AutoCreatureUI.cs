@@ -322,7 +322,7 @@ public class AutoCreatureUI : MonoBehaviour
     {
         m_upgradeLanternButton.gameObject.SetActive(false);
         m_lumiIconSprite.SetSprite(m_upgradedLumiSprite);
-        m_completedUpgradeLanterButton.gameObject.SetActive(false);
+        m_completedUpgradeLanterButton.gameObject.SetActive(true);
         m_defaultLanternBg.SetActive(false);
         m_upgradedLanternBg.SetActive(true);
         m_totalTxt.color = m_upgradedTotalTxtColor;

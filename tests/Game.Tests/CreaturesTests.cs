@@ -264,6 +264,7 @@ public class CreaturesTests : GameTest
         Assert.False(queens.normalQueen.gameObject.activeSelf);
         Assert.False(GameObject.Find(Tab + "/m_upgradeLanternButton"));
         Assert.True(StageManagerUI.Instance.m_menuUI.m_autoCreatureUI.m_upgradedLanternBg.activeSelf);
+        Assert.True(StageManagerUI.Instance.m_menuUI.m_autoCreatureUI.m_completedUpgradeLanterButton.activeSelf);
 
         // The upgraded queen summons the bought creature, also after a new start.
         for (int i = 0; i < 2; i++)
