@@ -121,6 +121,11 @@ public class AutoCreatureUI : MonoBehaviour
         PrestigeManager.Instance.m_prestigeComplete -= UpdateOnPrestige;
     }
 
+    void OnDestroy()
+    {
+        UnregisterEvents();
+    }
+
     void PopulateAutoCreatures()
     {
         var autoCreatureSlots = CreatureManager.Instance.m_autoCreatureSlots;
