@@ -139,6 +139,14 @@ public class LiveOpsMiniGame : MonoBehaviour
     {
         m_gameplayTimer.SetUpdateCompleteCallback(OnGameplayTimerEnd);
         m_gameplayTimer.SetUpdateSecondCallback(OnGamePlaySecond);
+
+        // Init ran before this object was disabled: the handlers that OnDisable dropped come back.
+        if (m_isInit)
+        {
+            StageManager.Instance.m_onTap += StageManager_OnTap;
+            ManagerBase<LiveOpsTokenHunt>.Instance.m_onResultAvailable += LiveOpsTokenHunt_OnResultAvailable;
+            ManagerBase<LiveOpsTokenHunt>.Instance.m_onPlayerRankUp += LiveOpsTokenHunt_OnPlayerRankUp;
+        }
     }
 
     private void OnDisable()
@@ -148,6 +156,7 @@ public class LiveOpsMiniGame : MonoBehaviour
 
         StageManager.Instance.m_onTap -= StageManager_OnTap;
         ManagerBase<LiveOpsTokenHunt>.Instance.m_onResultAvailable -= LiveOpsTokenHunt_OnResultAvailable;
+        ManagerBase<LiveOpsTokenHunt>.Instance.m_onPlayerRankUp -= LiveOpsTokenHunt_OnPlayerRankUp;
     }
 
     private void Update()

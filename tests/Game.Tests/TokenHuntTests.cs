@@ -55,6 +55,13 @@ public class TokenHuntTests : EventTest
         Assert.Equal(charge + 2f, Game.ChargeProgress, 3);
         Assert.Contains(Button + "m_progressTxt: 22%", Run("screen\n"));
         Assert.DoesNotContain("RainbowLumi(Clone): tap", Run("screen\n"));
+
+        // Disabled and enabled again, the mini-game still charges from taps.
+        Game.gameObject.SetActive(false);
+        Game.gameObject.SetActive(true);
+        charge = Game.ChargeProgress;
+        Run("tap 480 490\n");
+        Assert.Equal(charge + 1f, Game.ChargeProgress, 3);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
