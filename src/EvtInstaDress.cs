@@ -231,7 +231,7 @@ public class EvtInstaDress : EventMission {
 				yield return null;
 
 			if (task.IsFaulted || task.IsCanceled) {
-				Debug.Log("[ParseGetFavCountRoutine] Fail task query for InstagramFavDress" + task.Exception.InnerExceptions[0].Message);
+				Debug.Log("[ParseGetFavCountRoutine] Fail task query for InstagramFavDress" + task.Exception?.InnerExceptions[0].Message);
 				m_parseGetFavCountProcess = false;
 				yield break;
 			} else {
@@ -285,7 +285,7 @@ public class EvtInstaDress : EventMission {
 				yield return null;
 
 			if (task.IsFaulted || task.IsCanceled) {
-				Debug.Log("[ParseIncreaseFavCountRoutine] Fail task query for InstagramFavDress" + task.Exception.InnerExceptions[0].Message);
+				Debug.Log("[ParseIncreaseFavCountRoutine] Fail task query for InstagramFavDress" + task.Exception?.InnerExceptions[0].Message);
 				m_parseIncreaseFavCountProcess = false;
 				yield break;
 			} else {
@@ -300,7 +300,7 @@ public class EvtInstaDress : EventMission {
 						yield return null;
 
 					if (saveTask.IsFaulted || saveTask.IsCanceled) {
-						Debug.Log("[ParseIncreaseFavCountRoutine] Fail save task query for InstagramFavDress" + saveTask.Exception.InnerExceptions[0].Message);
+						Debug.Log("[ParseIncreaseFavCountRoutine] Fail save task query for InstagramFavDress" + saveTask.Exception?.InnerExceptions[0].Message);
 						m_parseIncreaseFavCountProcess = false;
 						yield break;
 					} else {
@@ -385,6 +385,7 @@ public class EvtInstaDress : EventMission {
 	void CheckProgress() {
 		if (!m_unlockInstaDress && EventUnlock) {
 			m_unlockInstaDress = true;
+			ManagerBase<PlayerManager>.Instance.m_isProgress -= CheckProgress;
 			SpawnCamBird().Play();
 			m_spawnCamBirdCount++;
 		}
