@@ -40,9 +40,11 @@ public class LightDoll : MonoBehaviour
         gameObject.SetActive(false);
         if(m_onEndAnimation!=null)
         {
-            m_onEndAnimation();
-            // Cleared after the call so a repeated Despawn cannot fire the same callback twice.
+            Callback onEndAnimation = m_onEndAnimation;
+            // Cleared before the call so a repeated Despawn cannot fire the same callback twice,
+            // and a Spawn made by the callback keeps its own.
             m_onEndAnimation = null;
+            onEndAnimation();
         }
     }
 }
