@@ -58,11 +58,11 @@ public class QueenContainer : MonoBehaviour
 
         m_transformParticle.Play();
 
-        // The extra particle reference is handed to the upgraded queen so it is not lost when the
+        // The extra particle is moved to the upgraded queen's bone so it is not lost when the
         // normal queen is deactivated.
         if (normalQueen.extraParticle != null)
         {
-            upgradedQueen.extraParticle = normalQueen.extraParticle;
+            upgradedQueen.AttachNewParticle(normalQueen.extraParticle);
             normalQueen.extraParticle = null;
         }
 
