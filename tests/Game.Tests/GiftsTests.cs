@@ -153,10 +153,10 @@ public class GiftsTests : GameTest
         Assert.Null(events.GetEvent("OVER"));
         Assert.Null(events.GetEvent("LATER"));
 
-        // Ended but within its grace period; the active check then forgets it.
+        // Ended but within its grace period; the active check keeps it till the grace date.
         Assert.True(events.CheckEventIsActiveBeforeGracePeriod("IN_GRACE"));
         Assert.False(events.CheckEventIsActive("IN_GRACE"));
-        Assert.False(events.CheckEventIsActiveBeforeGracePeriod("IN_GRACE"));
+        Assert.True(events.CheckEventIsActiveBeforeGracePeriod("IN_GRACE"));
 
         List<string> status = new List<string>();
         events.CheckEventStatus("RUNNING", s => status.Add("RUNNING " + s));
