@@ -409,14 +409,13 @@ public class EvtInstaDress : EventMission {
 	}
 
 	public void RewardAdsWatched(bool watchAds) {
-		int jumlahKoin = 1;
 		Vector3 centerPoint = Vector3.zero;
 		centerPoint.z = -360f;
 
 		int amount = GetCamPointAmount(m_camBirdLvl);
-		jumlahKoin = GetCamPointAmount(m_camBirdLvl, withAd: watchAds);
+		int camPoints = GetCamPointAmount(m_camBirdLvl, withAd: watchAds);
 
-		CollectCamPoints(jumlahKoin);
+		CollectCamPoints(camPoints);
 
 		if (watchAds) {
 			// The visual burst shows the base amount plus ten objects, while the credited points
@@ -428,29 +427,28 @@ public class EvtInstaDress : EventMission {
 	}
 
 	public void OnClickCamBird(Vector3 pos) {
-		int jumlahKoin = 1;
+		int camPoints;
 		// The first bird tapped before the event has started shows the intro overlay and always
 		// pays the non-ad amount.
 		if (!m_eventStarted) {
-			jumlahKoin = GetCamPointAmount(m_camBirdLvl);
+			camPoints = GetCamPointAmount(m_camBirdLvl);
 			ManagerBase<StageManagerUI>.Instance.DisplayInstaDressIntroOverlay();
-			CollectCamPoints(jumlahKoin);
+			CollectCamPoints(camPoints);
 		} else if (m_spawnCamBirdCount < SPAWN_AD_INSTA)
 		{
-			jumlahKoin = GetCamPointAmount(m_camBirdLvl);
-			GameSystem.RunStaticClassCoroutine(SpawnCamPointObjectRoutine(jumlahKoin, pos));
-			CollectCamPoints(jumlahKoin);
+			camPoints = GetCamPointAmount(m_camBirdLvl);
+			GameSystem.RunStaticClassCoroutine(SpawnCamPointObjectRoutine(camPoints, pos));
+			CollectCamPoints(camPoints);
 		}
 		else {
-			jumlahKoin = GetCamPointAmount(m_camBirdLvl, true);
 			// The counter resets so the ad offer repeats after another SPAWN_AD_INSTA spawns.
 			m_spawnCamBirdCount = 0;
 			ManagerBase<StageManagerUI>.Instance.DisplayInstaDressAdsUI();
 		}
 	}
 
-	IEnumerator SpawnCamPointObjectRoutine(int num, Vector3 pos) {
-		for (int i = 0; i < num; i++) {
+	IEnumerator SpawnCamPointObjectRoutine(int count, Vector3 pos) {
+		for (int i = 0; i < count; i++) {
 			SpawnCamPointObject(pos);
 
 			yield return new WaitForSeconds(0.075f);
@@ -472,8 +470,7 @@ public class EvtInstaDress : EventMission {
 			GameObject camObj = GameObject.Instantiate(m_instaDressCamObjectPrefab, m_camBirdContainer.transform);
 			camObj.transform.localPosition = Vector3.zero;
 
-			CamBird camCom = camObj.GetComponent<CamBird>();
-			cam = camCom;
+			cam = camObj.GetComponent<CamBird>();
 			m_camBirdList.Add(cam);
 		}
 
@@ -493,8 +490,7 @@ public class EvtInstaDress : EventMission {
 		if (camObj == null) {
 			GameObject camObjAsset = GameObject.Instantiate(m_camPointObjectPrefab, m_camPointContainer.transform);
 
-			CamPointObject pointCamObj = camObjAsset.GetComponent<CamPointObject>();
-			camObj = pointCamObj;
+			camObj = camObjAsset.GetComponent<CamPointObject>();
 			m_camPointObjList.Add(camObj);
 		}
 
@@ -565,9 +561,7 @@ public class EvtInstaDress : EventMission {
 			m_shownLastChance = m_shownLastChance
 		};
 
-		string loadData = JsonConvert.SerializeObject(eventSaveData);
-
-		return loadData;
+		return JsonConvert.SerializeObject(eventSaveData);
 	}
 
 	public override void Load(string loadData) {

@@ -61,13 +61,13 @@ public class GameEventManager : MonoSingleton<GameEventManager>
                 var timeLeft = m_graceDate - MonoSingleton<TimeManager>.Instance.ServerUtcTime;
                 // The cast truncates toward zero, so 2.9 days left reads as 2 and anything under
                 // one day reads as 0.
-                int dateLeft = (int)timeLeft.TotalDays;
+                int daysLeft = (int)timeLeft.TotalDays;
                 // Past the grace date TotalDays is negative; clamp so callers never see a negative
                 // count.
-                if (dateLeft < 0)
-                    dateLeft = 0;
+                if (daysLeft < 0)
+                    daysLeft = 0;
 
-                return dateLeft;
+                return daysLeft;
             }
         }
     }

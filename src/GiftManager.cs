@@ -286,8 +286,7 @@ public class GiftManager : ManagerBase<GiftManager>, ISaveGameDataHandler
 
     public GiftItemData[] ConvertStringToGiftItemData(string dataString)
     {
-        GiftItemData[] dataList = JsonConvert.DeserializeObject<GiftItemData[]>(dataString);
-        return dataList;
+        return JsonConvert.DeserializeObject<GiftItemData[]>(dataString);
     }
 
     public void ConfirmClaim(GiftData giftData)
@@ -424,8 +423,7 @@ public class GiftManager : ManagerBase<GiftManager>, ISaveGameDataHandler
 
     public static GiftManagerSaveData ParseSaveData(int versionNumber, string dataString)
     {
-        GiftManagerSaveData gMSaveData = JsonConvert.DeserializeObject<GiftManagerSaveData>(dataString);
-        return gMSaveData;
+        return JsonConvert.DeserializeObject<GiftManagerSaveData>(dataString);
     }
 }
 

@@ -293,8 +293,7 @@ public class InstaDressDetailUI : PopUpBase
         }
         else
         {
-            int difference = 0;
-            difference = cost - ManagerBase<PlayerManager>.Instance.m_gem;
+            int difference = cost - ManagerBase<PlayerManager>.Instance.m_gem;
 
             ManagerBase<StageManagerUI>.Instance.DisplayNotEnoughGemPopUp(difference, StageManagerUI.POP_STYLE.SwitchKeep);
         }
