@@ -101,7 +101,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
         get { return m_currMonster; }
     }
 
-    public CorruptedLumi CorrupterLumi
+    public CorruptedLumi CorruptedLumi
     {
         get { return m_corruptedLumi; }
     }
@@ -143,8 +143,8 @@ public class MonsterManager : ManagerBase<MonsterManager>
     {
         m_monsterContainer = new GameObject("MonsterContainer");
 
-        AreaData[] monsterFolders = AreaSettings.Instance.m_areaData;
-        for (int i = 0; i < monsterFolders.Length; i++)
+        AreaData[] areas = AreaSettings.Instance.m_areaData;
+        for (int i = 0; i < areas.Length; i++)
         {
             List<Monster> monsterList = new List<Monster>();
 
@@ -152,20 +152,20 @@ public class MonsterManager : ManagerBase<MonsterManager>
             // pool can therefore hold at most three active monsters at once.
             for (int j = 0; j < 3; j++)
             {
-                GameObject go = Instantiate(monsterFolders[i].m_monsterPrefab);
+                GameObject go = Instantiate(areas[i].m_monsterPrefab);
                 go.transform.parent = m_monsterContainer.transform;
                 go.SetActive(false);
 
                 Monster monster = go.GetComponent<Monster>();
                 monster.Init();
 
-                monster.m_areaType = monsterFolders[i].m_areaType;
+                monster.m_areaType = areas[i].m_areaType;
 
                 monsterList.Add(monster);
             }
 
             // Dictionary.Add throws if two area entries share an area type.
-            m_normalMonsterList.Add(monsterFolders[i].m_areaType, monsterList);
+            m_normalMonsterList.Add(areas[i].m_areaType, monsterList);
         }
 
         //Special Monster Prefab
@@ -292,11 +292,11 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     public void SetupForLimbo()
     {
-        int monsterLevel = (int)PlayerManager.Instance.m_progress;
+        int progress = (int)PlayerManager.Instance.m_progress;
 
         // This tests the raw progress value, not the level from GetLevelFromProgress. Progress 50,
         // 100 and so on hides a full boss, and any other progress hides a mini boss.
-        if (monsterLevel % 50 == 0)
+        if (progress % 50 == 0)
         {
             m_limboMonster = SpawnBoss();
         }
@@ -556,7 +556,6 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     private IEnumerator SpawnCorruptedLumiAnimation(Callback stopTransition = null)
     {
-        Transform lumiTrans = m_corruptedLumi.transform;
         m_corruptedLumi.gameObject.SetActive(false);
 
         if (stopTransition != null)
@@ -573,8 +572,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     private IEnumerator SpawnCottageAnimation(Callback stopTransition = null)
     {
-        Transform merchantTrans = m_cottageObject.transform;
-        merchantTrans.position = MonsterManager.Instance.m_spawnOutsidePoint.position;
+        m_cottageObject.transform.position = MonsterManager.Instance.m_spawnOutsidePoint.position;
         m_cottageObject.Activate();
 
         if (stopTransition != null)
@@ -588,8 +586,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     private IEnumerator SpawnMerchantFeyAnimation(Callback stopTransition = null)
     {
-        Transform merchantTrans = m_merchantFey.transform;
-        merchantTrans.position = MonsterManager.Instance.m_spawnOutsidePoint.position + Vector3.up * 2f;
+        m_merchantFey.transform.position = MonsterManager.Instance.m_spawnOutsidePoint.position + Vector3.up * 2f;
         m_merchantFey.Activate();
 
         if (stopTransition != null)
@@ -610,8 +607,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     private IEnumerator SpawnTurtieObjectAnimation(Callback stopTransition = null)
     {
-        Transform merchantTrans = m_turtieObject.transform;
-        merchantTrans.position = MonsterManager.Instance.m_spawnOutsidePoint.position;
+        m_turtieObject.transform.position = MonsterManager.Instance.m_spawnOutsidePoint.position;
         m_turtieObject.Activate();
 
         if (stopTransition != null)
@@ -627,8 +623,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     private IEnumerator SpawnErebusTurtieAnimation(Callback stopTransition = null)
     {
-        Transform merchantTrans = m_erebusTurtie.transform;
-        merchantTrans.position = MonsterManager.Instance.m_spawnOutsidePoint.position;
+        m_erebusTurtie.transform.position = MonsterManager.Instance.m_spawnOutsidePoint.position;
         m_erebusTurtie.Activate();
 
         if (stopTransition != null)
@@ -642,8 +637,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     private IEnumerator SpawnTowerOfLightAnimation(Callback stopTransition = null)
     {
-        Transform merchantTrans = m_towerOfLight.transform;
-        merchantTrans.position = MonsterManager.Instance.m_spawnOutsidePoint.position;
+        m_towerOfLight.transform.position = MonsterManager.Instance.m_spawnOutsidePoint.position;
         m_towerOfLight.Activate();
 
         if (stopTransition != null)
@@ -755,12 +749,10 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
         int monsterLevel = CalculationSystem.GetLevelFromProgress((int)PlayerManager.Instance.m_progress);
 
-        BigNumber monsterHealth = new BigNumber();
-        BigNumber monsterGold = new BigNumber();
-        monsterHealth = CalculationSystem.CalculateMonsterHealth(monsterLevel, MONSTER_TYPE.CorruptedLumi);
+        BigNumber monsterHealth = CalculationSystem.CalculateMonsterHealth(monsterLevel, MONSTER_TYPE.CorruptedLumi);
         // The lantern's gold is the base cost of the first auto creature slot, not a value from
         // the monster gold formulas.
-        monsterGold = ManagerBase<CreatureManager>.Instance.m_autoCreatureSlots[0].m_baseSetting.m_baseCost;
+        BigNumber monsterGold = ManagerBase<CreatureManager>.Instance.m_autoCreatureSlots[0].m_baseSetting.m_baseCost;
         m_corruptedLumi.SetStats(monsterHealth, monsterGold, MONSTER_TYPE.CorruptedLumi);
         return m_corruptedLumi;
     }
@@ -784,9 +776,9 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     public MerchantFey SpawnMerchantFey()
     {
-        GameObject cottagePrefab = (GameObject)Resources.Load("Monsters/Prefabs/MerchantFey");
+        GameObject merchantFeyPrefab = (GameObject)Resources.Load("Monsters/Prefabs/MerchantFey");
 
-        GameObject go = Instantiate(cottagePrefab);
+        GameObject go = Instantiate(merchantFeyPrefab);
         go.transform.parent = MonsterManager.Instance.m_spawnOutsidePoint;
 
         go.transform.SetLocalPositionZ(0f);
@@ -836,9 +828,9 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     public TowerOfLightObject SpawnTowerOfLightObject()
     {
-        GameObject turtiePrefab = (GameObject)Resources.Load("Monsters/Prefabs/TowerOfLightObject");
+        GameObject towerOfLightPrefab = (GameObject)Resources.Load("Monsters/Prefabs/TowerOfLightObject");
 
-        GameObject go = Instantiate(turtiePrefab);
+        GameObject go = Instantiate(towerOfLightPrefab);
         go.transform.parent = MonsterManager.Instance.m_spawnOutsidePoint;
 
         go.transform.SetLocalPositionZ(0f);
@@ -852,25 +844,24 @@ public class MonsterManager : ManagerBase<MonsterManager>
 
     public Monster SpawnMonster(bool golden = false)
     {
-        bool goldenChance = false;
+        bool goldenUnlocked = false;
 
         // If player has prestiged more than 0 times, golden monsters will start spawning right away
         int monsterLevel = CalculationSystem.GetLevelFromProgress((int)PlayerManager.Instance.m_progress);
         int unlockRequirement = FormulaSettings.Instance.m_gameVars.m_goldenMonsterUnlockProgressRequirement;
         if (PlayerManager.Instance.m_prestigeLevel > 0)
         {
-            goldenChance = true;
+            goldenUnlocked = true;
         }
         else if ((int)PlayerManager.Instance.m_progress >= unlockRequirement)
         {
-            goldenChance = true;
+            goldenUnlocked = true;
         }
 
-        BigNumber monsterHealth = new BigNumber();
-        BigNumber monsterGold = new BigNumber();
+        BigNumber monsterHealth = CalculationSystem.CalculateMonsterHealth(monsterLevel, MONSTER_TYPE.Normal);
+        BigNumber monsterGold;
         MONSTER_TYPE monsterType = MONSTER_TYPE.Normal;
-        monsterHealth = CalculationSystem.CalculateMonsterHealth(monsterLevel, MONSTER_TYPE.Normal);
-        if (goldenChance || golden)
+        if (goldenUnlocked || golden)
         {
             FormulaSettings f = FormulaSettings.Instance;
             // The base chance is read as a percentage and scaled by ten so it can be compared with
@@ -881,8 +872,8 @@ public class MonsterManager : ManagerBase<MonsterManager>
             // The int overload of Random.Range excludes the upper bound, so the roll is 0 to 999
             // and a chance of 1000 or more always succeeds.
             int randomRoll = Random.Range(0, 1000);
-            bool goldenMonsterChance = (golden || randomRoll < goldenChanceBase) ? true : false;
-            if (goldenMonsterChance)
+            bool isGolden = golden || randomRoll < goldenChanceBase;
+            if (isGolden)
             {
                 monsterGold = CalculationSystem.CalculateMonsterGold(monsterLevel, MONSTER_TYPE.Golden);
                 monsterType = MONSTER_TYPE.Golden;
@@ -893,7 +884,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
         else
             monsterGold = CalculationSystem.CalculateMonsterGold(monsterLevel, MONSTER_TYPE.Normal);
 
-        Monster monster = null;
+        Monster monster;
 
         if (monsterType == MONSTER_TYPE.Golden)
             monster = GetGoldenMonsterFromPool();
@@ -1051,7 +1042,6 @@ public class MonsterManager : ManagerBase<MonsterManager>
         // come before anything replaces m_currMonster.
         FireDarkBall();
 
-        Vector3 explosionPos = m_monsterExplosionPivot.position;
         // Gold is granted with the monster's current gold before that same value is passed to
         // SetFeyPrice.
         ManagerBase<PlayerManager>.Instance.AddGold(monster.m_currGold, false);
@@ -1105,8 +1095,8 @@ public class MonsterManager : ManagerBase<MonsterManager>
     {
         // The skin index ranges over the full array of the area loaded by LoadAreaMonsters. An
         // empty skin array makes Random.Range return 0, and indexing then throws.
-        int val = Random.Range(0, m_skinsName.Length);
-        return m_skinsName[val];
+        int skinIndex = Random.Range(0, m_skinsName.Length);
+        return m_skinsName[skinIndex];
     }
 
     public void EventMonsterDied()
@@ -1133,7 +1123,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
             // rotation are cleared before it returns to the pool so that its next spawn starts
             // upright.
             m_limboMonster.m_skeletonAnimation.Skeleton.FlipX = false;
-            m_limboMonster.m_skeletonAnimation.transform.localEulerAngles = new Vector3(0,0,0);
+            m_limboMonster.m_skeletonAnimation.transform.localEulerAngles = Vector3.zero;
             Despawn(m_limboMonster);
         }
 
@@ -1222,7 +1212,7 @@ public class MonsterManager : ManagerBase<MonsterManager>
     {
         Monster currMonster = CurrentMonster as Monster;
         Transform[] positions = currMonster.m_feySpawnPosList;
-        GameObject relicObj = (GameObject)Resources.Load("Objects/RelicPrefab");
+        GameObject relicPrefab = (GameObject)Resources.Load("Objects/RelicPrefab");
 
         // Only the first spawn position gets a relic. A monster with no positions gets none, and
         // the loaded prefab is then unused.
@@ -1230,8 +1220,8 @@ public class MonsterManager : ManagerBase<MonsterManager>
         {
             if (i == 0)
             {
-                GameObject golden = Instantiate(relicObj);
-                currMonster.SetRelic(golden, positions[i]);
+                GameObject relic = Instantiate(relicPrefab);
+                currMonster.SetRelic(relic, positions[i]);
                 break;
             }
         }

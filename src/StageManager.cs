@@ -923,7 +923,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
 
     public void LumiCaptured()
     {
-        ManagerBase<MonsterManager>.Instance.CorrupterLumi.Disable();
+        ManagerBase<MonsterManager>.Instance.CorruptedLumi.Disable();
 
         ManagerBase<PlayerManager>.Instance.m_queenHive.m_queenUnlocked = true;
         ManagerBase<PlayerManager>.Instance.m_queenHive.DisplayQueen();
@@ -966,7 +966,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
     {
         if (m_capturingLumiTime)
         {
-            CorruptedLumi lumi = ManagerBase<MonsterManager>.Instance.CorrupterLumi;
+            CorruptedLumi lumi = ManagerBase<MonsterManager>.Instance.CorruptedLumi;
             lumi.m_isInvulnerable = false;
 
             ManagerBase<StageManagerUI>.Instance.UpdateLumiHealthBar(lumi);
