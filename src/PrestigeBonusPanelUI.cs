@@ -286,7 +286,7 @@ public class PrestigeBonusPanelUI : MonoBehaviour
 
         peelSpriteAnimator.gameObject.SetActive(false);
 
-        string textToSet = string.Empty;
+        string textToSet;
         if (pBonus.isPercentageType)
         {
             // Percentage bonuses show the raw amount; start-progress values are stored ten times

@@ -82,9 +82,9 @@ public class PrestigeDetailUI : PopUpBase
 
     public void PopulateInfo()
     {
-        int levels = (int)ManagerBase<PlayerManager>.Instance.m_progress;
+        int progress = (int)ManagerBase<PlayerManager>.Instance.m_progress;
         int queenLevelsRelics = CalculationSystem.CalculateRelicsForTotalQueenLevels(ManagerBase<CreatureManager>.Instance.GetAutoCreatureTotalLevels());
-        int progressRelics = CalculationSystem.CalculateRelicsForProgress(levels);
+        int progressRelics = CalculationSystem.CalculateRelicsForProgress(progress);
         // The mutation share is computed from the sum of the queen and distance relics, so it must
         // follow them.
         int mutationRelics = CalculationSystem.CalculateRelicsForMutationBonus(queenLevelsRelics + progressRelics, ManagerBase<ArtifactManager>.Instance.ArtifactsCount);
@@ -100,8 +100,8 @@ public class PrestigeDetailUI : PopUpBase
         if (ManagerBase<GlobalStatsManager>.Instance.m_prestigeBonusExtraAeroliteAfterLightUp > 0)
         {
             // A bonus of 50 shows as (x150%) after the total, in the buff colour.
-            int setInt = ManagerBase<GlobalStatsManager>.Instance.m_prestigeBonusExtraAeroliteAfterLightUp + 100;
-            string text = FontColorManager.GetColorCodeTK2D(FONT_COLOR_TYPE.StatBuffBlue) + " (x" + setInt + "%)";
+            int multiplierPercent = ManagerBase<GlobalStatsManager>.Instance.m_prestigeBonusExtraAeroliteAfterLightUp + 100;
+            string text = FontColorManager.GetColorCodeTK2D(FONT_COLOR_TYPE.StatBuffBlue) + " (x" + multiplierPercent + "%)";
             m_totalEarnedTxt.SetText(totalRelics.ToString() + text);
         }
         else

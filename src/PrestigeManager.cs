@@ -127,17 +127,17 @@ public class PrestigeManager : ManagerBase<PrestigeManager>, ISaveGameDataHandle
     {
         int totalprogress = (int)PlayerManager.Instance.m_progress;
 
-        int warcry = CalculationSystem.CalculateTotalRelicsAmount(CreatureManager.Instance.GetAutoCreatureTotalLevels(), totalprogress, ArtifactManager.Instance.ArtifactsCount);
+        int relicGain = CalculationSystem.CalculateTotalRelicsAmount(CreatureManager.Instance.GetAutoCreatureTotalLevels(), totalprogress, ArtifactManager.Instance.ArtifactsCount);
 
         if (Instance.IsCompletePrestigeRewardMission())
         {
             int extra = CalculationSystem.GetPrestigeRewardRelic((int)PlayerManager.Instance.m_prestigeRewardLevel);
-            warcry += extra;
+            relicGain += extra;
         }
 
-        warcry = (int)(warcry * (1f + GlobalStatsManager.Instance.m_prestigeBonusExtraAeroliteAfterLightUp / 100f));
+        relicGain = (int)(relicGain * (1f + GlobalStatsManager.Instance.m_prestigeBonusExtraAeroliteAfterLightUp / 100f));
 
-        return warcry;
+        return relicGain;
     }
 
     /// <summary>
@@ -227,8 +227,8 @@ public class PrestigeManager : ManagerBase<PrestigeManager>, ISaveGameDataHandle
     public bool IsCompletePrestigeRewardMission()
     {
         int reqStage = CalculationSystem.GetPrestigeRewardStage((int)PlayerManager.Instance.m_prestigeRewardLevel);
-        int prestigeRewardLevel = CalculationSystem.GetLevelFromProgress(PlayerManager.Instance.m_progress);
-        return prestigeRewardLevel >= reqStage;
+        int currentLevel = CalculationSystem.GetLevelFromProgress(PlayerManager.Instance.m_progress);
+        return currentLevel >= reqStage;
     }
 
 
@@ -534,7 +534,7 @@ public class PrestigeManager : ManagerBase<PrestigeManager>, ISaveGameDataHandle
     /// </summary>
     private PrestigeBonusData RandomNewBonusFromTier(int tierIndex)
     {
-        int idx = 0;
+        int idx;
 
         if (tierIndex == 1)
         {
