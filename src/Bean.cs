@@ -46,12 +46,12 @@ public class Bean : MonoBehaviour
 
 		float yPos = Random.Range(m_minYPos, m_maxYpos);
 
-		Vector3[] pos = new Vector3[2];
+		Vector3[] path = new Vector3[2];
 
 		Vector3 endPos = m_transform.position;
 		endPos.x += Random.Range(m_minXPos, m_maxXpos);
 		endPos.y += yPos;
-		pos[1] = endPos;
+		path[1] = endPos;
 
 		Vector3 middlePos = m_transform.position;
 		// The peak sits a random jump power above the landing height, so the arc always rises past
@@ -59,11 +59,11 @@ public class Bean : MonoBehaviour
 		middlePos.y += (Random.Range(m_minJumpPower, m_maxJumpPower) + yPos);			
 		// Peak x is halfway between start and end so the curve is symmetric horizontally.
 		middlePos.x = (endPos.x + middlePos.x) / 2f;
-		pos[0] = middlePos;
+		path[0] = middlePos;
 
 		// Two waypoints, peak then landing; float starts from wherever the jump ends.
 		m_transform.DOPath(
-			pos,
+			path,
 			Random.Range(m_minJumpDuration, m_maxJumpDuration), 
 			PathType.CatmullRom, 
 			PathMode.Full3D, 
@@ -80,7 +80,7 @@ public class Bean : MonoBehaviour
 		m_isMoving = true;
 		StopFloat();
 
-		Tweener tween = transform.DOMove(pos, duration).
+		transform.DOMove(pos, duration).
 			SetEase(m_moveEase).
 			OnComplete(() => {
 				callback();

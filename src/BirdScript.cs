@@ -112,35 +112,35 @@ public class BirdScript : MonoBehaviour, IFlyingBonusHandler
         // This glow loop never ends by itself; it stops only when HideBird deactivates the object.
         StartCoroutine(PlayGlowingAnimation());
 
-        bool finishLapse = false;
+        bool legFinished = false;
         transform.DOMoveX(startPoint, 1.8f).OnComplete(() => 
         {
-            finishLapse = true;
+            legFinished = true;
         });
 
-        while (!finishLapse)
+        while (!legFinished)
         {
             yield return null;
         }
 
-        finishLapse = false;
+        legFinished = false;
         transform.DOMoveX(endPoint, 22.0f).OnComplete(() => 
         {
-            finishLapse = true;
+            legFinished = true;
         });
 
-        while (!finishLapse)
+        while (!legFinished)
         {
             yield return null;
         }
 
-        finishLapse = false;
+        legFinished = false;
         transform.DOMoveX(m_endPos.x, 1.8f).OnComplete(() => 
         {
-            finishLapse = true;
+            legFinished = true;
         });
 
-        while (!finishLapse)
+        while (!legFinished)
         {
             yield return null;
         }

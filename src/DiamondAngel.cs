@@ -44,7 +44,7 @@ public class DiamondAngel : MonoBehaviour
     public void InitDiamondAngel(int amount)
     {
         GeneratePoints();
-        gameObject.transform.gameObject.SetActive(true);
+        gameObject.SetActive(true);
 
         if (_diamondAngelAnimState == null)
         {
@@ -74,7 +74,7 @@ public class DiamondAngel : MonoBehaviour
         // The diamond rides the wing bone until the drop, when it is reparented so the fall is
         // independent of the skeleton.
         diamondTransform.SetParent(diamondBone);
-        diamondTransform.transform.localPosition = _diamondLocalPos;
+        diamondTransform.localPosition = _diamondLocalPos;
         StartCoroutine(FlyDiamondAngelRoutine());
     }
 
@@ -99,14 +99,14 @@ public class DiamondAngel : MonoBehaviour
     {
         diamondTransform.SetParent(transform);
 
-        Vector3 acceleration = Vector3.zero;
+        Vector3 velocity = Vector3.zero;
         // Velocity grows by _diamondFallSpeed per second each frame, so the fall speeds up; with a
         // zero speed the loop never ends.
         while (diamondTransform.position.y > _diamondExplodeYPos)
         {
-            acceleration += Vector3.down * Time.deltaTime * _diamondFallSpeed;
+            velocity += Vector3.down * Time.deltaTime * _diamondFallSpeed;
 
-            diamondTransform.position += acceleration;
+            diamondTransform.position += velocity;
             yield return null;
         }
 
@@ -156,17 +156,17 @@ public class DiamondAngel : MonoBehaviour
     /// </summary>
     private void GeneratePoints()
     {
-        Vector3 left = Vector3.zero;
-        left.x = 5.0f;
-        left.y = _yEndPos;
+        Vector3 startPoint = Vector3.zero;
+        startPoint.x = 5.0f;
+        startPoint.y = _yEndPos;
         
-        Vector3 right = Vector3.zero;
-        right.x = -5.0f;
-        right.y =_yEndPos;
+        Vector3 endPoint = Vector3.zero;
+        endPoint.x = -5.0f;
+        endPoint.y =_yEndPos;
         
-        Vector3 end = Vector3.zero;
-        end.x = 0f;
-        end.y = _yEndPos;
+        Vector3 midPoint = Vector3.zero;
+        midPoint.x = 0f;
+        midPoint.y = _yEndPos;
         
         Vector3 offsetRight = Vector3.zero;
         offsetRight.x = 3.0f;
@@ -176,10 +176,10 @@ public class DiamondAngel : MonoBehaviour
         offsetLeft.x = -3f;
         offsetLeft.y = _yStartPos;
 
-        _pathPoints[0] = left;
+        _pathPoints[0] = startPoint;
         _pathPoints[1] = offsetRight;
-        _pathPoints[2] = end;
+        _pathPoints[2] = midPoint;
         _pathPoints[3] = offsetLeft;
-        _pathPoints[4] = right;
+        _pathPoints[4] = endPoint;
     }
 }

@@ -231,7 +231,7 @@ public class RainbowLumi : MonoBehaviour
 		// Loot smaller than the drop count lowers the drop count so no drop is below one; a loot
 		// of zero gives no drops.
 		if(m_lootAmount < dropTimes)
-			dropTimes = (int)m_lootAmount.ToInt32();
+			dropTimes = m_lootAmount.ToInt32();
 
 		BigNumber amountPerDrop = m_lootAmount / dropTimes;
 		amountPerDrop = BigNumber.Round(amountPerDrop);
