@@ -218,7 +218,7 @@ public class Player : MonoBehaviour
         float lerp = 0f;
 
         float startWidth = m_maxRayWidth;
-        float curWidth = startWidth;
+        float curWidth;
 
         if (!monster.m_isInvulnerable)
         {

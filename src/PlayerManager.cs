@@ -211,9 +211,8 @@ public class PlayerManager : ManagerBase<PlayerManager>, ISaveGameDataHandler
 
 	public void AddDisplayGold(BigNumber amount)
 	{
-		// Despite its name this holds the real balance m_gold, which is the upper bound for the
-		// display value.
-		BigNumber previousDisplayGold = m_gold;
+		// The real balance is the upper bound for the display value.
+		BigNumber realGold = m_gold;
 		BigNumber currentDisplayGold = m_displayGold;
 		currentDisplayGold += amount;
 
@@ -226,7 +225,7 @@ public class PlayerManager : ManagerBase<PlayerManager>, ISaveGameDataHandler
 
 		// The displayed value must never pass the real balance; once the animated count would
 		// overshoot m_gold it snaps to m_gold exactly.
-		if (currentDisplayGold > previousDisplayGold)
+		if (currentDisplayGold > realGold)
 		{
 			m_displayGold = m_gold;
 		}
@@ -306,8 +305,7 @@ public class PlayerManager : ManagerBase<PlayerManager>, ISaveGameDataHandler
 
 	public void MatchDisplayRelic()
 	{
-		int relic = m_displayRelic;
-		if (m_relic != relic)
+		if (m_relic != m_displayRelic)
 		{
 			if (m_relic > m_displayRelic)
 				ManagerBase<StageManagerUI>.Instance.m_menuUI.m_relicPanel.AnimateIcon();
@@ -387,8 +385,7 @@ public class PlayerManager : ManagerBase<PlayerManager>, ISaveGameDataHandler
 
 	public void MatchDisplayGem()
 	{
-		int gem = m_displayGem;
-		if (m_gem != gem)
+		if (m_gem != m_displayGem)
 		{
 			m_displayGem = m_gem;
 			GemObtained();
@@ -682,8 +679,6 @@ public class PlayerManager : ManagerBase<PlayerManager>, ISaveGameDataHandler
 
 	public static PlayerManagerSaveData ParseSaveData(int versionNumber, string dataString)
 	{
-		PlayerManagerSaveData result = JsonConvert.DeserializeObject<PlayerManagerSaveData>(dataString);
-
-		return result;
+		return JsonConvert.DeserializeObject<PlayerManagerSaveData>(dataString);
 	}
 }

@@ -67,7 +67,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
     public float m_transitionSpd = 1f;
 
     private float m_limboTransitionTimeTaken = 1f;
-    private float m_limboOverlayFadeSpeed = 1f;
+    private float m_limboOverlayFadeDuration = 1f;
 
     public LayerMask m_checkTapRayLayer;
     public LayerMask m_allTappableObjLayer;
@@ -254,7 +254,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         AREA_TYPE[] areaTypes = (AREA_TYPE[])Enum.GetValues(typeof(AREA_TYPE));
         List<AREA_TYPE> validAreaForLoad = new List<AREA_TYPE>();
 
-        AREA_TYPE areaTypeReturnTracker = AREA_TYPE.Area1;
+        AREA_TYPE areaTypeReturnTracker;
 
         int playerLevel = CalculationSystem.GetLevelFromProgress((int)ManagerBase<PlayerManager>.Instance.m_progress);
 
@@ -271,21 +271,21 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
                 validAreaForLoad.Add(areaTypes[i]);
             }
 
-            int areaSeed = UnityEngine.Random.Range(0, validAreaForLoad.Count);
-            areaTypeReturnTracker = validAreaForLoad[areaSeed];
+            int randomIndex = UnityEngine.Random.Range(0, validAreaForLoad.Count);
+            areaTypeReturnTracker = validAreaForLoad[randomIndex];
         }
         else
         {
             // Below that, the area advances every five levels. Levels 0 to 4 map to the first enum
             // value, 5 to 9 to the second, and so on, clamped to the last value.
-            int areaCheck = playerLevel / 5;
+            int areaIndex = playerLevel / 5;
             // For SAFETY. Avoid overflow of enum once the level maps past the valid areaTypes enum
-            if (areaCheck < 0)         
-                areaCheck = 0;
-            else if (areaCheck > areaTypes.Length - 1)
-                areaCheck = areaTypes.Length - 1;
+            if (areaIndex < 0)         
+                areaIndex = 0;
+            else if (areaIndex > areaTypes.Length - 1)
+                areaIndex = areaTypes.Length - 1;
 
-            areaTypeReturnTracker = areaTypes[areaCheck];
+            areaTypeReturnTracker = areaTypes[areaIndex];
         }
 
         return areaTypeReturnTracker;
@@ -338,7 +338,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         for (int i = 0; i < m_nextBgLayers.Length; i++)
             rightBgPositions[i] = m_nextBgLayers[i].transform.position;
 
-        Vector3 particleCachePos = m_areaTransitionLine.transform.position;
+        Vector3 transitionLinePos = m_areaTransitionLine.transform.position;
         Transform previousParent = m_areaTransitionLine.transform.parent;
 
         m_areaTransitionLine.SetActive(true);
@@ -360,10 +360,9 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         {
             for (int i = 0; i < m_transitionDistList.Length; i++)
             {
-                float diff = 0;
                 // Deeper layers scroll slower for parallax. Layer 0 moves at full speed, layer 1
                 // at half, layer 2 at a third, and layer 3 at a quarter.
-                diff = 1.0f / (i + 1);
+                float diff = 1.0f / (i + 1);
 
                 m_transitionDistList[i] += (m_transitionSpd * diff * offsetDrag) * Time.deltaTime;
 
@@ -403,7 +402,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
             m_nextBgLayers[i].gameObject.SetActive(false);
         }
 
-        m_areaTransitionLine.transform.position = particleCachePos;
+        m_areaTransitionLine.transform.position = transitionLinePos;
         m_areaTransitionLine.transform.parent = previousParent;
         m_areaTransitionLine.SetActive(false);
         m_areaTransitionParticle.Stop();
@@ -624,40 +623,40 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         }
         else
         {
-            COMIC_TYPE save = COMIC_TYPE.Comic1;
+            COMIC_TYPE lastComicType = COMIC_TYPE.Comic1;
 
             switch (qId)
             {
                 case (int)TutorialManager.PREFIX_QUEST_ID.FirstBossQuest:
-                    save = COMIC_TYPE.Comic2;
+                    lastComicType = COMIC_TYPE.Comic2;
                     break;
                 case (int)TutorialManager.PREFIX_QUEST_ID.FirstLightNavigatorQuest:
-                    save = COMIC_TYPE.Comic3;
+                    lastComicType = COMIC_TYPE.Comic3;
                     break;
                 case (int)TutorialManager.PREFIX_QUEST_ID.Turtieward3Quest:
-                    save = COMIC_TYPE.Comic4;
+                    lastComicType = COMIC_TYPE.Comic4;
                     break;
                 case (int)TutorialManager.PREFIX_QUEST_ID.SleepPetQuest:
-                    save = COMIC_TYPE.Comic5;
+                    lastComicType = COMIC_TYPE.Comic5;
                     break;
                 case (int)TutorialManager.PREFIX_QUEST_ID.LumiFinalQuest:
-                    save = COMIC_TYPE.Comic6;
+                    lastComicType = COMIC_TYPE.Comic6;
                     break;
                 case (int)TutorialManager.PREFIX_QUEST_ID.PaintedShore:
-                    save = COMIC_TYPE.Comic6;
+                    lastComicType = COMIC_TYPE.Comic6;
                     break;
                 case (int)TutorialManager.PREFIX_QUEST_ID.ApproachingWhisperingCoast:
-                    save = COMIC_TYPE.Comic7;
+                    lastComicType = COMIC_TYPE.Comic7;
                     break;
                 case (int)TutorialManager.PREFIX_QUEST_ID.TheWhisperingCoasts:
-                    save = COMIC_TYPE.Comic8;
+                    lastComicType = COMIC_TYPE.Comic8;
                     break;
                 default:
                     break;
             }
 
             int comicType = 1;
-            int lastComic = (int)save;
+            int lastComic = (int)lastComicType;
 
             ManagerBase<ComicManager>.Instance.UnlockComic((COMIC_TYPE)comicType);
 
@@ -670,7 +669,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
             // Prevents causing overlaps with any announcement pop ups
             ManagerBase<TutorialManager>.Instance.m_disableTutorial = true;
             ManagerBase<CreatureManager>.Instance.m_seizeAttack = true;
-            ManagerBase<StageManagerUI>.Instance.DisplayStorySummaryPopUp(StageManagerUI.POP_STYLE.SwitchKeep, COMIC_TYPE.Comic2, save);
+            ManagerBase<StageManagerUI>.Instance.DisplayStorySummaryPopUp(StageManagerUI.POP_STYLE.SwitchKeep, COMIC_TYPE.Comic2, lastComicType);
         }
     }
 
@@ -1050,8 +1049,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
             for (int i = 0; i < m_transitionDistList.Length; i++)
             {
 
-                float diff = 0;
-                diff = 1.0f / (i + 1f);
+                float diff = 1.0f / (i + 1f);
 
                 m_transitionDistList[i] += (m_transitionSpd * diff) * Time.deltaTime;
 
@@ -1095,8 +1093,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         {
             for (int i = 0; i < m_transitionDistList.Length; i++)
             {
-                float diff = 0;
-                diff = 1.0f / (i + 1f);
+                float diff = 1.0f / (i + 1f);
 
                 m_transitionDistList[i] += (m_transitionSpd * diff) * Time.deltaTime;
 
@@ -1219,7 +1216,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         float timer = totalBossTime;
         ManagerBase<StageManagerUI>.Instance.UpdateBossTimerBar(timer, totalBossTime, false);
 
-        float temp = 0;
+        float timeSinceFlash = 0;
         while (true)
         {
             if(m_pauseBossTimer)
@@ -1234,15 +1231,15 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
             float tickingVal = Time.deltaTime * (1f - ManagerBase<GlobalStatsManager>.Instance.m_bossTimerSpeedReduce / 100f);
 
             timer -= tickingVal;
-            temp += tickingVal;
+            timeSinceFlash += tickingVal;
 
             // Under ten seconds the bar is flagged about once per accumulated second of ticking
             // time. Every other frame updates it without the flag, including the frame right after
             // a flag.
-            if (timer < 10.0f && temp > 1f)
+            if (timer < 10.0f && timeSinceFlash > 1f)
             {
                 ManagerBase<StageManagerUI>.Instance.UpdateBossTimerBar(timer, totalBossTime, true);
-                temp = 0;
+                timeSinceFlash = 0;
             }
             else
             {
@@ -1294,7 +1291,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
             && hit.collider == m_tapCollider)
         {
             // *  Check step 2, prevents clicks on the bird
-            RaycastHit[] hitbirdList = Physics.RaycastAll(ray, Mathf.Infinity, m_allTappableObjLayer);
+            RaycastHit[] tappableHits = Physics.RaycastAll(ray, Mathf.Infinity, m_allTappableObjLayer);
 
             // *  Call action event after success of tap
             if (m_playerOnTap != null)
@@ -1321,31 +1318,31 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
 
             //*** Tap bird stuffs
             bool hitOnTap = false;
-            if (hitbirdList.Length > 0)
+            if (tappableHits.Length > 0)
             {
-                for (int i = 0; i < hitbirdList.Length; i++)
+                for (int i = 0; i < tappableHits.Length; i++)
                 {
                     // A layer index is compared against a LayerMask. This matches only when
                     // BitShiftLayer returns the mask value, for example 1 << layer.
-                    if (hitbirdList[i].transform.gameObject.BitShiftLayer() == (int)m_coinLayer)
+                    if (tappableHits[i].transform.gameObject.BitShiftLayer() == (int)m_coinLayer)
                     {
-                        var birdObject = hitbirdList[i].collider.gameObject.GetComponent<IFlyingBonusHandler>();
+                        var birdObject = tappableHits[i].collider.gameObject.GetComponent<IFlyingBonusHandler>();
 
                         birdObject.OnClick();
                     }
 
                     //to prevent showing border when overlapping from other change gear bird
-                    if (hitbirdList[i].transform.gameObject.BitShiftLayer() == (int)m_birdLayer && hitOnTap == false)
+                    if (tappableHits[i].transform.gameObject.BitShiftLayer() == (int)m_birdLayer && hitOnTap == false)
                     {
-                        var birdObject = hitbirdList[i].collider.gameObject.GetComponent<IFlyingBonusHandler>();
+                        var birdObject = tappableHits[i].collider.gameObject.GetComponent<IFlyingBonusHandler>();
 
                         birdObject.OnClick();
                         hitOnTap = true;
                     }
 
-                    if (hitbirdList[i].transform.gameObject.BitShiftLayer() == (int)m_liveOpsLumiLayer)
+                    if (tappableHits[i].transform.gameObject.BitShiftLayer() == (int)m_liveOpsLumiLayer)
                     {
-                        var LumiScript = hitbirdList[i].collider.gameObject.GetComponent<RainbowLumi>();
+                        var LumiScript = tappableHits[i].collider.gameObject.GetComponent<RainbowLumi>();
 
                         if (LumiScript)
                             LumiScript.OnClickLumi();
@@ -1382,9 +1379,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         float x = UnityEngine.Random.Range(m_minTapBound.position.x, m_maxTapBound.position.x);
         float y = UnityEngine.Random.Range(m_minTapBound.position.y, m_maxTapBound.position.y);
 
-        Vector3 position = new Vector3(x, y, m_tapCollider.transform.position.z);
-
-        return position;
+        return new Vector3(x, y, m_tapCollider.transform.position.z);
     }
 
     public Vector3 GetAutoCreatureSpawnPoint()
@@ -1426,8 +1421,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         for (int i = 0; i < m_transitionDistList.Length; i++)
         {
 
-            float diff = 0;
-            diff = 1.0f / (i + 1f);
+            float diff = 1.0f / (i + 1f);
 
             m_transitionDistList[i] += (m_transitionSpd * diff) * Time.deltaTime;
 
@@ -1538,9 +1532,9 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         m_limboOverlay.material.SetColor(m_limboColorId, m_limboColor);
     }
 
-    public void SetLimbo(bool flag)
+    public void SetLimbo(bool enterLimbo)
     {
-        if (flag)
+        if (enterLimbo)
         {
             // The current array is captured here. If an area transition swaps the arrays while
             // limbo is active, the shader keeps affecting the old set.
@@ -1567,27 +1561,27 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
 
         // Both effects are restarted from their current values rather than reset. Toggling midway
         // reverses smoothly from the present alpha or progress.
-        m_limboOverlayRoutine = StartCoroutine(OverlayLimboRoutine(flag));
-        m_limboEffectRoutine = StartCoroutine(LimboEffectRoutine(flag));
+        m_limboOverlayRoutine = StartCoroutine(OverlayLimboRoutine(enterLimbo));
+        m_limboEffectRoutine = StartCoroutine(LimboEffectRoutine(enterLimbo));
     }
 
-    IEnumerator OverlayLimboRoutine(bool flag)
+    IEnumerator OverlayLimboRoutine(bool enterLimbo)
     {
         // Initialise Game Object
-        if (flag)
+        if (enterLimbo)
         {
             m_limboColor.a = 0.0f;
             m_limboOverlay.gameObject.SetActive(true);
             UpdateOverlayLimboColorValue();
         }
 
-        if (flag)
+        if (enterLimbo)
         {
             // Fade in
             //color a = 0f --> 1f
             while (true)
             {
-                var tickingVal = Time.deltaTime / m_limboOverlayFadeSpeed;
+                var tickingVal = Time.deltaTime / m_limboOverlayFadeDuration;
                 m_limboColor.a += tickingVal;
 
                 if (m_limboColor.a > 1)
@@ -1606,10 +1600,10 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
 
             bool fadeOut = true;
             // After the fade-in, alpha pulses between 0.7 and 1. timeTaken is set so one
-            // half-pulse lasts m_limboOverlayFadeSpeed. With a speed of 1, it is 1 / 0.3, about
+            // half-pulse lasts m_limboOverlayFadeDuration. With a duration of 1, it is 1 / 0.3, about
             // 3.33, so the alpha drops by 0.3 per second.
             float minAlphaValue = 0.7f;
-            float timeTaken = m_limboOverlayFadeSpeed / (1f - minAlphaValue);
+            float timeTaken = m_limboOverlayFadeDuration / (1f - minAlphaValue);
 
             // This pulse never ends on its own. It stops only when SetLimbo or LoadArea stops the
             // routine.
@@ -1648,7 +1642,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
             //color a = 1f --> 0f
             while (true)
             {
-                var tickingVal = Time.deltaTime / m_limboOverlayFadeSpeed;
+                var tickingVal = Time.deltaTime / m_limboOverlayFadeDuration;
 
                 m_limboColor.a -= tickingVal;
 
@@ -1667,13 +1661,13 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
         }
     }
 
-    IEnumerator LimboEffectRoutine(bool flag)
+    IEnumerator LimboEffectRoutine(bool enterLimbo)
     {
         while (true)
         {
             var tickingVal = Time.deltaTime / m_limboTransitionTimeTaken;
 
-            if (flag)
+            if (enterLimbo)
             {
                 m_limboProgressRange += tickingVal;
 
@@ -1867,9 +1861,7 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
             stageManagerData.m_transitionDist[i] = m_transitionDistList[i];
         }
 
-        string dataString = Newtonsoft.Json.JsonConvert.SerializeObject(stageManagerData);
-
-        return dataString;
+        return Newtonsoft.Json.JsonConvert.SerializeObject(stageManagerData);
     }
 
     public void LoadSaveGameData(int versionNumber, string dataString)
