@@ -35,8 +35,7 @@ public class RioCarnivalBird : MonoBehaviour, IFlyingBonusHandler
         {
             // Any positive value means right and zero or negative means left, so the x direction
             // is always exactly 1 or -1.
-            float f = (float)value;
-            if (f > 0)
+            if (value > 0)
             {
                 m_dir.x = 1f;
                 m_sprite.FlipX = false;
@@ -142,7 +141,7 @@ public class RioCarnivalBird : MonoBehaviour, IFlyingBonusHandler
         if (m_sinAngle > 360)
             m_sinAngle -= 360;
 
-        float radian = Mathf.PI / 180f * m_sinAngle;
+        float radian = Mathf.Deg2Rad * m_sinAngle;
         m_dir.y = Mathf.Sin(radian);
 
         // Normalizing keeps the speed at m_speed, so at the peak of the sine (dir 1,1) the bird

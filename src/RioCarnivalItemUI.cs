@@ -29,7 +29,7 @@ public class RioCarnivalItemUI : MonoBehaviour
         public GameObject m_ownedPanel;
 
         [HideInInspector] public Dress m_dress;
-        [HideInInspector] public int m_packetNeeded;
+        [HideInInspector] public int m_featherNeeded;
         [HideInInspector] public int m_favCount;
 
         public void Init(Dress dressData)
@@ -45,10 +45,10 @@ public class RioCarnivalItemUI : MonoBehaviour
         /// Only the number to display is stored here. Nothing in this class checks or spends the
         /// price.
         /// </summary>
-        public void SetCamPointNeeded(int point)
+        public void SetFeatherNeeded(int point)
         {
-            m_packetNeeded = point;
-            m_featherIconTxt.SetText(m_packetNeeded.ToString());
+            m_featherNeeded = point;
+            m_featherIconTxt.SetText(m_featherNeeded.ToString());
         }
 
         public void SetFavCount(int favCount)
@@ -77,10 +77,10 @@ public class RioCarnivalItemUI : MonoBehaviour
         Dress bodyDress = AvatarManager.Instance.GetDress(m_data.m_dressData.m_id, m_data.m_dressData.m_dressType);
         Dress headDress = AvatarManager.Instance.GetDress(m_data.m_headDressData.m_id, m_data.m_headDressData.m_dressType);
         m_panelList[0].Init(bodyDress);
-        m_panelList[0].SetCamPointNeeded((int)m_data.m_bodyDressCost);
+        m_panelList[0].SetFeatherNeeded(m_data.m_bodyDressCost);
 
         m_panelList[1].Init(headDress);
-        m_panelList[1].SetCamPointNeeded((int)m_data.m_headDressCost);
+        m_panelList[1].SetFeatherNeeded(m_data.m_headDressCost);
 
         // The set name key is built from the body outfit id alone, so both pieces share it.
         m_dressSetNameTxt.text = Language.Get("event_carnival_dresssetname"+ m_data.m_dressData.m_id, "Events");

@@ -1603,7 +1603,7 @@ public class ShopManager : ManagerBase<ShopManager>, ISaveGameDataHandler
         specialDailyPack.ClearList();
         for (int i = 0; i < specialDailyPackReward.Count; i++)
         {
-            specialDailyPack.AddMaterial(MaterialDataSettings.Instance.GetMaterialByType((MaterialData.TYPE_ID)specialDailyPackReward[i].m_matType, specialDailyPackReward[i].m_rarity), (int)specialDailyPackReward[i].m_amount);
+            specialDailyPack.AddMaterial(MaterialDataSettings.Instance.GetMaterialByType((MaterialData.TYPE_ID)specialDailyPackReward[i].m_matType, specialDailyPackReward[i].m_rarity), specialDailyPackReward[i].m_amount);
         }
     }
 
@@ -2082,12 +2082,12 @@ public class ShopManager : ManagerBase<ShopManager>, ISaveGameDataHandler
             BundleShopItem bundleItem = item as BundleShopItem;
             for (int i = 0; i < bundleItem.bundledItemTypes.Count; i++)
             {
-                GiveItem(bundleItem.bundledItemTypes[i], (int)bundleItem.bundledItemTypes[i].quantity);
+                GiveItem(bundleItem.bundledItemTypes[i], bundleItem.bundledItemTypes[i].quantity);
             }
         }
         else
         {
-            GiveItem(item, (int)item.quantity);
+            GiveItem(item, item.quantity);
         }
     }
 
@@ -2249,20 +2249,20 @@ public class ShopManager : ManagerBase<ShopManager>, ISaveGameDataHandler
             nearestItem = m_gemItems[m_gemItems.Count - 1];
         }
         GemShopItem furtherItem = null;
-        int interval = 1;
-        // Offer ids 1, 2 and 6 pair with id 3. Ids 3 and 4 pair with id 6. Id 5 keeps interval 1
+        int pairedOfferId = 1;
+        // Offer ids 1, 2 and 6 pair with id 3. Ids 3 and 4 pair with id 6. Id 5 keeps the default
         // and pairs with id 1. For example, gemNeeded 600 gives gems3 (1200) and gems6 (14000),
         // and gemNeeded 100 gives gems1 (180) and gems3 (1200).
         if(nearestItem.m_gemItemOfferId == 1 || nearestItem.m_gemItemOfferId == 2 || nearestItem.m_gemItemOfferId == 6)
         {
-            interval = 3;
+            pairedOfferId = 3;
         }else if(nearestItem.m_gemItemOfferId == 3 || nearestItem.m_gemItemOfferId == 4 || nearestItem.m_gemItemOfferId == 6)
         {
-            interval = 6;
+            pairedOfferId = 6;
         }
         for (int i = 0; i < m_gemItems.Count; i++)
         {
-            if (interval == m_gemItems[i].m_gemItemOfferId)
+            if (pairedOfferId == m_gemItems[i].m_gemItemOfferId)
             {
                 furtherItem = m_gemItems[i];
                 break;

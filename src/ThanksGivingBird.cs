@@ -36,8 +36,7 @@ public class ThanksGivingBird : MonoBehaviour, IFlyingBonusHandler
         {
             // Any positive value means right and zero or negative means left, so the x direction
             // is always exactly 1 or -1.
-            float f = (float)value;
-            if (f > 0)
+            if (value > 0)
             {
                 m_dir.x = 1f;
                 m_sprite.FlipX = false;
@@ -143,7 +142,7 @@ public class ThanksGivingBird : MonoBehaviour, IFlyingBonusHandler
         if (m_sinAngle > 360)
             m_sinAngle -= 360;
 
-        float radian = Mathf.PI / 180f * m_sinAngle;
+        float radian = Mathf.Deg2Rad * m_sinAngle;
         m_dir.y = Mathf.Sin(radian);
 
         // The spin changes the transform's rotation but not the world-space step below, so the
