@@ -28,7 +28,7 @@ public class AutoCreatureSkillItemUI : MonoBehaviour
         m_mainUI = mainUI;
 
         m_iconSprite.SetSprite(m_creatureSkill.m_activeSprite.m_collection, m_creatureSkill.m_activeSprite.SpriteName);
-        var level = 0;
+        int level;
         // An evolved slot shifts every skill's unlock level up by the evolve level, so a
         // requirement of 10 with an evolve level of 50 shows as Lv. 60.
         if (m_slot.m_isEvolve)

@@ -309,8 +309,8 @@ public class AutoCreatureUI : MonoBehaviour
         // player's displayed gold covers.
         for (int i = 0; i < m_curShownTabCount; i++)
         {
-            BigNumber calculatedCost = m_autoCreatureItemUIList[i].m_slot.m_baseSetting.m_baseCost;
-            if (playerGold >= calculatedCost && m_autoCreatureItemUIList[i].m_slot.m_level == 0)
+            BigNumber baseCost = m_autoCreatureItemUIList[i].m_slot.m_baseSetting.m_baseCost;
+            if (playerGold >= baseCost && m_autoCreatureItemUIList[i].m_slot.m_level == 0)
             {
                 m_menuUI.ShowReminder(MENU_TYPE.AutoCreature);
                 return;

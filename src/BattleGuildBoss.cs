@@ -54,17 +54,17 @@ public class BattleGuildBoss : MonoBehaviour
         {
             // Needs at least one hit position; an empty array makes Range(0, 0) return 0 and the
             // index fails.
-            Transform transformCache = m_bossHitPositions[UnityEngine.Random.Range(0, m_bossHitPositions.Length)];
+            Transform hitPoint = m_bossHitPositions[UnityEngine.Random.Range(0, m_bossHitPositions.Length)];
 
             // The angles are integers fed to Cos and Sin as radians, and x and y use separate
             // rolls, so points fall in a square of half-size m_bossHitRadiusPoint, not on a
             // circle.
-            float xRand = transformCache.position.x + Mathf.Cos(UnityEngine.Random.Range(0, 360)) * m_bossHitRadiusPoint;
-            float yRand = transformCache.position.y + Mathf.Sin(UnityEngine.Random.Range(0, 360)) * m_bossHitRadiusPoint;
+            float xRand = hitPoint.position.x + Mathf.Cos(UnityEngine.Random.Range(0, 360)) * m_bossHitRadiusPoint;
+            float yRand = hitPoint.position.y + Mathf.Sin(UnityEngine.Random.Range(0, 360)) * m_bossHitRadiusPoint;
 
             // Moved 10 units toward the camera in z so the ray end and hit effect draw in front of
             // the boss.
-            return new Vector3(xRand, yRand, transformCache.position.z - 10f);
+            return new Vector3(xRand, yRand, hitPoint.position.z - 10f);
         }
     }
 

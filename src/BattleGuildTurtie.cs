@@ -175,7 +175,7 @@ public class BattleGuildTurtie : MonoBehaviour
         float randDelay = Random.Range(0f, 0.5f);
         // One interval between 0.1 and 0.12 s is kept for the whole loop, about 8 to 10 shots per
         // second.
-        float randTPS = Random.Range(0.1f, 0.12f);
+        float shotInterval = Random.Range(0.1f, 0.12f);
 
         yield return new WaitForSeconds(randDelay);
         while (true)
@@ -187,7 +187,7 @@ public class BattleGuildTurtie : MonoBehaviour
             
             m_attackParticle.Emit(1);
             PlayRay();
-            yield return new WaitForSeconds(randTPS);
+            yield return new WaitForSeconds(shotInterval);
         }
 
         m_autoRayAttackCoroutine = null;

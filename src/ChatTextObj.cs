@@ -77,8 +77,8 @@ public class ChatTextObj : MonoBehaviour
         else if (type == GuildManager.CHAT_TYPE.WarnMissingLeader)
         {
             // Takes the new leader's name from the first entry, so the array must not be empty.
-            string[] newMemberName = chatObj.m_notificationArray;
-            m_text.text = string.Format(Language.Get("ui_popup_guildchat_leadermiss", "Guild"), timestamp, newMemberName[0], FontColorManager.GetColorCodeUnity(FONT_COLOR_TYPE.GuildChatGreen), FontColorManager.GetColorCodeUnity(FONT_COLOR_TYPE.GuildChatLightGray));
+            string[] leaderNames = chatObj.m_notificationArray;
+            m_text.text = string.Format(Language.Get("ui_popup_guildchat_leadermiss", "Guild"), timestamp, leaderNames[0], FontColorManager.GetColorCodeUnity(FONT_COLOR_TYPE.GuildChatGreen), FontColorManager.GetColorCodeUnity(FONT_COLOR_TYPE.GuildChatLightGray));
         }
     }
 }

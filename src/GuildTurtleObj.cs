@@ -17,7 +17,7 @@ public class GuildTurtleObj : MonoBehaviour
     private GuildMember m_member;
 
     private bool m_initDir;
-    private Vector3 m_angleCache;
+    private Vector3 m_facingScale;
 
     public bool IsActive
     {
@@ -54,16 +54,16 @@ public class GuildTurtleObj : MonoBehaviour
                 int randDir = RandomEx.RandomBetweenTwo(0, 1);
                 if (randDir == 0)
                 {
-                    m_angleCache = new Vector3(1f, 1f, 1f);
+                    m_facingScale = new Vector3(1f, 1f, 1f);
                 }
                 else if (randDir == 1)
                 {
-                    m_angleCache = new Vector3(-1f, 1f, 1f);
+                    m_facingScale = new Vector3(-1f, 1f, 1f);
                 }
                 m_initDir = true;
             }
 
-            m_turtleSkele.transform.localScale = m_angleCache;
+            m_turtleSkele.transform.localScale = m_facingScale;
         }
         else
         {

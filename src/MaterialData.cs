@@ -38,8 +38,7 @@ public class MaterialData : ScriptableObject
 		get{
 			// Joins the localized name with the rarity, e.g. a Rare item gives "<Name>_Rare", so
 			// the result follows the current language.
-			string key = string.Format("{0}_{1}", Name, m_rarity.ToString());
-			return key;
+			return string.Format("{0}_{1}", Name, m_rarity.ToString());
 		}
 	}
 	

@@ -145,11 +145,8 @@ public class PlayerFairy : MonoBehaviour
         // Choose a random length.
         float length = Random.Range(m_minTravelLength, m_maxTravelLength);
         
-        // Choose a random direction.
-        float angle = customAngle;
-    
         // Convert it to radians.
-        angle = Mathf.Deg2Rad * angle;
+        float angle = Mathf.Deg2Rad * customAngle;
     
         // Get the vector for the selected direction.
         // Cos tells us the X component for a given angle on the unit circle.

@@ -149,8 +149,7 @@ public class QueenHive : MonoBehaviour
         {
 	        // A random start between zero and the interval staggers slots so they do not all
 	        // attack on the same frame.
-	        float val = Random.Range(0f, slot.m_finalSpawnInterval);
-	        m_timer.Add(val);
+	        m_timer.Add(Random.Range(0f, slot.m_finalSpawnInterval));
         }
     }
 
@@ -316,9 +315,7 @@ public class QueenHive : MonoBehaviour
 		float maxTimer = CreatureSettings.Instance.GetAutoCreatureBaseSetting(1).m_spawnInterval;
 		for (int i = 0; i < m_timer.Count; i++)
 		{
-			float val = Random.Range(0f, maxTimer);
-
-			m_timer[i] = val;
+			m_timer[i] = Random.Range(0f, maxTimer);
 		}
     }
 }
