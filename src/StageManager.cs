@@ -1600,8 +1600,8 @@ public class StageManager : ManagerBase<StageManager>, ISaveGameDataHandler
 
             bool fadeOut = true;
             // After the fade-in, alpha pulses between 0.7 and 1. timeTaken is set so one
-            // half-pulse lasts m_limboOverlayFadeDuration. With a duration of 1, it is 1 / 0.3, about
-            // 3.33, so the alpha drops by 0.3 per second.
+            // half-pulse lasts m_limboOverlayFadeDuration. With a duration of 1, it is 1 / 0.3,
+            // about 3.33, so the alpha drops by 0.3 per second.
             float minAlphaValue = 0.7f;
             float timeTaken = m_limboOverlayFadeDuration / (1f - minAlphaValue);
 
